@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
 using System;
-using CielaSpike;
 
 public class Character : MonoBehaviour
 {

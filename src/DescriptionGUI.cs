@@ -57,7 +57,7 @@ public class DescriptionGUI : Gui
 		// throw.
 		Item item = ItemsActivity.getInstance ().inventory_items.Find (x => x.key == key);
 		// SI ES COMIDA
-		if (item.type == Item.Type.FOOD) {
+		if (item.type == Item.Type.CONSUMIBLE) {
 			eat_btn.SetActive (true);
 			eat_btn_text.text = Language.Get ("eat","General").ToUpper();
 			health_value_title.gameObject.SetActive (true);
@@ -97,7 +97,7 @@ public class DescriptionGUI : Gui
 	public void use(){
 		Item item = ItemsActivity.getInstance ().inventory_items.Find (x => x.key == current_key);
 		// SI ES COMIDA
-		if (item.type == Item.Type.FOOD) {
+		if (item.type == Item.Type.CONSUMIBLE) {
 
 			// These drinks go through drinkSomething instead of eatSomething, with the same health
 			// and hunger values.

@@ -141,7 +141,7 @@ public class InventoryGUI : Gui {
 					slot_item.GetComponent<SlotItem>().item_count.text = ItemsActivity.getInstance().getInventoryNumObject(ItemsActivity.getInstance().inventory_items[i].key).ToString();
 					slot_item.GetComponent<SlotItem>().item_icon.sprite = ItemsActivity.getInstance().inventory_items[i].icon;
 					Item currentItem = ItemsActivity.getInstance().inventory_items[i];
-					if(currentItem.type == Item.Type.FOOD){
+					if(currentItem.type == Item.Type.CONSUMIBLE){
 						slot_item.GetComponent<SlotItem>().apple_icon.SetActive(true);
 					}else{
 						slot_item.GetComponent<SlotItem>().apple_icon.SetActive(false);

@@ -1595,7 +1595,7 @@ public class ScenarioManager : MapNavSquare
     {
         disableModes();
         string _structure_type = string.Empty;
-        if (structure == Params.Structure.BRIDGE || structure == Params.Structure.STONE_BRIDGE)
+        if (structure == Params.Structure.WOOD_BRIDGE || structure == Params.Structure.STONE_BRIDGE)
         {
             _structure_type = "bridge";
         }

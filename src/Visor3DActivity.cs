@@ -287,7 +287,7 @@ public class Visor3DActivity : Activity
             {
                 // Rotation only starts 0.15 s after the press so a quick tap does not turn the
                 // camera.
-                if (condition == Conditions.NONE && b_active_rot && Time.time-time_button_down>0.15f)
+                if (condition == Condition.RUNNING && b_active_rot && Time.time-time_button_down>0.15f)
                 {
                     // Input.GetTouch(0) throws when there are no touches, so this path needs a
                     // real touch even when entered through GetMouseButton.
@@ -317,7 +317,7 @@ public class Visor3DActivity : Activity
                 if (Input.touchCount == 2)
                 {
                     
-                if (condition == Conditions.NONE && b_active_zoom)
+                if (condition == Condition.RUNNING && b_active_zoom)
                 {
 
                     Touch touch1 = Input.GetTouch(0);

@@ -1,0 +1,155 @@
+/*
+ * The host: it does the Unity player's part and no more. It points the data folders at this
+ * machine, registers the two scenes as skeletons (Scenes.cs), builds the title scene, then runs
+ * frames of 1/30 s and reads one command a line from stdin:
+ *   wait SECONDS | call PATH METHOD [ARGS] | tap PATH | show PATH | prefs KEY... | quit
+ * An exception is printed with its stack and the run goes on; the exit status is then non-zero.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+	const float FRAME = 1f / 30f;
+	static int thrown;
+
+	public static int Main(string[] args)
+	{
+		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".survival-game");
+		for (int i = 0; i + 1 < args.Length; i++)
+			if (args[i] == "--data") data = args[i + 1];
+		Directory.CreateDirectory(data);
+		string root = CheckoutRoot();
+		Application.persistentDataPath = Path.GetFullPath(data);
+		Application.streamingAssetsPath = Path.Combine(root, "StreamingAssets");
+		Player.resourcesPath = Path.Combine(root, "Resources");
+
+		Scenes.Register();
+		Run(() => Player.LoadScene("title"));
+		Run(() => Player.Frame(FRAME));
+
+		string line;
+		while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#")) continue;
+			if (w[0] == "quit") break;
+			Run(() => Command(w));
+		}
+		Run(() => Application.Quit());
+		thrown += Player.ExceptionCount;
+		Console.WriteLine(thrown == 0 ? "ok" : thrown + " exception(s)");
+		return thrown == 0 ? 0 : 1;
+	}
+
+	static void Command(string[] w)
+	{
+		int need = w[0] == "call" ? 3 : w[0] == "prefs" ? 1 : 2;
+		if (w.Length < need) throw new HostError("too few arguments for " + w[0]);
+		switch (w[0])
+		{
+			case "wait":
+				int frames = (int)Math.Round(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) / FRAME);
+				for (int i = 0; i < frames && !Player.QuitRequested; i++) Player.Frame(FRAME);
+				break;
+			case "call":
+				Call(Find(w[1]), w[2], w.Skip(3).ToArray());
+				Player.Frame(FRAME);
+				break;
+			case "tap":
+				Player.Tap(Find(w[1]));
+				Player.Frame(FRAME);
+				Player.Frame(FRAME);
+				break;
+			case "show":
+				foreach (Text t in Find(w[1]).GetComponentsInChildren<Text>(false))
+					Console.WriteLine(PathOf(t.transform) + ": " + t.text);
+				break;
+			case "prefs":
+				foreach (string key in w.Skip(1))
+					Console.WriteLine(key + "=" + Pref(key));
+				break;
+			default:
+				throw new HostError("unknown command: " + w[0]);
+		}
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null) throw new HostError("no active object at " + path);
+		return go;
+	}
+
+	// A button press: the first component on the object, its parents or its children that has a
+	// public method of that name and arity; arguments are converted to the parameter types.
+	static void Call(GameObject go, string method, string[] args)
+	{
+		var comps = new System.Collections.Generic.List<MonoBehaviour>();
+		for (Transform t = go.transform; t != null; t = t.parent)
+			comps.AddRange(t.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == t.gameObject));
+		comps.AddRange(go.GetComponentsInChildren<MonoBehaviour>(false));
+		foreach (MonoBehaviour c in comps)
+		{
+			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+			if (m == null) continue;
+			object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+			object r = m.Invoke(c, values);
+			if (r is System.Collections.IEnumerator e) c.StartCoroutine(e);
+			return;
+		}
+		throw new HostError("no public method " + method + " with " + args.Length + " argument(s) on " + go.name);
+	}
+
+	static object Convert(string s, Type type)
+	{
+		if (type.IsEnum) return Enum.Parse(type, s, true);
+		return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	static string Pref(string key)
+	{
+		string s = PlayerPrefs.GetString(key, null);
+		if (s != null) return s;
+		int i = PlayerPrefs.GetInt(key, int.MinValue);
+		if (i != int.MinValue) return i.ToString();
+		float f = PlayerPrefs.GetFloat(key, float.NaN);
+		return float.IsNaN(f) ? "(none)" : f.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	// A mistyped command is only an error; an exception from the game is printed with its stack
+	// and counted.
+	static void Run(Action a)
+	{
+		try { a(); }
+		catch (HostError e) { Console.WriteLine("error: " + e.Message); }
+		catch (Exception e)
+		{
+			thrown++;
+			Console.Error.WriteLine(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+		}
+	}
+
+	class HostError : Exception
+	{
+		public HostError(string message) : base(message) { }
+	}
+
+	// The folder of this checkout: the nearest parent of the program that holds StreamingAssets.
+	static string CheckoutRoot()
+	{
+		for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+			if (Directory.Exists(Path.Combine(d.FullName, "StreamingAssets"))) return d.FullName;
+		return Directory.GetCurrentDirectory();
+	}
+}

@@ -1,0 +1,35 @@
+/*
+ * Plain stand-in for the store's billing (namespace UnityEngine.Purchasing); it answers every
+ * purchase as not paid. Only what Purchaser calls: a store that takes a purchase request for a
+ * product id and reports the answer to its listener at once. AnswerPaid is the one switch that
+ * makes it answer paid; only tests set it, the runtime never does. No network.
+ */
+namespace UnityEngine.Purchasing
+{
+	public interface IStoreListener
+	{
+		void OnPurchaseCompleted(string productId);
+		void OnPurchaseFailed(string productId);
+	}
+
+	public class StoreController
+	{
+		// Tests only: true makes every purchase answer paid.
+		public static bool AnswerPaid = false;
+
+		private readonly IStoreListener listener;
+
+		public StoreController(IStoreListener listener)
+		{
+			this.listener = listener;
+		}
+
+		public void InitiatePurchase(string productId)
+		{
+			if (AnswerPaid)
+				listener.OnPurchaseCompleted(productId);
+			else
+				listener.OnPurchaseFailed(productId);
+		}
+	}
+}

@@ -1,0 +1,64 @@
+/*
+ * Stand-in for Unity's UI parts: CanvasGroup, Canvas, the immediate-mode GUI and GUIUtility in
+ * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI. Nothing is drawn;
+ * they hold the state the game sets (text, sprite, colour, fill, alpha, interactable ...).
+ */
+
+namespace UnityEngine
+{
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool blocksRaycasts = true;
+		public bool interactable = true;
+	}
+
+	public class Canvas : Behaviour
+	{
+		public int sortingOrder;
+	}
+
+	// nothing is shown and no button is ever pressed
+	public static class GUI
+	{
+		public static void Box(Rect position, string text) { }
+
+		public static bool Button(Rect position, string text) { return false; }
+	}
+
+	public static class GUIUtility
+	{
+		public static int hotControl;
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color = Color.white;
+
+		public RectTransform rectTransform
+		{
+			get { return (RectTransform)transform; }
+		}
+	}
+
+	public class Text : Graphic
+	{
+		public string text = "";
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite { get; set; }
+		public float fillAmount = 1f;
+	}
+
+	public class Selectable : Behaviour
+	{
+		public bool interactable = true;
+	}
+
+	public class Button : Selectable { }
+}
