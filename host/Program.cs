@@ -15,35 +15,43 @@ using UnityEngine.UI;
 public static class Program
 {
 	const float FRAME = 1f / 30f;
-	static int thrown;
+	public static int thrown;
 
 	public static int Main(string[] args)
 	{
 		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".survival-game");
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--data") data = args[i + 1];
+		Start(data);
+
+		string line;
+		while (!Player.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+			Do(line);
+		Run(() => Application.Quit());
+		thrown += Player.ExceptionCount;
+		Console.WriteLine(thrown == 0 ? "ok" : thrown + " exception(s)");
+		return thrown == 0 ? 0 : 1;
+	}
+
+	// Points the data folders at this machine, registers the scenes and builds the title scene.
+	public static void Start(string data)
+	{
 		Directory.CreateDirectory(data);
 		string root = CheckoutRoot();
 		Application.persistentDataPath = Path.GetFullPath(data);
 		Application.streamingAssetsPath = Path.Combine(root, "StreamingAssets");
 		Player.resourcesPath = Path.Combine(root, "Resources");
-
+		thrown = 0;
 		Scenes.Register();
 		Run(() => Player.LoadScene("title"));
 		Run(() => Player.Frame(FRAME));
+	}
 
-		string line;
-		while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
-		{
-			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) continue;
-			if (w[0] == "quit") break;
-			Run(() => Command(w));
-		}
-		Run(() => Application.Quit());
-		thrown += Player.ExceptionCount;
-		Console.WriteLine(thrown == 0 ? "ok" : thrown + " exception(s)");
-		return thrown == 0 ? 0 : 1;
+	// Runs one command line.
+	public static void Do(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length > 0 && !w[0].StartsWith("#")) Run(() => Command(w));
 	}
 
 	static void Command(string[] w)

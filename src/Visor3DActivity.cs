@@ -174,6 +174,7 @@ public class Visor3DActivity : Activity
 
     void Start()
     {
+        init();
         resetCamera();
     }
 

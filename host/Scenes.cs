@@ -1,0 +1,350 @@
+/*
+ * The two scenes as skeletons, registered by name with the stand-in player: "title" and
+ * "test_scene". A skeleton is what the game's code finds and asks for: the objects it finds by
+ * path, each with the components it takes from them; the uniquely named children of /Templates
+ * with what the code takes from their clones; and the prefabs of scene fields whose clones the
+ * code asks for components (active objects under the inactive /Prefabs, as prefab assets are).
+ * No values, layouts or art: every other field is left to the engine's wiring, which gives
+ * blanks. The few fields that a scene leaves empty and the code fills at run time (targets,
+ * clones, slot lists) are emptied again right after the wiring (Unset), with their blanks.
+ * Besides names, only the kind of a location or a tile is set (LocationController.type,
+ * BlockController.type "water"): it says what the template is.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+public static class Scenes
+{
+	// the objects of the scene being built, by path
+	static Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+	// fields emptied again after the wiring
+	static List<KeyValuePair<Component, string>> unset = new List<KeyValuePair<Component, string>>();
+
+	public static void Register()
+	{
+		Player.RegisterScene("title", Title);
+		Player.RegisterScene("test_scene", Game);
+	}
+
+	// MainLoadScene on MainTitle_GO (kept across the load); the entries it finds and hides; the
+	// camera that toggleQuality reaches through Visor3DActivity while the game scene loads.
+	static void Title()
+	{
+		made.Clear();
+		MainLoadScene title = Add<MainLoadScene>("/MainTitle_GO");
+		Obj("/MainTitle_GO", typeof(Canvas));
+		title.MainTitle_GO = Obj("/MainTitle_GO");
+		title.main_title_canvas_group = Add<CanvasGroup>("/MainTitle_GO/CanvasTitle/MainTitle");
+		title.main_menu_canvas_group = Obj("/MainTitle_GO/CanvasTitle/MainMenu", typeof(CanvasGroup));
+		foreach (string entry in new string[] { "Language", "Credits", "u77_link", "facebook", "youtube" })
+			Obj("/MainTitle_GO/CanvasTitle/MainMenu/" + entry);
+		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
+	}
+
+	static void Game()
+	{
+		made.Clear();
+		unset.Clear();
+		Add<Unsetter>("/Main");
+		Obj("/Prefabs").SetActive(false);
+
+		// --- roots found by path (GameObject.Find) ---
+		Character character = Add<Character>("/Character");
+		Obj("/Character", typeof(BoxCollider));
+		CombatManager combat = Add<CombatManager>("/Main");
+		Obj("/Main", typeof(BuildsManager));
+		ScenarioManager scenario = Add<ScenarioManager>("/Scenario");
+		DayNightCycleManager climate = Add<DayNightCycleManager>("/Climate");
+		Obj("/Tuto_arrow");
+		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
+
+		// /Canvas: every panel as a sibling (found by path, or the one of its type that fields get),
+		// with the CanvasGroup that Gui.Awake takes from it
+		foreach (Type gui in new Type[] { typeof(MainGUI), typeof(CraftGUI), typeof(ActionsGUI), typeof(FishingGUI),
+			typeof(MapGUI), typeof(RunesGUI), typeof(MineGUI), typeof(MerchantGUI), typeof(LevelUpGUI), typeof(PantryGUI),
+			typeof(DieGUI), typeof(SailGUI), typeof(InappGUI), typeof(QuestDetailGUI), typeof(DailyRewardGUI), typeof(RateGUI),
+			typeof(ToolsGUI), typeof(InventoryGUI), typeof(DescriptionGUI), typeof(StructuresGUI), typeof(PlantGUI),
+			typeof(QuestGUI), typeof(ShopGUI) })
+			Obj("/Canvas/" + gui.Name, gui, typeof(CanvasGroup));
+		Obj("/Canvas/Screenshot_helpGUI", typeof(ScreenshotHelpGUI), typeof(CanvasGroup));
+		Obj("/Canvas/CombatGUI", typeof(CombatGUI));
+		Obj("/Canvas/InappGUI/Purchaser", typeof(Purchaser));
+		Obj("/Canvas/Notify", typeof(NotifyController));
+		Obj("/Canvas/Fade", typeof(Image));
+		Obj("/Canvas/StatusGUI/StatusWindow/Title/Text", typeof(Text));
+
+		// --- the world: /Scenario keeps only Dest_point (child 0) across clearScenario, so
+		// everything its fields point at lives elsewhere ---
+		scenario.dest_point_signal = Obj("/Scenario/Dest_point");
+		scenario.enemies_parent = combat.enemies_parent = Obj("/Enemies").transform;
+		scenario.animals_parent = Obj("/Animals").transform;
+		scenario.birds = Obj("/Birds");
+		climate.sun_GO = Obj("/Climate/sun_GO", typeof(AudioSource)).transform;
+		climate.moon_GO = Obj("/Climate/moon_GO", typeof(AudioSource)).transform;
+		Unset(scenario, "enemy_target", "animal_target", "location_target", "nodes", "markers");
+		Unset(character, "dest_point", "enemy_target", "mun_status", "energy_effect");
+
+		// tiles: the code names them "Tile i"; taps hit them on the "Tiles" layer
+		GameObject[] structures = new GameObject[Enum.GetValues(typeof(Params.Structure)).Length];
+		foreach (Params.Structure s in Enum.GetValues(typeof(Params.Structure)))
+			structures[(int)s] = Prefab(s.ToString());
+		Obj("/Prefabs/CHEST", typeof(ChestController), typeof(PickableData));
+		Obj("/Prefabs/CAMPFIRE", typeof(FireController));
+		Obj("/Prefabs/KITCHEN", typeof(FireController));
+		Obj("/Prefabs/PORTAL", typeof(PortalController));	// its orbe (wired) is the child 0 the code tests
+		List<GameObject> harvests = new List<GameObject>();
+		foreach (Params.Harvest h in Enum.GetValues(typeof(Params.Harvest)))
+		{
+			harvests.Add(Prefab(h.ToString()));	// the name gives the growth time
+			foreach (string stage in new string[] { "stage1", "stage2", "ripe" })
+				Obj("/Prefabs/" + h + "/" + stage);
+		}
+		scenario.block_prefab = Block("Block", structures, harvests.ToArray());
+		scenario.empty_block_prefab = Block("Empty_block", structures, harvests.ToArray());
+		scenario.block_water_prefab = Block("Water_block", structures, harvests.ToArray());
+		BlockController water = scenario.block_water_prefab.GetComponent<BlockController>();
+		water.type = "water";
+		water.fish_signal = Obj("/Prefabs/Water_block/Fish_signal");	// tapped by that name
+
+		// scenery the code only places, in arrays indexed by cell codes
+		GameObject prop = Prefab("Prop");
+		scenario.vegetation_forest1_prefabs = Many(prop, 5);
+		scenario.vegetation_forest2_prefabs = Many(prop, 5);
+		scenario.vegetation_forest3_prefabs = Many(prop, 5);
+		scenario.vegetation_forest4_prefabs = Many(prop, 5);
+		scenario.vegetation_desert_prefabs = Many(prop, 5);
+		scenario.vegetation_snow_prefabs = Many(prop, 5);
+		scenario.vegetation_dark_prefabs = Many(prop, 5);
+		scenario.decoration_forest_prefabs = Many(prop, 2);
+		scenario.decoration_desert_prefabs = Many(prop, 2);
+		scenario.decoration_snow_prefabs = Many(prop, 2);
+		scenario.decoration_dark_prefabs = Many(prop, 2);
+		scenario.rocks_forest_prefabs = Many(prop, 3);
+		scenario.rocks_desert_prefabs = Many(prop, 3);
+		scenario.rocks_snow_prefabs = Many(prop, 3);
+		scenario.rocks_dark_prefabs = Many(prop, 3);
+		scenario.mushroom_prefabs = Many(prop, 4);
+		scenario.plant_prefabs = Many(prop, 4);
+		scenario.flower_prefabs = Many(prop, 1);
+		scenario.volcanic_rock = scenario.no_volcanic_rock = scenario.frog = scenario.pathMarkerFab = prop;
+		scenario.output_GO = Prefab("Exit", typeof(ExitController));
+		scenario.letter_W_GO = Prefab("letter_W", typeof(LetterController));
+		scenario.letter_N_GO = Prefab("letter_N", typeof(LetterController));
+		scenario.letter_E_GO = Prefab("letter_E", typeof(LetterController));
+		scenario.letter_S_GO = Prefab("letter_S", typeof(LetterController));
+		List<GameObject> animals = new List<GameObject>();
+		foreach (Animal.Type a in Enum.GetValues(typeof(Animal.Type)))
+			animals.Add(Prefab(a.ToString(), typeof(AnimalController)));
+		scenario.animals_prefabs = animals.ToArray();
+
+		// the character's tools, found by name ("SHOVEL2"), and the arrow that the bow throws
+		character.arrow_GO = Prefab("Arrow", typeof(ThrowSimulation));
+		List<GameObject> tools = new List<GameObject>();
+		foreach (Params.Tool tool in Enum.GetValues(typeof(Params.Tool)))
+			if (tool != Params.Tool.EMPTY && tool != Params.Tool.NONE)
+				for (int level = 1; level <= 3; level++)
+					tools.Add(Prefab(tool.ToString() + level));
+		character.tools_prefabs = tools.ToArray();
+
+		// --- the panels' slot templates and the parts the code takes from their children ---
+		GUI<InventoryGUI>().slot_item_ref = Prefab("SlotItem", typeof(SlotItem));
+		GUI<PantryGUI>().inventory_slot_ref = Prefab("PantryInventorySlot", typeof(Shared.ShopSlotItem));
+		GUI<PantryGUI>().pantry_slot_ref = Prefab("PantrySlot", typeof(Shared.ShopSlotItem));
+		GUI<CraftGUI>().slot_recipe_ref = Prefab("RecipeSlot", typeof(Shared.ShopSlotItem));
+		GUI<CraftGUI>().slot_material_ref = Prefab("MaterialSlot", typeof(Shared.ShopSlotItem));
+		GUI<ShopGUI>().slot_ref = Prefab("ShopSlot", typeof(Shared.ShopSlotItem));
+		GUI<QuestGUI>().slot_quest_ref = Prefab("SlotQuest", typeof(SlotQuest));
+		GUI<MainGUI>().alterateState_slot_ref = Prefab("StateSlot", typeof(StateSlot));
+		GUI<MineGUI>().MineSlot_ref = Prefab("MineSlot", typeof(MineSlot));
+		MapSlotController map_slot = Prefab("MapSlot", typeof(MapSlotController)).GetComponent<MapSlotController>();
+		map_slot.location_background = Add<Image>("/Prefabs/MapSlot/location_background");
+		Obj("/Prefabs/MapSlot/location_background", typeof(Button));
+		GUI<MapGUI>().map_slot_ref = map_slot.gameObject;
+		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
+		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup));
+		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
+		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
+		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready
+		StructuresGUI structures_gui = GUI<StructuresGUI>();
+		structures_gui.materials1 = new Text[8];
+		structures_gui.materials2 = new Text[8];
+		for (int i = 0; i < 8; i++)	// each cost's text sits on its icon
+		{
+			Obj("/Canvas/StructuresGUI/material1_" + i, typeof(Image));
+			Obj("/Canvas/StructuresGUI/material2_" + i, typeof(Image));
+			structures_gui.materials1[i] = Add<Text>("/Canvas/StructuresGUI/material1_" + i + "/count");
+			structures_gui.materials2[i] = Add<Text>("/Canvas/StructuresGUI/material2_" + i + "/count");
+		}
+		Unset(GUI<InventoryGUI>(), "inventory_slots");
+		Unset(GUI<PantryGUI>(), "items_inventory", "items_pantry");
+		Unset(GUI<CraftGUI>(), "recipes_slots");
+		Unset(GUI<ShopGUI>(), "items_slots");
+		Unset(GUI<QuestGUI>(), "quests_slots");
+		Unset(GUI<MapGUI>(), "map_slots");
+		Unset(GUI<MineGUI>(), "mine_controller");
+
+		// --- /Templates: one child per name that TemplatesActivity.getTemplateGObyName is given ---
+		Obj("/Templates");
+		Location("Spaceship", LocationController.Type.SPACESHIP);
+		Location("Spaceship_fragment", LocationController.Type.SPACESHIP);
+		Location("Mine", LocationController.Type.MINE, typeof(MineController));
+		Location("ANK_camp", LocationController.Type.CAMP);
+		Location("ANK_camp_hunter", LocationController.Type.CAMP);
+		Location("ANK_camp_miner", LocationController.Type.CAMP);
+		Location("ANK_village", LocationController.Type.VILLAGE, typeof(KobaController));	// cell 71: Koba
+		Location("ANK_village_farmer", LocationController.Type.VILLAGE);
+		foreach (string temple in new string[] { "ANK_temple", "ANK_temple2", "ANK_temple3" })
+			Location(temple, LocationController.Type.TEMPLE);
+		foreach (string harbour in new string[] { "ANK_fishers", "ANK_fishers2", "ANK_fishers3", "ANK_fishers4" })
+		{
+			Location(harbour, LocationController.Type.HARBOR);
+			LocationController ship = Add<LocationController>("/Templates/" + harbour + "/Ship");
+			ship.type = LocationController.Type.SHIP;
+			ship.ship = Obj("/Templates/" + harbour + "/Ship", typeof(ShipController));
+			Unset(ship, "location_icon", "question_icon");
+		}
+		LocationController runes = Location("ANK_runes", LocationController.Type.RUNES);
+		runes.step1_GO = Obj("/Templates/ANK_runes/step1_GO", typeof(Renderer));
+		foreach (string windmill in new string[] { "Windmill1", "Windmill2", "Windmill3" })
+			Location(windmill, LocationController.Type.WINDMILL);
+		Location("Altar", LocationController.Type.ALTAR);
+		Template("Transporter", typeof(TransporterController));
+		Template("Radar", typeof(RadarController));
+		Template("location_icon", typeof(LocationIconController));
+		Template("EnemyStatus", typeof(EnemyStatusController));
+		Template("MunStatus", typeof(EnemyStatusController));
+		Template("Enemy_drop", typeof(PickableData));
+		foreach (string name in new string[] { "Volcano", "ORB", "Feather", "Koba_tomb", "question_icon", "Death_explosion",
+			"Boss_explosion", "GroundHit", "RocksHit", "LeavesHit", "Cure_effect", "Energy_effect" })
+			Template(name);
+		Unset(Obj("/Templates/location_icon").GetComponent<LocationIconController>(), "location_controller");
+		Unset(Obj("/Templates/EnemyStatus").GetComponent<EnemyStatusController>(), "enemy_controller");
+		Unset(Obj("/Templates/MunStatus").GetComponent<EnemyStatusController>(), "enemy_controller");
+		// the particles of skills and states (Character and MonsterController.skillParticles)
+		foreach (string key in new string[] { "Confussion", "Intimidate", "Poison", "Steal_soul", "Suction", "Shell",
+			"Courage", "Speed_up", "Love_particles", "Cure", "Immolate", "Fire", "Ice", "Water", "Thunder", "Wind", "Rock" })
+			Template(key, typeof(ParticleSystem));
+		// the monsters, by Monster.type name (CombatManager), each with its own damage display
+		foreach (Monster.type type in Enum.GetValues(typeof(Monster.type)))
+		{
+			MonsterController monster = Template(type.ToString(), typeof(MonsterController)).GetComponent<MonsterController>();
+			monster.monster_data_controller = Add<EnemyDataController>("/Templates/" + type + "/EnemyData");
+			monster.monster_data_controller.monster_controller = monster;
+		}
+
+		Player.Wire(Obj("/Prefabs"));
+		Player.Wire(Obj("/Templates"));
+	}
+
+	// --- helpers ---
+
+	// the object at path ("/root/child"), made with its missing parents, given these components
+	static GameObject Obj(string path, params Type[] components)
+	{
+		GameObject go;
+		if (!made.TryGetValue(path, out go))
+		{
+			int cut = path.LastIndexOf('/');
+			go = new GameObject(path.Substring(cut + 1));
+			if (cut > 0) go.transform.SetParent(Obj(path.Substring(0, cut)).transform, false);
+			made[path] = go;
+		}
+		foreach (Type type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	static T Add<T>(string path) where T : Component
+	{
+		return (T)Obj(path).AddComponent(typeof(T));
+	}
+
+	static T GUI<T>() where T : Component
+	{
+		return Obj("/Canvas/" + typeof(T).Name).GetComponent<T>();
+	}
+
+	static GameObject Prefab(string name, params Type[] components)
+	{
+		return Obj("/Prefabs/" + name, components);
+	}
+
+	static GameObject[] Many(GameObject prefab, int count)
+	{
+		GameObject[] all = new GameObject[count];
+		for (int i = 0; i < count; i++) all[i] = prefab;
+		return all;
+	}
+
+	// a tile prefab: its structures in Params.Structure order, its crops in Params.Harvest order
+	static GameObject Block(string name, GameObject[] structures, GameObject[] harvests)
+	{
+		GameObject go = Prefab(name, typeof(BlockController));
+		go.layer = LayerMask.NameToLayer("Tiles");
+		BlockController block = go.GetComponent<BlockController>();
+		block.structures = structures;
+		block.harvests = harvests;
+		block.height_tile = Add<Renderer>("/Prefabs/" + name + "/height_tile");
+		Unset(block, "new_harvest", "new_structure");
+		return go;
+	}
+
+	// a child of /Templates, inactive as TemplatesActivity keeps them
+	static GameObject Template(string name, params Type[] components)
+	{
+		GameObject go = Obj("/Templates/" + name, components);
+		go.SetActive(false);
+		return go;
+	}
+
+	static LocationController Location(string name, LocationController.Type type, params Type[] components)
+	{
+		LocationController location = (LocationController)Template(name, components).AddComponent(typeof(LocationController));
+		location.type = type;
+		Unset(location, "location_icon", "question_icon");
+		return location;
+	}
+
+	static void Unset(Component owner, params string[] fields)
+	{
+		foreach (string field in fields)
+			unset.Add(new KeyValuePair<Component, string>(owner, field));
+	}
+
+	// Added first to the scene, so its Awake runs right after the wiring and before every other:
+	// empties the Unset fields again (a list or array to no entries) and destroys their blanks.
+	class Unsetter : MonoBehaviour
+	{
+		void Awake()
+		{
+			foreach (KeyValuePair<Component, string> u in unset)
+			{
+				FieldInfo f = u.Key.GetType().GetField(u.Value);
+				object value = f.GetValue(u.Key);
+				object empty = null;
+				if (value is IList)
+				{
+					foreach (object e in (IList)value) Drop(u.Key, u.Value, e);
+					empty = f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType);
+				}
+				else Drop(u.Key, u.Value, value);
+				f.SetValue(u.Key, empty);
+			}
+			unset.Clear();
+			Destroy(this);
+		}
+
+		// a blank that the wiring made for the field: a child of the owner named after it
+		static void Drop(Component owner, string field, object value)
+		{
+			GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
+			if (go != null && go.transform.parent == owner.transform && go.name.StartsWith(field))
+				DestroyImmediate(go);
+		}
+	}
+}

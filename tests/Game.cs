@@ -1,0 +1,54 @@
+/*
+ * Test helper: starts the game through the host (host/Program.cs) on a fresh temporary data
+ * folder and plays it with the host's own commands. The engine stand-in is static, so the tests
+ * run one at a time.
+ */
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game : IDisposable
+{
+	public readonly string data;
+
+	// title: true stops at the title screen; false presses Start and waits 3 s in the game.
+	// before runs on the fresh data folder, before the title scene is built.
+	public Game(bool title = false, string data = null, Action before = null)
+	{
+		this.data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Player.Reset();
+		Application.persistentDataPath = this.data;
+		if (before != null) before();
+		Program.Start(this.data);
+		Do("wait 3");
+		if (!title) Do("call CanvasTitle StartButton", "wait 3");
+	}
+
+	// Host commands, one a string; a game exception fails the test.
+	public void Do(params string[] lines)
+	{
+		foreach (string line in lines) Program.Do(line);
+		Assert.Equal(0, Program.thrown + Player.ExceptionCount);
+	}
+
+	public static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no active object at " + path);
+		return go;
+	}
+
+	public static T Get<T>(string path) where T : Component
+	{
+		return Find(path).GetComponent<T>();
+	}
+
+	public void Dispose()
+	{
+		Player.Reset();
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}
