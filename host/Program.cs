@@ -15,7 +15,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	const float FRAME = 1f / 30f;
-	public static int thrown;
+	public static int thrown, errors;
 
 	public static int Main(string[] args)
 	{
@@ -41,7 +41,7 @@ public static class Program
 		Application.persistentDataPath = Path.GetFullPath(data);
 		Application.streamingAssetsPath = Path.Combine(root, "StreamingAssets");
 		Player.resourcesPath = Path.Combine(root, "Resources");
-		thrown = 0;
+		thrown = errors = 0;
 		Scenes.Register();
 		Run(() => Player.LoadScene("title"));
 		Run(() => Player.Frame(FRAME));
@@ -68,13 +68,13 @@ public static class Program
 				Call(Find(w[1]), w[2], w.Skip(3).ToArray());
 				Player.Frame(FRAME);
 				break;
-			case "tap":
-				Player.Tap(Find(w[1]));
+			case "tap":	// a path may hold spaces ("/Scenario/Tile 12"): the rest of the line
+				Player.Tap(Find(string.Join(" ", w.Skip(1))));
 				Player.Frame(FRAME);
 				Player.Frame(FRAME);
 				break;
 			case "show":
-				foreach (Text t in Find(w[1]).GetComponentsInChildren<Text>(false))
+				foreach (Text t in Find(string.Join(" ", w.Skip(1))).GetComponentsInChildren<Text>(false))
 					Console.WriteLine(PathOf(t.transform) + ": " + t.text);
 				break;
 			case "prefs":
@@ -140,7 +140,7 @@ public static class Program
 	static void Run(Action a)
 	{
 		try { a(); }
-		catch (HostError e) { Console.WriteLine("error: " + e.Message); }
+		catch (HostError e) { errors++; Console.WriteLine("error: " + e.Message); }
 		catch (Exception e)
 		{
 			thrown++;

@@ -8,7 +8,8 @@
  * blanks. The few fields that a scene leaves empty and the code fills at run time (targets,
  * clones, slot lists) are emptied again right after the wiring (Unset), with their blanks.
  * Besides names, only the kind of a location or a tile is set (LocationController.type,
- * BlockController.type "water"): it says what the template is.
+ * BlockController.type "water"): it says what the template is; and who lives at a location
+ * (LocationController.id_character), which its icon needs.
  */
 using System;
 using System.Collections;
@@ -43,6 +44,8 @@ public static class Scenes
 		title.main_menu_canvas_group = Obj("/MainTitle_GO/CanvasTitle/MainMenu", typeof(CanvasGroup));
 		foreach (string entry in new string[] { "Language", "Credits", "u77_link", "facebook", "youtube" })
 			Obj("/MainTitle_GO/CanvasTitle/MainMenu/" + entry);
+		foreach (FieldInfo label in typeof(MainLoadScene).GetFields())	// the labels are the title canvas's
+			if (label.FieldType == typeof(Text)) label.SetValue(title, Add<Text>("/MainTitle_GO/CanvasTitle/" + label.Name));
 		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
 	}
 
@@ -93,9 +96,9 @@ public static class Scenes
 		GameObject[] structures = new GameObject[Enum.GetValues(typeof(Params.Structure)).Length];
 		foreach (Params.Structure s in Enum.GetValues(typeof(Params.Structure)))
 			structures[(int)s] = Prefab(s.ToString());
-		Obj("/Prefabs/CHEST", typeof(ChestController), typeof(PickableData));
-		Obj("/Prefabs/CAMPFIRE", typeof(FireController));
-		Obj("/Prefabs/KITCHEN", typeof(FireController));
+		Obj("/Prefabs/CHEST", typeof(ChestController), typeof(PickableData), typeof(BoxCollider));	// walked onto
+		foreach (string fire in new string[] { "CAMPFIRE", "KITCHEN" })	// heavy rain hides the light's parent
+			Obj("/Prefabs/" + fire, typeof(FireController)).GetComponent<FireController>().Fire_light = Obj("/Prefabs/" + fire + "/fire/Fire_light");
 		Obj("/Prefabs/PORTAL", typeof(PortalController));	// its orbe (wired) is the child 0 the code tests
 		List<GameObject> harvests = new List<GameObject>();
 		foreach (Params.Harvest h in Enum.GetValues(typeof(Params.Harvest)))
@@ -132,14 +135,15 @@ public static class Scenes
 		scenario.plant_prefabs = Many(prop, 4);
 		scenario.flower_prefabs = Many(prop, 1);
 		scenario.volcanic_rock = scenario.no_volcanic_rock = scenario.frog = scenario.pathMarkerFab = prop;
-		scenario.output_GO = Prefab("Exit", typeof(ExitController));
+		scenario.output_GO = Prefab("Exit", typeof(ExitController), typeof(BoxCollider));
+		scenario.output_GO.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 2f);	// set a unit off the tile's centre, it reaches back over it
 		scenario.letter_W_GO = Prefab("letter_W", typeof(LetterController));
 		scenario.letter_N_GO = Prefab("letter_N", typeof(LetterController));
 		scenario.letter_E_GO = Prefab("letter_E", typeof(LetterController));
 		scenario.letter_S_GO = Prefab("letter_S", typeof(LetterController));
 		List<GameObject> animals = new List<GameObject>();
 		foreach (Animal.Type a in Enum.GetValues(typeof(Animal.Type)))
-			animals.Add(Prefab(a.ToString(), typeof(AnimalController)));
+			animals.Add(Prefab(a.ToString(), typeof(AnimalController), typeof(BoxCollider)));
 		scenario.animals_prefabs = animals.ToArray();
 
 		// the character's tools, found by name ("SHOVEL2"), and the arrow that the bow throws
@@ -152,7 +156,8 @@ public static class Scenes
 		character.tools_prefabs = tools.ToArray();
 
 		// --- the panels' slot templates and the parts the code takes from their children ---
-		GUI<InventoryGUI>().slot_item_ref = Prefab("SlotItem", typeof(SlotItem));
+		// the bag clones its slot as it is, so the slot is the panel's own, which show activates
+		GUI<InventoryGUI>().slot_item_ref = Obj("/Canvas/InventoryGUI/SlotItem", typeof(SlotItem));
 		GUI<PantryGUI>().inventory_slot_ref = Prefab("PantryInventorySlot", typeof(Shared.ShopSlotItem));
 		GUI<PantryGUI>().pantry_slot_ref = Prefab("PantrySlot", typeof(Shared.ShopSlotItem));
 		GUI<CraftGUI>().slot_recipe_ref = Prefab("RecipeSlot", typeof(Shared.ShopSlotItem));
@@ -166,10 +171,32 @@ public static class Scenes
 		Obj("/Prefabs/MapSlot/location_background", typeof(Button));
 		GUI<MapGUI>().map_slot_ref = map_slot.gameObject;
 		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
-		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup));
+		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup)).tag = "notShow_notHide";	// fades by itself, HUD shown or not
 		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
 		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
 		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready
+		// the fish that each bait can catch: a sprite's name is the key of the fish item given
+		GUI<FishingGUI>().fishes_bait1 = new Sprite[] { new Sprite { name = "FISH1" }, new Sprite { name = "FISH2" } };
+		GUI<FishingGUI>().fishes_bait2 = new Sprite[] { new Sprite { name = "FISH3" }, new Sprite { name = "FISH4" } };
+		// parts whose parent the code shows or hides: each sits in its own holder, not on the panel
+		GUI<ActionsGUI>().option2_text = Add<Text>("/Canvas/ActionsGUI/option2/option2_text");
+		GUI<QuestDetailGUI>().character_name = Add<Text>("/Canvas/QuestDetailGUI/character/character_name");
+		GUI<QuestDetailGUI>().item_quantities = new Text[3];
+		for (int i = 0; i < 3; i++)
+			GUI<QuestDetailGUI>().item_quantities[i] = Add<Text>("/Canvas/QuestDetailGUI/item" + i + "/quantity/count");
+		GUI<ToolsGUI>().tool_icons = new Image[Enum.GetValues(typeof(Params.Tool)).Length - 1];	// but NONE
+		for (int i = 0; i < GUI<ToolsGUI>().tool_icons.Length; i++)
+			GUI<ToolsGUI>().tool_icons[i] = Add<Image>("/Canvas/ToolsGUI/tool" + i + "/icon");
+		Prefab("MineSlot").GetComponent<MineSlot>().content_icon = Add<Image>("/Prefabs/MineSlot/content/content_icon");
+		Prefab("SlotQuest").GetComponent<SlotQuest>().item_icon = Add<Image>("/Prefabs/SlotQuest/goal/frame/item_icon");
+		RunesGUI runes_gui = GUI<RunesGUI>();	// its arrays come with 3 empty places
+		for (int i = 0; i < 3; i++)
+		{
+			runes_gui.structures_slots[i] = Obj("/Canvas/RunesGUI/structure" + i);
+			runes_gui.structures_icon[i] = Add<Image>("/Canvas/RunesGUI/structure" + i + "/icon");
+			runes_gui.structures_descrip[i] = Add<Text>("/Canvas/RunesGUI/structure" + i + "/descrip");
+			runes_gui.checks[i] = Obj("/Canvas/RunesGUI/structure" + i + "/check");
+		}
 		StructuresGUI structures_gui = GUI<StructuresGUI>();
 		structures_gui.materials1 = new Text[8];
 		structures_gui.materials2 = new Text[8];
@@ -196,6 +223,11 @@ public static class Scenes
 		Location("ANK_camp", LocationController.Type.CAMP);
 		Location("ANK_camp_hunter", LocationController.Type.CAMP);
 		Location("ANK_camp_miner", LocationController.Type.CAMP);
+		// cell 82's mine is part of the miner camp (ScenarioManager points MineGUI at 82 when it places it)
+		LocationController mine82 = Add<LocationController>("/Templates/ANK_camp_miner/Mine");
+		mine82.type = LocationController.Type.MINE;
+		Obj("/Templates/ANK_camp_miner/Mine", typeof(MineController));
+		Unset(mine82, "location_icon", "question_icon");
 		Location("ANK_village", LocationController.Type.VILLAGE, typeof(KobaController));	// cell 71: Koba
 		Location("ANK_village_farmer", LocationController.Type.VILLAGE);
 		foreach (string temple in new string[] { "ANK_temple", "ANK_temple2", "ANK_temple3" })
@@ -206,6 +238,8 @@ public static class Scenes
 			LocationController ship = Add<LocationController>("/Templates/" + harbour + "/Ship");
 			ship.type = LocationController.Type.SHIP;
 			ship.ship = Obj("/Templates/" + harbour + "/Ship", typeof(ShipController));
+			// boarded from the tile where ScenarioManager.SailWait lands you (cells 5, 119, 36, 134)
+			ship.enter_block_id = new Dictionary<string, int> { { "ANK_fishers", 61 }, { "ANK_fishers2", 44 }, { "ANK_fishers3", 19 }, { "ANK_fishers4", 26 } }[harbour];
 			Unset(ship, "location_icon", "question_icon");
 		}
 		LocationController runes = Location("ANK_runes", LocationController.Type.RUNES);
@@ -213,12 +247,17 @@ public static class Scenes
 		foreach (string windmill in new string[] { "Windmill1", "Windmill2", "Windmill3" })
 			Location(windmill, LocationController.Type.WINDMILL);
 		Location("Altar", LocationController.Type.ALTAR);
+		// the ANK living at each place, whose portrait its icon shows (1-based): the quest giver of its cell
+		foreach (KeyValuePair<string, int> who in new Dictionary<string, int> { { "ANK_camp", 1 }, { "ANK_camp_hunter", 10 },
+			{ "ANK_camp_miner", 7 }, { "ANK_village", 8 }, { "ANK_village_farmer", 2 }, { "ANK_temple", 14 }, { "ANK_temple2", 15 },
+			{ "ANK_temple3", 13 }, { "ANK_fishers", 16 }, { "ANK_fishers2", 17 }, { "ANK_fishers3", 19 }, { "ANK_fishers4", 18 } })
+			Obj("/Templates/" + who.Key).GetComponent<LocationController>().id_character = who.Value;
 		Template("Transporter", typeof(TransporterController));
 		Template("Radar", typeof(RadarController));
 		Template("location_icon", typeof(LocationIconController));
 		Template("EnemyStatus", typeof(EnemyStatusController));
 		Template("MunStatus", typeof(EnemyStatusController));
-		Template("Enemy_drop", typeof(PickableData));
+		Template("Enemy_drop", typeof(PickableData), typeof(BoxCollider));
 		foreach (string name in new string[] { "Volcano", "ORB", "Feather", "Koba_tomb", "question_icon", "Death_explosion",
 			"Boss_explosion", "GroundHit", "RocksHit", "LeavesHit", "Cure_effect", "Energy_effect" })
 			Template(name);
@@ -235,6 +274,9 @@ public static class Scenes
 			MonsterController monster = Template(type.ToString(), typeof(MonsterController)).GetComponent<MonsterController>();
 			monster.monster_data_controller = Add<EnemyDataController>("/Templates/" + type + "/EnemyData");
 			monster.monster_data_controller.monster_controller = monster;
+			// its body, around its middle: what a tap hits and the character walks into
+			monster.collider = Add<BoxCollider>("/Templates/" + type + "/collider");
+			Obj("/Templates/" + type + "/collider", typeof(MonsterCollision)).transform.localPosition = new Vector3(0f, 0.5f, 0f);
 		}
 
 		Player.Wire(Obj("/Prefabs"));
@@ -290,6 +332,13 @@ public static class Scenes
 		block.structures = structures;
 		block.harvests = harvests;
 		block.height_tile = Add<Renderer>("/Prefabs/" + name + "/height_tile");
+		// the edit markers that a tap hits by name: "EditTile" on the tile, "EditSideN" one below
+		block.edit_mode_GO = Obj("/Prefabs/" + name + "/EditTile");
+		block.editBlock_GO = Obj("/Prefabs/" + name + "/EditBlock");
+		block.edit_block1 = Obj("/Prefabs/" + name + "/EditBlock/EditSide1");
+		block.edit_block2 = Obj("/Prefabs/" + name + "/EditBlock/EditSide2");
+		block.edit_block3 = Obj("/Prefabs/" + name + "/EditBlock/EditSide3");
+		block.edit_block4 = Obj("/Prefabs/" + name + "/EditBlock/EditSide4");
 		Unset(block, "new_harvest", "new_structure");
 		return go;
 	}

@@ -27,11 +27,12 @@ public class Game : IDisposable
 		if (!title) Do("call CanvasTitle StartButton", "wait 3");
 	}
 
-	// Host commands, one a string; a game exception fails the test.
+	// Host commands, one a string; a game exception or a mistyped command fails the test.
 	public void Do(params string[] lines)
 	{
 		foreach (string line in lines) Program.Do(line);
 		Assert.Equal(0, Program.thrown + Player.ExceptionCount);
+		Assert.Equal(0, Program.errors);
 	}
 
 	public static GameObject Find(string path)

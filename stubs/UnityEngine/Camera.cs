@@ -25,9 +25,12 @@ namespace UnityEngine {
 			}
 		}
 
-		// a ray from the camera along its forward
+		// the inverse of the mapping below: a ray straight down onto the world point under that
+		// screen position, from far above it
 		public Ray ScreenPointToRay(Vector3 position) {
-			return new Ray(transform.position, transform.forward);
+			Vector3 c = transform.position;
+			return new Ray(new Vector3(c.x + (position.x - Screen.width * 0.5f) / PixelsPerUnit, c.y + 1000f,
+				c.z + (position.y - Screen.height * 0.5f) / PixelsPerUnit), new Vector3(0f, -1f, 0f));
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position) {

@@ -74,6 +74,7 @@ namespace UnityEngine {
 					if (r != null) StartCoroutine(b, r);
 				}
 			}
+			Physics.Triggers();
 			Message("Update");
 			RunCoroutines();
 			foreach (AsyncOperation op in loads.ToArray()) {
@@ -145,6 +146,7 @@ namespace UnityEngine {
 			Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Input.Reset();
+			Physics.touching.Clear();
 			ExceptionCount = 0;
 			QuitRequested = false;
 			LastURL = null;
@@ -397,7 +399,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// for each public field of an engine-object type (or array / List<> of one) that is empty
+		// for each public field of an engine-object type (or array / List<> of one) that is empty,
+		// and each null one of a plain [Serializable] class
 		static void WireOne(Component c, Dictionary<Type, Component> ones) {
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
 				if (!Serialized(f)) continue;
@@ -405,6 +408,12 @@ namespace UnityEngine {
 				object v = f.GetValue(c);
 				if (typeof(Object).IsAssignableFrom(t)) {
 					if (!(Object)v) f.SetValue(c, Blank(t, f.Name, c, ones));
+					continue;
+				}
+				// a plain [Serializable] class of the game's is never null in a scene: a default one
+				if (v == null && t.IsClass && !t.IsArray && !t.IsGenericType && t.Assembly != typeof(object).Assembly
+					&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) {
+					f.SetValue(c, Activator.CreateInstance(t));
 					continue;
 				}
 				Type e = null;

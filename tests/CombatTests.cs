@@ -1,0 +1,171 @@
+/*
+ * Jobs 51-55: melee and bow combat, monster death and loot, the character's damage and death,
+ * and the level-up. Cell 55, west of the start, holds an enemy.
+ */
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+	static Character Hero { get { return MainActivity.getInstance().character; } }
+
+	static int Bag(string key) { return ItemsActivity.getInstance().getInventoryNumObject(key); }
+
+	// after the first run's cell copies, enters cell 55 and gives its monster
+	static MonsterController EnterMonsterCell(Game game)
+	{
+		game.Do("wait 20", "call /Scenario Teleport 55 true", "wait 6");
+		return Game.Find("/Enemies").transform.GetChild(0).GetComponent<MonsterController>();
+	}
+
+	// clicks through the dialogue and gives the lines it showed
+	static List<string> Talk(Game game)
+	{
+		List<string> lines = new List<string>();
+		MainGUI gui = MainActivity.getInstance().Main_GUI;
+		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
+		{
+			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			lines.Add(gui.Dialog_text.text);
+		}
+		return lines;
+	}
+
+	static void Until(Game game, Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++) game.Do("wait 0.1");
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void TappingAMonsterStartsAFightWithTheToolsDamageAndTappingATileEndsIt()
+	{
+		using (var game = new Game())
+		{
+			ItemsActivity.getInstance().setStatusParam("LEVEL", 3);
+			ItemsActivity.getInstance().setStatusParam("STRENGTH", 5);
+			AppPlayerPrefs.recordValue("SPEAR_LV", "2", AppPlayerPrefs.PARAM_TYPE.INT);
+			game.Do("call /Canvas/MainGUI selectTool SPEAR");
+			MonsterController monster = EnterMonsterCell(game);
+			game.Do("tap /Enemies/" + monster.name + "/collider");
+			Until(game, () => monster.current_hp < monster.MAX_HP);
+			Assert.True(Hero.combat_enabled);
+			Assert.Equal(61, Hero.ATTACK_DAMAGE);
+			game.Do("tap /Scenario/Tile 0");
+			Assert.False(Hero.combat_enabled);
+		}
+	}
+
+	[Fact]
+	public void TheBowNeedsAnArrowAndGoesBackToTheEmptyHandWithTheLast()
+	{
+		using (var game = new Game())
+		{
+			MainGUI gui = MainActivity.getInstance().Main_GUI;
+			string no_arrow = Language.Get("no_arrow", "Mun_dialog");
+			MonsterController monster = EnterMonsterCell(game);
+			Talk(game);
+			game.Do("wait 7");	// the intro's end shows the HUD again, with the empty hand
+			AppPlayerPrefs.recordValue("BOW_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			game.Do("call /Canvas/MainGUI selectTool BOW");
+			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
+			Assert.Contains(no_arrow, Talk(game));
+			ItemsActivity.getInstance().addInventoryNumObject("ARROW", 1);
+			game.Do("call /Canvas/MainGUI selectTool BOW", "tap /Enemies/" + monster.name + "/collider", "wait 4");
+			Assert.True(monster.current_hp < monster.MAX_HP);
+			Assert.Equal(0, Bag("ARROW"));
+			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
+			Assert.Contains(no_arrow, Talk(game));
+		}
+	}
+
+	[Fact]
+	public void AKilledMonsterIsCountedGivesExperienceAndDropsOneOfItsItems()
+	{
+		using (var game = new Game())
+		{
+			MonsterController monster = EnterMonsterCell(game);
+			int exp = ItemsActivity.getInstance().getStatusParam("EXP_POINTS");
+			while (monster.current_hp > 0) monster.hitMonster(100000);	// a flying one may dodge
+			game.Do("wait 2");
+			Assert.True(monster == null);
+			Assert.Equal(1, PlayerPrefs.GetInt("n_monsters"));
+			Assert.Equal(exp + monster.level * monster.experience * 3, ItemsActivity.getInstance().getStatusParam("EXP_POINTS"));
+			Assert.Contains(Game.Get<PickableData>("/Enemies/Enemy_drop(Clone)").key, monster.key_drop_items);
+		}
+	}
+
+	[Fact]
+	public void ABosssDefeatIsKeptAndGivesACrystal()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20");
+			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
+			scenario.combat_manager.SpawnEnemy(Monster.type.BOSS2, scenario.grid[20].position, 20);
+			Transform enemies = scenario.combat_manager.enemies_parent;
+			enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>().hitMonster(1000000);
+			game.Do("wait 2");
+			Assert.Equal("1", AppPlayerPrefs.getValue("boss2_defeat", AppPlayerPrefs.PARAM_TYPE.INT));
+			Assert.Equal(1, Bag("CRYSTAL"));
+			Game.Find("/Boss_explosion(Clone)");
+		}
+	}
+
+	[Fact]
+	public void DyingTakesYouToTheStartHealedAndListsThreeLosses()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20", "call /Scenario Teleport 57 true", "wait 6");
+			Hero.damageCharacter(Hero.current_PV - 10);
+			Hero.hitCharacter(1000);
+			Talk(game);
+			game.Do("wait 8");
+			Assert.Equal("56", AppPlayerPrefs.getValue("current_cell", AppPlayerPrefs.PARAM_TYPE.INT));
+			Assert.Equal(Hero.MAX_PV, Hero.current_PV);
+			DieGUI die = Game.Get<DieGUI>("/Canvas/DieGUI");
+			Assert.True(die.is_visible);
+			for (int i = 0; i < 3; i++) Assert.NotEqual("", die.items_name[i].text);
+		}
+	}
+
+	[Fact]
+	public void AGoldenFeatherIsSpentInsteadOfDying()
+	{
+		using (var game = new Game())
+		{
+			ItemsActivity.getInstance().addInventoryNumObject("GOLDEN_FEATHER", 1);
+			Hero.hitCharacter(100000);
+			Assert.Equal(Hero.MAX_PV, Hero.current_PV);
+			Assert.Equal(0, Bag("GOLDEN_FEATHER"));
+			Assert.False(Hero.b_died);
+		}
+	}
+
+	[Fact]
+	public void AKillPastTheNextLevelsExperienceOpensLevelUpWhichRaisesAStat()
+	{
+		using (var game = new Game())
+		{
+			ItemsActivity items = ItemsActivity.getInstance();
+			Func<int> stats = () => items.getStatusParam("STRENGTH") + items.getStatusParam("INTELLIGENCE") +
+				items.getStatusParam("STAMINA") + items.getStatusParam("AGILITY");
+			MonsterController monster = EnterMonsterCell(game);
+			items.setStatusParam("EXP_POINTS", Params.calculateExp(2) - 1);
+			while (monster.current_hp > 0) monster.hitMonster(100000);	// a flying one may dodge
+			game.Do("wait 2");
+			Assert.Equal(2, items.getStatusParam("LEVEL"));
+			Assert.True(Game.Get<LevelUpGUI>("/Canvas/LevelUpGUI").is_visible);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal("2", MainActivity.getInstance().Main_GUI.level_count.text);
+			int before = stats();
+			game.Do("call /Canvas/LevelUpGUI upgradeFeature 0");
+			Assert.Equal(before + 1, stats());
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(Game.Get<LevelUpGUI>("/Canvas/LevelUpGUI").is_visible);
+		}
+	}
+}

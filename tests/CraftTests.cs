@@ -1,0 +1,115 @@
+/*
+ * Jobs 48-50: crafting at a table and cooking at a campfire (CraftGUI), fishing, and feeding an
+ * animal. Start cell 56, the character on node 35 next to tile 36; water at 13, 14 and 22.
+ */
+using UnityEngine;
+using Xunit;
+
+public class CraftTests
+{
+	static ScenarioManager Scenario { get { return Game.Get<ScenarioManager>("/Scenario"); } }
+	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }
+	static CraftGUI Craft { get { return Game.Get<CraftGUI>("/Canvas/CraftGUI"); } }
+
+	// builds a structure of the hammer's list on tile 36, its materials given
+	static void Build(Game game, Params.Structure structure)
+	{
+		foreach (Mat mat in MainActivity.getInstance().builds_manager.builds[(int)structure].materials)
+			Items.addInventoryNumObject(mat.key, mat.number);
+		game.Do("call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe " + structure + " true",
+			"call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
+			"call /Canvas/StructuresGUI selectStructure " + (int)structure, "tap /Scenario/Tile 36/EditTile", "wait 7");
+	}
+
+	[Fact]
+	public void TableListsTheHammersNextLevelAndCraftsIt()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20");
+			Build(game, Params.Structure.TABLE);
+			game.Do("call /Activities/MainActivity enableCraftRecipe HAMMER true");
+			Items.addInventoryNumObject("WOOD", 5);
+			Items.addInventoryNumObject("ROPE", 2);
+			game.Do("tap /Scenario/Tile 36");
+			Assert.True(Craft.is_visible);
+			Assert.Equal("HAMMER", Assert.Single(Craft.recipes_slots).key);
+			Assert.Equal("LV 2", Craft.recipes_slots[0].item_count.text);
+			game.Do("call /Canvas/CraftGUI craftItem HAMMER");
+			Assert.Equal(2, PlayerPrefs.GetInt("HAMMER_LV"));
+			Assert.Equal(1, PlayerPrefs.GetInt("WOOD_BRIDGE_enabled"));
+			Assert.Equal(0, Items.getInventoryNumObject("WOOD") + Items.getInventoryNumObject("ROPE"));
+		}
+	}
+
+	[Fact]
+	public void CraftingWithoutEveryMaterialChangesNothing()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20", "call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe HAMMER true");
+			Items.addInventoryNumObject("WOOD", 5);
+			Items.addInventoryNumObject("ROPE", 1);
+			game.Do("call /Canvas/CraftGUI showCraft false", "call /Canvas/CraftGUI craftItem HAMMER");
+			Assert.Equal(1, PlayerPrefs.GetInt("HAMMER_LV"));
+			Assert.Equal(5, Items.getInventoryNumObject("WOOD"));
+			Assert.Equal(1, Items.getInventoryNumObject("ROPE"));
+		}
+	}
+
+	[Fact]
+	public void CookingAtACampfireMakesAKitchenAndCooksBread()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20");
+			Build(game, Params.Structure.CAMPFIRE);
+			Items.addInventoryNumObject("CAULDRON", 1);
+			Items.addInventoryNumObject("WHEAT", 2);
+			MainActivity.getInstance().climate.rain_heavy.SetActive(false);	// a fire does not burn in heavy rain
+			game.Do("tap /Scenario/Tile 36", "call /Canvas/ActionsGUI selectAction 2");
+			Assert.Equal(20, Scenario.cell.structure[36]);
+			Assert.Equal(0, Items.getInventoryNumObject("CAULDRON"));
+			Assert.Equal("BREAD", Assert.Single(Craft.recipes_slots).key);
+			game.Do("call /Canvas/CraftGUI craftItem BREAD");
+			Assert.Equal(1, Items.getInventoryNumObject("BREAD"));
+			Assert.Equal(0, Items.getInventoryNumObject("WHEAT"));
+		}
+	}
+
+	[Fact]
+	public void FishingWithALarvaCatchesAFish()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20");
+			Items.addInventoryNumObject("LARVA", 1);
+			Items.addInventoryNumObject("FISHINGROD", 1);
+			game.Do("call /Canvas/ActionsGUI showAction FISHING", "call /Canvas/ActionsGUI selectAction 1", "wait 1");
+			Assert.Equal(0, Items.getInventoryNumObject("LARVA"));
+			game.Do("call /Canvas/FishingGUI/fish fishEnable", "call /Canvas/FishingGUI CheckCaught", "wait 5");
+			Assert.Equal(1, Items.getInventoryNumObject("FISH1") + Items.getInventoryNumObject("FISH2"));
+			Assert.Equal(1, PlayerPrefs.GetInt("FISHINGROD_enabled"));
+			Assert.False(Game.Get<FishingGUI>("/Canvas/FishingGUI").is_visible);
+		}
+	}
+
+	[Fact]
+	public void FeedingAPigARadishMakesItFollowAndDropMeat()
+	{
+		using (var game = new Game(before: () => PlayerPrefs.SetString("Animal_8_location", "56,20")))
+		{
+			game.Do("wait 20");
+			Items.addInventoryNumObject("RADISH", 1);
+			AnimalController pig = Game.Find("/Animals/PIG(Clone)").GetComponent<AnimalController>();
+			ActionsGUI actions = Game.Get<ActionsGUI>("/Canvas/ActionsGUI");
+			for (int i = 0; i < 10 && !actions.is_visible; i++)	// it wanders: run after it as a player does
+				game.Do("tap /Animals/PIG(Clone)", "wait 2");
+			Assert.True(actions.is_visible);
+			game.Do("call /Canvas/ActionsGUI selectAction 1");
+			Assert.Equal(0, Items.getInventoryNumObject("RADISH"));
+			Assert.Equal(AnimalController.action.FOLLOW, pig.animal_action);
+			Assert.Equal("MEAT", Game.Get<PickableData>("/Animals/Enemy_drop(Clone)").key);
+		}
+	}
+}

@@ -1,0 +1,356 @@
+/*
+ * Jobs 23-33: the HUD, the tool belt, the dialogue box, status badges and the counter, unlock
+ * notices and recipe flags, tool level-up, lantern and battery, the free-item ad offer, return to
+ * base, the teleporter, sleeping and waiting.
+ */
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HudTests
+{
+	// A game past the intro and the first tutorial, so no dialogue runs on its own; more sets
+	// further prefs on the fresh data folder.
+	internal static Game Played(Action more = null)
+	{
+		return new Game(before: () =>
+		{
+			foreach (string key in new string[] { "intro_end", "pantry_tuto", "map_tuto", "direction_tuto", "chest_tuto", "stairs_tuto", "quest_tuto" })
+				PlayerPrefs.SetInt(key, 1);
+			if (more != null) more();
+		});
+	}
+
+	static MainGUI Hud { get { return MainActivity.getInstance().Main_GUI; } }
+
+	// --- 23: HUD ---
+
+	[Fact]
+	public void StatusBarsFollowHealthAndLevel()
+	{
+		using (var game = Played())
+		{
+			MainActivity.getInstance().character.MAX_PV = 100;
+			ItemsActivity.getInstance().setStatusParam("PV", 50);
+			ItemsActivity.getInstance().setStatusParam("LEVEL", 3);
+			Hud.updateCharacterStatus();
+			Assert.Equal(55f, Hud.health_bar.sizeDelta.x);
+			Assert.Equal("3", Hud.level_count.text);
+		}
+	}
+
+	[Fact]
+	public void HudHidesBagAndMapUntilTheMapTutorial()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
+		{
+			Hud.show();
+			Assert.False(Hud.bag_GO.activeSelf);
+			Assert.False(Hud.map_GO.activeSelf);
+			AppPlayerPrefs.recordValue("map_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			Hud.show();
+			Assert.True(Hud.bag_GO.activeSelf);
+			Assert.True(Hud.map_GO.activeSelf);
+		}
+	}
+
+	// --- 24: tool belt ---
+
+	[Fact]
+	public void SelectingTheShovelShowsItsLevelAndPutsItInHand()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
+		{
+			Hud.tool_icons[3].name = "SHOVEL-2";	// the art's sprite of that name
+			game.Do("wait 20", "call /Canvas/ToolsGUI show");
+			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
+			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
+			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
+			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.SHOVEL);
+			Assert.Equal("SHOVEL-2", Hud.tool_icon.sprite.name);
+			Assert.True(Hud.hability1_GO.activeSelf);
+			Assert.True(Hud.hability2_GO.activeSelf);
+			Assert.Equal("SHOVEL2(Clone)", MainActivity.getInstance().character.tool_parent.GetChild(0).name);
+		}
+	}
+
+	[Fact]
+	public void TheBowWithoutArrowsFallsBackToBareHands()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
+		{
+			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
+			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
+			Assert.Equal(Language.Get("no_arrow", "Mun_dialog"), Hud.Dialog_text.text);
+		}
+	}
+
+	// --- 25: dialogue box ---
+
+	[Fact]
+	public void DialogueOpensTypesAndClosesAfterNext()
+	{
+		using (var game = Played())
+		{
+			Hud.TypeTextMessage("hi", 0, 0);
+			game.Do("wait 1");
+			Assert.True(Hud.Character_dialog.activeSelf);
+			Assert.Equal("hi", Hud.Dialog_text.text);
+			game.Do("call /Canvas/MainGUI NextMessage", "wait 0.6");
+			Assert.False(Hud.Character_dialog.activeSelf);
+			Assert.False(Hud.b_typing_text);
+		}
+	}
+
+	[Fact]
+	public void QueuedMessagesFollowEachOther()
+	{
+		using (var game = Played())
+		{
+			Hud.TypeTextMessage("one", 0, 0);
+			Hud.TypeTextMessage("two", 0, 0);
+			game.Do("wait 1");
+			Assert.Equal("one", Hud.Dialog_text.text);
+			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			Assert.True(Hud.Character_dialog.activeSelf);
+			Assert.Equal("two", Hud.Dialog_text.text);
+		}
+	}
+
+	// --- 26: status badges and counter ---
+
+	[Fact]
+	public void CounterShowsTheChangeThenTheSumThenFades()
+	{
+		using (var game = Played())
+		{
+			ElementCounterAnim counter = Hud.element_counter;
+			Hud.showCounter("WOOD", 5, 3);
+			game.Do("wait 0.1");
+			Assert.Equal("5", counter.value.text);
+			Assert.True(counter.value.gameObject.activeSelf);
+			game.Do("wait 0.4");
+			Assert.True(counter.change_value.gameObject.activeSelf);
+			Assert.Equal("+3", counter.change_value.text);
+			game.Do("wait 0.5");
+			Assert.Equal("8", counter.value.text);
+			game.Do("wait 1.5");
+			Assert.False(counter.value.gameObject.activeSelf);
+			Assert.False(counter.b_showing);
+		}
+	}
+
+	[Fact]
+	public void StateBadgeIsShownOncePerKeyAndRemoved()
+	{
+		using (var game = Played())
+		{
+			Hud.ShowAlterateState("POISON");
+			Hud.ShowAlterateState("POISON");
+			game.Do("wait 0.1");
+			Assert.Single(Hud.alterate_states_parent.gameObject.GetComponentsInChildren<StateSlot>(true));
+			Assert.Equal(Language.Get("poison", "General"), Hud.alterate_states_parent.gameObject.GetComponentsInChildren<StateSlot>(true)[0].state_name.text);
+			Hud.HideAlterateState("POISON");
+			game.Do("wait 0.1");
+			Assert.Empty(Hud.alterate_states_parent.gameObject.GetComponentsInChildren<StateSlot>(true));
+		}
+	}
+
+	// --- 27: unlock notice and recipe flags ---
+
+	[Fact]
+	public void UnlockingAStructureSetsItsFlagAndSlidesInTheNotice()
+	{
+		using (var game = Played())
+		{
+			NotifyController notify = MainActivity.getInstance().notify_controller;
+			MainActivity.getInstance().enableCraftRecipe("WELL");
+			game.Do("wait 1");
+			Assert.True(MainActivity.getInstance().checkCraftRecipe("WELL"));
+			Assert.Equal(Language.Get("unlock_structure", "General"), notify.notify_text.text);
+			Assert.Equal(25f, notify.notify_panel.anchoredPosition.x, 1);
+		}
+	}
+
+	[Fact]
+	public void UnlockingAToolFlagsItsNextLevel()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
+		{
+			MainActivity.getInstance().enableCraftRecipe("HAMMER");
+			game.Do("wait 1");
+			Assert.Equal(1, PlayerPrefs.GetInt("HAMMER2_enabled"));
+			Assert.Equal(0, PlayerPrefs.GetInt("HAMMER_enabled"));
+			Assert.Equal(Language.Get("unlock_tool", "General"), MainActivity.getInstance().notify_controller.notify_text.text);
+		}
+	}
+
+	// --- 28: tool level-up ---
+
+	[Fact]
+	public void HammerLevelTwoUnlocksItsRecipes()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
+		{
+			MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
+			Assert.Equal(2, PlayerPrefs.GetInt("HAMMER_LV"));
+			foreach (string key in new string[] { "WOOD_BRIDGE", "WELL", "ROPE", "TENT" })
+				Assert.True(MainActivity.getInstance().checkCraftRecipe(key), key);
+			Assert.False(MainActivity.getInstance().checkCraftRecipe("STONE_BRIDGE"));
+		}
+	}
+
+	[Fact]
+	public void ToolLevelStopsAtThree()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("SAW_LV", 3)))
+		{
+			MainActivity.getInstance().updateTool(Params.Tool.SAW);
+			Assert.Equal(3, PlayerPrefs.GetInt("SAW_LV"));
+		}
+	}
+
+	// --- 29: lantern and battery ---
+
+	[Fact]
+	public void AnEmptyBatterySwitchesTheLanternOff()
+	{
+		using (var game = Played())
+		{
+			game.Do("wait 8");	// dawn switches the lantern off
+			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			game.Do("call /Canvas/ToolsGUI toogleLantern");
+			Assert.True(MainActivity.getInstance().character.lantern.activeSelf);
+			game.Do("wait 10");	// the drain takes 1 every 7 s
+			Assert.False(Hud.b_lantern);
+			Assert.False(MainActivity.getInstance().character.lantern.activeSelf);
+			Assert.Equal(0, PlayerPrefs.GetInt("battery_level"));
+			Assert.Equal(Language.Get("battery_off", "Mun_dialog"), Hud.Dialog_text.text);
+		}
+	}
+
+	[Fact]
+	public void ABatteryItemKeepsTheLanternCharged()
+	{
+		using (var game = Played())
+		{
+			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
+			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			game.Do("wait 8", "call /Canvas/ToolsGUI toogleLantern", "wait 15");
+			Assert.True(Hud.b_lantern);
+			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
+		}
+	}
+
+	// --- 30: free-item ad offer ---
+
+	[Fact]
+	public void AWatchedAdPaysTheOfferedItems()
+	{
+		using (var game = Played())
+		{
+			UnityEngine.Advertisements.Advertisement.AnswerReady = true;
+			try
+			{
+				ItemsActivity items = ItemsActivity.getInstance();
+				items.setStatusParam("LEVEL", 5);
+				MainActivity.getInstance().ShowRewardAdvice();
+				Assert.True(Hud.ad_slot.activeSelf);
+				int number = int.Parse(Hud.ad_text.text.TrimStart('+'));
+				int before = items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum();
+				game.Do("call /Canvas/MainGUI showAd");
+				Assert.Equal(before + number, items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum());
+				Assert.False(Hud.ad_slot.activeSelf);
+			}
+			finally
+			{
+				UnityEngine.Advertisements.Advertisement.AnswerReady = false;
+			}
+		}
+	}
+
+	[Fact]
+	public void NoOfferWithoutAReadyAd()
+	{
+		using (var game = Played())
+		{
+			MainActivity.getInstance().ShowRewardAdvice();
+			Assert.False(Hud.ad_slot.activeSelf);
+		}
+	}
+
+	// --- 31: return to base ---
+
+	[Fact]
+	public void TheTransporterTakesYouBackToTheSpaceship()
+	{
+		using (var game = Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
+		{
+			game.Do("wait 20", "call /Canvas/ToolsGUI Teleport");
+			Assert.True(Hud.confirmation_panel.activeSelf);
+			game.Do("call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
+			Assert.Equal(56, PlayerPrefs.GetInt("current_cell"));
+			Assert.Equal(36, PlayerPrefs.GetInt("current_node"));
+			Assert.False(Hud.confirmation_panel.activeSelf);
+		}
+	}
+
+	// --- 32: teleporter device ---
+
+	[Fact]
+	public void TheTeleporterTakesYouToADiscoveredCell()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("cell_44_discovered", 1)))
+		{
+			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
+			game.Do("wait 20", "call /Canvas/ToolsGUI show");
+			Assert.False(tools.teleporter_GO.activeSelf);
+			ItemsActivity.getInstance().addInventoryNumObject("TELEPORTER", 1);
+			game.Do("call /Canvas/ToolsGUI show");
+			Assert.True(tools.teleporter_GO.activeSelf);
+			game.Do("call /Canvas/ToolsGUI TeleportMap", "wait 1");
+			MapGUI map = MainActivity.getInstance().Map_GUI;
+			Assert.Equal(MapGUI.Mode.TELEPORT, map.map_mode);
+			Assert.True(map.map_slots[44].location_background.gameObject.activeSelf);
+			map.map_slots[44].SelectLocation();
+			game.Do("wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			Assert.Equal(44, PlayerPrefs.GetInt("current_cell"));
+			Assert.Equal(2, PlayerPrefs.GetInt("current_node"));
+		}
+	}
+
+	// --- 33: sleep and wait ---
+
+	[Fact]
+	public void SleepingUsesUpTheLastNightOfATent()
+	{
+		using (var game = Played())
+		{
+			ItemsActivity.getInstance().addInventoryNumObject("TENT", 1);
+			AppPlayerPrefs.recordValue("TENT_count", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			MainActivity.getInstance().character.current_TIREDNESS = 40;
+			bool day = MainActivity.getInstance().climate.b_day;
+			game.Do("call /Canvas/ToolsGUI sleep", "wait 5");
+			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("TENT"));
+			Assert.Equal(3, PlayerPrefs.GetInt("TENT_count"));
+			Assert.Equal(100, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
+			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));
+			Assert.NotEqual(day, MainActivity.getInstance().climate.b_day);
+		}
+	}
+
+	[Fact]
+	public void WaitingRestsHalfwayAndCostsFood()
+	{
+		using (var game = Played())
+		{
+			MainActivity.getInstance().character.current_TIREDNESS = 40;
+			game.Do("call /Canvas/ToolsGUI wait", "wait 5");
+			Assert.Equal(90, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
+			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));
+			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("THIRST"));
+		}
+	}
+}

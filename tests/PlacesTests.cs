@@ -1,0 +1,232 @@
+/*
+ * Jobs 59-63: the merchant, sailing, the mines, the rune villages and the daily login reward.
+ */
+using System;
+using UnityEngine;
+using Xunit;
+
+public class PlacesTests
+{
+	// A game past the intro and the first tutorial, so no dialogue runs on its own; more sets
+	// further prefs on the fresh data folder.
+	internal static Game Played(Action more = null)
+	{
+		return new Game(before: () =>
+		{
+			foreach (string key in new string[] { "intro_end", "pantry_tuto", "map_tuto", "direction_tuto", "chest_tuto", "stairs_tuto", "quest_tuto" })
+				PlayerPrefs.SetInt(key, 1);
+			if (more != null) more();
+		});
+	}
+
+	// The same, saved in cell (on its node 35), with coins in the bag; waits for the cell to load.
+	static Game InCell(int cell, int coins = 0, Action more = null)
+	{
+		Game game = Played(() =>
+		{
+			PlayerPrefs.SetInt("first_init_scenario", 1);
+			PlayerPrefs.SetInt("current_cell", cell);
+			PlayerPrefs.SetInt("current_node", 35);
+			PlayerPrefs.SetInt("inventory_COIN", coins);
+			if (more != null) more();
+		});
+		game.Do("wait 20");
+		return game;
+	}
+
+	static int Bag(string key)
+	{
+		return ItemsActivity.getInstance().getInventoryNumObject(key);
+	}
+
+	static string Dialog()
+	{
+		return MainActivity.getInstance().Main_GUI.Dialog_text.text;
+	}
+
+	// --- 59: merchant ---
+
+	[Fact]
+	public void RestNeedsFiftyCoins()
+	{
+		using (var game = Played(() => PlayerPrefs.SetInt("inventory_COIN", 49)))
+		{
+			game.Do("call /Canvas/MerchantGUI show");
+			Assert.False(Game.Get<MerchantGUI>("/Canvas/MerchantGUI").sleep_btn.interactable);
+			ItemsActivity.getInstance().addInventoryNumObject("COIN", 1);
+			game.Do("call /Canvas/MerchantGUI show");
+			Assert.True(Game.Get<MerchantGUI>("/Canvas/MerchantGUI").sleep_btn.interactable);
+		}
+	}
+
+	[Fact]
+	public void BuyingTakesThePriceAndSellingGivesCoins()
+	{
+		using (var game = Played())
+		{
+			ShopGUI shop = Game.Get<ShopGUI>("/Canvas/ShopGUI");
+			game.Do("call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Buy");
+			int price = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
+			ItemsActivity.getInstance().addInventoryNumObject("COIN", price + 1);
+			game.Do("call /Canvas/ShopGUI buyItem SNACK");
+			Assert.Equal(1, Bag("COIN"));
+			Assert.Equal(1, Bag("SNACK"));
+			game.Do("call /Canvas/ShopGUI buyItem SNACK");	// 1 COIN is too few
+			Assert.Equal(1, Bag("COIN"));
+			Assert.Equal(1, Bag("SNACK"));
+
+			game.Do("call /Canvas/ShopGUI hide", "call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Sell");
+			int offer = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
+			game.Do("call /Canvas/ShopGUI sellItem SNACK");
+			Assert.Equal(0, Bag("SNACK"));
+			Assert.Equal(1 + offer, Bag("COIN"));
+		}
+	}
+
+	// --- 60: sailing ---
+
+	[Fact]
+	public void SailingFromTheWestHarbourToTheEast()
+	{
+		using (var game = InCell(36, 60))
+		{
+			SailGUI sail = Game.Get<SailGUI>("/Canvas/SailGUI");
+			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 10");
+			Assert.True(sail.is_visible);
+			Assert.False(sail.harvor2.activeSelf);	// the harbour you are in
+			game.Do("call /Canvas/SailGUI SailTo 119", "wait 8");
+			Assert.Equal(10, Bag("COIN"));
+			Assert.Equal(119, PlayerPrefs.GetInt("current_cell"));
+			Assert.Equal(44, Game.Get<ScenarioManager>("/Scenario").current_node);
+		}
+	}
+
+	[Fact]
+	public void TheShipRefusesBelowFiftyCoins()
+	{
+		using (var game = InCell(36, 49))
+		{
+			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 10");
+			Assert.False(Game.Get<SailGUI>("/Canvas/SailGUI").is_visible);
+			Assert.Equal(Language.Get("no_sail", "Mun_dialog"), Dialog());
+		}
+	}
+
+	// --- 61: mines ---
+
+	const string Mine = "/Scenario/ANK_camp_miner(Clone)/Mine";
+
+	[Fact]
+	public void DiggingASlotGivesItsMaterial()
+	{
+		using (var game = InCell(82, 0, () => PlayerPrefs.SetInt("current_quest_82", 1)))
+		{
+			MineGUI gui = MainActivity.getInstance().Mine_GUI;
+			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 10");	// the idle mine is ready: the board opens
+			Assert.True(gui.is_visible);
+			gui.mineSlot_parent.GetChild(2).GetComponent<MineSlot>().Click();	// ground 0, SILVER_STONE
+			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 5");
+			Assert.Equal(1, Bag("SILVER_STONE"));
+			Assert.Equal("1", PlayerPrefs.GetString("mine82_extraction").Split('-')[2]);
+		}
+	}
+
+	[Fact]
+	public void TheMineStaysShutBeforeTheMinersQuest()
+	{
+		using (var game = InCell(82))
+		{
+			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 10");
+			Assert.False(MainActivity.getInstance().Mine_GUI.is_visible);
+			Assert.Equal(Language.Get("no_mine", "Mun_dialog"), Dialog());
+		}
+	}
+
+	// --- 62: rune villages ---
+
+	[Fact]
+	public void TheClaimNeedsACampfireAndAWell()
+	{
+		using (var game = InCell(1))
+		{
+			RunesGUI runes = Game.Get<RunesGUI>("/Canvas/RunesGUI");
+			game.Do("tap /Scenario/ANK_runes(Clone)", "wait 10");
+			Assert.True(runes.is_visible);
+			Assert.False(runes.claim_btn.activeSelf);
+			Cell cell = Game.Get<ScenarioManager>("/Scenario").cell;
+			cell.structure[10] = 17;	// campfire
+			cell.structure[12] = 18;	// well
+			game.Do("call /Canvas/RunesGUI show");
+			Assert.True(runes.claim_btn.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ClaimingBuildsTheVillage()
+	{
+		using (var game = InCell(1))
+		{
+			Cell cell = Game.Get<ScenarioManager>("/Scenario").cell;
+			cell.structure[10] = 17;
+			cell.structure[12] = 18;
+			game.Do("tap /Scenario/ANK_runes(Clone)", "wait 10");
+			int exp = ItemsActivity.getInstance().getStatusParam("EXP_POINTS");
+			game.Do("call /Canvas/RunesGUI ClaimAction", "wait 3", "call /Canvas/MainGUI NextMessage", "wait 3");
+			Assert.Equal(1, PlayerPrefs.GetInt("runes_1_type"));
+			Assert.True(ItemsActivity.getInstance().getStatusParam("EXP_POINTS") > exp);
+			LocationController village = Game.Get<LocationController>("/Scenario/ANK_runes(Clone)");
+			Assert.Equal(1, village.step);
+			Assert.True(village.step1_GO.activeSelf);
+		}
+	}
+
+	// --- 63: daily login reward ---
+
+	static Action LastSeen(int days_ago, int count_day)
+	{
+		DateTime d = DateTime.Today.AddDays(-days_ago);
+		return () =>
+		{
+			PlayerPrefs.SetInt("year_", d.Year);
+			PlayerPrefs.SetInt("month_", d.Month);
+			PlayerPrefs.SetInt("day_", d.Day);
+			PlayerPrefs.SetInt("count_day", count_day);
+		};
+	}
+
+	static int Sum(params string[] keys)
+	{
+		int n = 0;
+		foreach (string key in keys) n += Bag(key);
+		return n;
+	}
+
+	[Fact]
+	public void TheSecondDayOpensTheSecondChest()
+	{
+		using (var game = Played(LastSeen(1, 1)))
+		{
+			DailyRewardGUI daily = Game.Get<DailyRewardGUI>("/Canvas/DailyRewardGUI");
+			Assert.True(daily.is_visible);
+			Assert.True(daily.open_chest_btn[1].activeSelf);
+			Assert.False(daily.open_chest_btn[2].activeSelf);
+			Assert.Equal(2, PlayerPrefs.GetInt("count_day"));
+			game.Do("call /Canvas/DailyRewardGUI getReward");
+			Assert.Equal(2, Sum("TENT", "BANDAGE", "PAINT", "COAT", "CAULDRON"));
+			Assert.Equal(1, Sum("SILVER", "SILVER_KEY", "GOLD", "GEM"));
+			Assert.False(daily.is_visible);
+		}
+	}
+
+	[Fact]
+	public void AMissedDayStartsTheStreakAgain()
+	{
+		using (var game = Played(LastSeen(3, 2)))
+		{
+			DailyRewardGUI daily = Game.Get<DailyRewardGUI>("/Canvas/DailyRewardGUI");
+			Assert.True(daily.open_chest_btn[0].activeSelf);
+			Assert.False(daily.open_chest_btn[2].activeSelf);
+			Assert.Equal(1, PlayerPrefs.GetInt("count_day"));
+		}
+	}
+}

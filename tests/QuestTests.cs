@@ -1,0 +1,93 @@
+/*
+ * Jobs 56-58: the quest engine, the quest book, and interacting with locations.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+	static string Pref(string key) { return AppPlayerPrefs.getValue(key, AppPlayerPrefs.PARAM_TYPE.INT); }
+
+	// clicks through the dialogue and gives the lines it showed
+	static List<string> Talk(Game game)
+	{
+		List<string> lines = new List<string>();
+		MainGUI gui = MainActivity.getInstance().Main_GUI;
+		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
+		{
+			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			lines.Add(gui.Dialog_text.text);
+		}
+		return lines;
+	}
+
+	// a monster of that type on tile 20, killed
+	static void Kill(Game game, Monster.type type)
+	{
+		ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
+		scenario.combat_manager.SpawnEnemy(type, scenario.grid[20].position, 20);
+		Transform enemies = scenario.combat_manager.enemies_parent;
+		MonsterController monster = enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>();
+		while (monster.current_hp > 0) monster.hitMonster(100000);
+		game.Do("wait 2");
+	}
+
+	[Fact]
+	public void AKillQuestCountsItsEnemiesDownAndEndsWhenHandedIn()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20");
+			QuestActivity quests = QuestActivity.getInstance();
+			AppPlayerPrefs.recordValue("current_quest_1", "3", AppPlayerPrefs.PARAM_TYPE.INT);
+			quests.CheckQuest(1);
+			Assert.Equal("1", Pref("current_quest_1_phase"));
+			Assert.Equal("2", Pref("current_quest_1_count"));
+			Kill(game, Monster.type.SNOW_WOLFIE);
+			Assert.Equal("1", Pref("current_quest_1_count"));
+			Kill(game, Monster.type.SNOW_WOLFIE);
+			Assert.Equal("2", Pref("current_quest_1_phase"));
+			quests.CheckQuest(1);
+			Talk(game);
+			game.Do("wait 1");
+			Assert.Equal("4", Pref("current_quest_1"));
+			Assert.Equal("0", Pref("current_quest_1_phase"));
+			Assert.Empty(quests.accepted_quests);
+		}
+	}
+
+	[Fact]
+	public void TheQuestBookShowsOneSlotForEachAcceptedQuest()
+	{
+		using (var game = new Game(before: () => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
+		{
+			QuestGUI book = Game.Get<QuestGUI>("/Canvas/QuestGUI");
+			game.Do("call /Canvas/ToolsGUI showQuests");
+			Assert.True(book.is_visible);
+			Assert.Equal(2, book.quest_content.childCount);
+			Assert.Equal(360f, book.quest_content.GetComponent<RectTransform>().sizeDelta.y);
+			Assert.Equal("1", Pref("quest_tuto2"));
+			game.Do("call /Canvas/QuestGUI hide", "call /Canvas/ToolsGUI showQuests");
+			Assert.Equal(2, book.quest_content.childCount);
+			Assert.False(book.tuto.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AShipSailsOnlyForFiftyCoins()
+	{
+		using (var game = new Game())
+		{
+			game.Do("wait 20", "call /Scenario Teleport 36 true", "wait 6");
+			SailGUI sail = Game.Get<SailGUI>("/Canvas/SailGUI");
+			ItemsActivity.getInstance().addInventoryNumObject("COIN", 40 - ItemsActivity.getInstance().getInventoryNumObject("COIN"));
+			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 6");
+			Assert.False(sail.is_visible);
+			Assert.Contains(Language.Get("no_sail", "Mun_dialog"), Talk(game));
+			ItemsActivity.getInstance().addInventoryNumObject("COIN", 10);
+			game.Do("wait 7", "tap /Scenario/ANK_fishers3(Clone)/Ship");	// once the intro has ended
+			Assert.True(sail.is_visible);
+		}
+	}
+}
