@@ -98,7 +98,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void ABosssDefeatIsKeptAndGivesACrystal()
+	public void ABossDefeatIsRecordedAndGivesACrystal()
 	{
 		using (var game = new Game())
 		{

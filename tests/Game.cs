@@ -20,6 +20,8 @@ public class Game : IDisposable
 	{
 		this.data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Player.Reset();
+		UnityEngine.Random.InitState(1);
+		typeof(Params).TypeInitializer.Invoke(null, null);	// a new process: the perks' statics back at their start
 		Application.persistentDataPath = this.data;
 		if (before != null) before();
 		Program.Start(this.data);
