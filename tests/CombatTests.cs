@@ -146,6 +146,27 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void TheBagStopsTheFightsClockUntilItCloses()
+	{
+		using (var game = new Game())
+		{
+			MonsterController monster = EnterMonsterCell(game);
+			game.Do("tap /Enemies/" + monster.name + "/collider");
+			Until(game, () => Hero.combat_enabled);
+			game.Do("call /Canvas/InventoryGUI show");
+			float time = Time.time;
+			int pv = Hero.current_PV;
+			game.Do("wait 10");
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(time, Time.time);
+			Assert.Equal(pv, Hero.current_PV);
+			game.Do("call /Canvas/InventoryGUI hide", "wait 10");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(Hero.current_PV < pv || monster.current_hp < monster.MAX_HP);
+		}
+	}
+
+	[Fact]
 	public void AKillPastTheNextLevelsExperienceOpensLevelUpWhichRaisesAStat()
 	{
 		using (var game = new Game())
