@@ -19,7 +19,6 @@ public class ChestController : MonoBehaviour {
 		new string[]{"GEM", "SILVER", "SILVER_KEY", "GOLD_KEY", "GOLD", "DIAMOND"}};
 
 	int tier = 1;
-	bool b_opened = false;
 
 	public void SetChest(int _tier)
 	{
@@ -28,11 +27,6 @@ public class ChestController : MonoBehaviour {
 
 	public void OpenChest()
 	{
-		// A second trigger before the chest is gone gives nothing more.
-		if (b_opened)
-			return;
-		b_opened = true;
-
 		SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.chest_open, 0.0f, false, 1);
 
 		string[] keys1 = item_keys1[tier - 1];
@@ -42,16 +36,11 @@ public class ChestController : MonoBehaviour {
 
 		AppPlayerPrefs.recordValue("chest_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 
-		// The chest is a structure of its tile: clear it from the cell data so it does not come
-		// back when the cell loads again.
-		BlockController block = transform.parent != null ? transform.parent.GetComponent<BlockController>() : null;
-		if (block != null) {
-			ScenarioManager scenario_manager = MainActivity.getInstance().scenario_manager;
-			if (scenario_manager.cell.structure[block.id] >= 23 && scenario_manager.cell.structure[block.id] <= 25) {
-				scenario_manager.cell.structure[block.id] = -1;
-				scenario_manager.SaveCellData();
-			}
-		}
+		// The chest is a structure of its tile (BlockController puts it under the tile): clear it
+		// from the cell data so it does not come back when the cell loads again.
+		ScenarioManager scenario_manager = MainActivity.getInstance().scenario_manager;
+		scenario_manager.cell.structure[transform.parent.GetComponent<BlockController>().id] = -1;
+		scenario_manager.SaveCellData();
 
 		Destroy(gameObject);
 	}

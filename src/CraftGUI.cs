@@ -139,18 +139,9 @@ public class CraftGUI : Gui {
 		LoadRecipes();
 	}
 
-	public void hide()
-	{
-		base.hide();
-	}
-
 	void Awake()
 	{
 		this.hide();
-	}
-
-	void Start()
-	{
 	}
 
 	private List<Recipe> getRecipes()

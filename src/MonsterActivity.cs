@@ -39,20 +39,6 @@ public class MonsterActivity : Activity
 		return _instance;
 	}
 
-	public override bool init() {
-		if( _state == State.OPENED ) return false;
-
-		setState = State.OPENED;
-		return true;
-	}
-
-	public override bool finish() {
-		if( _state == State.CLOSED || _state == State.CLOSING ) return false;
-
-		setState = State.CLOSED;
-		return true;
-	}
-
 	void Awake() {
 		List<Monster> table = new List<Monster>();
 

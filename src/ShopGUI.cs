@@ -66,18 +66,9 @@ public class ShopGUI : Gui {
 		LoadItems();
 	}
 
-	public void hide()
-	{
-		base.hide();
-	}
-
 	void Awake()
 	{
 		this.hide();
-	}
-
-	void Start()
-	{
 	}
 
 	private void LoadItems()

@@ -27,20 +27,6 @@ public class SkillActivity : Activity
 		return _instance;
 	}
 
-	public override bool init() {
-		if( _state == State.OPENED ) return false;
-
-		setState = State.OPENED;
-		return true;
-	}
-
-	public override bool finish() {
-		if( _state == State.CLOSED || _state == State.CLOSING ) return false;
-
-		setState = State.CLOSED;
-		return true;
-	}
-
 	void Awake() {
 		// key, energy points, minimum level, affects the caster; the list order is the id
 		skills.Add(new Skill("Courage", 10, 1, true));

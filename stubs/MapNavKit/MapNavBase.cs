@@ -69,7 +69,7 @@ namespace MapNavKit
 			}
 			for (int i = 0; i < grid.Length; i++) {
 				MapNavNode other = grid[i];
-				if (other == null || (!other.isValid && !includeInvalid)) {
+				if (!other.isValid && !includeInvalid) {
 					continue;
 				}
 				int d = Distance(node.idx, i);
@@ -131,7 +131,7 @@ namespace MapNavKit
 						continue;
 					}
 					int next = nx * mapVerticalSize + ny;
-					if (next >= count || done[next] || grid[next] == null || !grid[next].isValid) {
+					if (done[next] || !grid[next].isValid) {
 						continue;
 					}
 					float step = callback != null ? callback(grid[current], grid[next]) : 1f;

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public enum KeyCode {
-		None = 0,
 		RightArrow = 275,
 		LeftArrow = 276
 	}
@@ -17,9 +16,7 @@ namespace UnityEngine {
 	public enum TouchPhase {
 		Began,
 		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch {
@@ -56,7 +53,7 @@ namespace UnityEngine {
 		}
 
 		public static bool GetMouseButton(int button) {
-			return button == 0 && touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
+			return button == 0 && touches.Length > 0 && touches[0].phase != TouchPhase.Ended;
 		}
 
 		public static bool GetMouseButtonDown(int button) {
@@ -64,7 +61,7 @@ namespace UnityEngine {
 		}
 
 		public static bool GetMouseButtonUp(int button) {
-			return button == 0 && touches.Length > 0 && (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled);
+			return button == 0 && touches.Length > 0 && touches[0].phase == TouchPhase.Ended;
 		}
 
 		internal static void Push(Touch[] t, Collider hit) {

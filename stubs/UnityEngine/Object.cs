@@ -43,14 +43,6 @@ namespace UnityEngine {
 			if (g) g.transform.root.gameObject.keep = true;
 		}
 
-		public static Object Instantiate(Object original) {
-			return Player.Clone(original, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return Player.Clone(original, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object {
 			return (T)Player.Clone(original, null, null);
 		}

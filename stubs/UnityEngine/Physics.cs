@@ -32,7 +32,7 @@ namespace UnityEngine {
 	public struct LayerMask {
 
 		static readonly Dictionary<string, int> layers = new Dictionary<string, int>() {
-			{ "Default", 0 }, { "UI", 5 }, { "Tiles", 8 }
+			{ "Tiles", 8 }
 		};
 
 		// -1 for an unknown name

@@ -581,11 +581,10 @@ namespace UnityEngine {
 
 		// ---- scene loads, quit ----
 
-		internal static AsyncOperation LoadAsync(string name, float progress) {
+		internal static AsyncOperation LoadAsync(string name) {
 			if (name == null || !scenes.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' is not registered");
 			AsyncOperation op = new AsyncOperation();
 			op.scene = name;
-			op.progress = progress;
 			loads.Add(op);
 			return op;
 		}

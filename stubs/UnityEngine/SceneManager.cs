@@ -1,5 +1,5 @@
 /*
- * Stand-in for Application (data folders, URL, quit, scene load) and SceneManager.
+ * Stand-in for Application (data folders, URL, quit, scene load) and the SceneManagement namespace.
  * persistentDataPath and streamingAssetsPath are settings: the host and each test point them at
  * folders (persistentDataPath is created when set). LoadLevelAsync loads a scene registered with
  * Player.RegisterScene over a few frames (progress 0.3, 0.6, 0.9, then the load; isDone, 1).
@@ -42,18 +42,14 @@ namespace UnityEngine {
 		}
 
 		public static AsyncOperation LoadLevelAsync(string levelName) {
-			return Player.LoadAsync(levelName, 0f);
+			return Player.LoadAsync(levelName);
 		}
 	}
 }
 
 namespace UnityEngine.SceneManagement {
 
+	// src only imports the namespace; a namespace lives in the library only through a type in it
 	public static class SceneManager {
-
-		// loads at the next scene-load step of the frame loop
-		public static void LoadScene(string sceneName) {
-			Player.LoadAsync(sceneName, 0.9f);
-		}
 	}
 }
