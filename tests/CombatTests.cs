@@ -20,19 +20,6 @@ public class CombatTests
 		return Game.Find("/Enemies").transform.GetChild(0).GetComponent<MonsterController>();
 	}
 
-	// clicks through the dialogue and gives the lines it showed
-	static List<string> Talk(Game game)
-	{
-		List<string> lines = new List<string>();
-		MainGUI gui = MainActivity.getInstance().Main_GUI;
-		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
-		{
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
-			lines.Add(gui.Dialog_text.text);
-		}
-		return lines;
-	}
-
 	static void Until(Game game, Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++) game.Do("wait 0.1");
@@ -66,18 +53,18 @@ public class CombatTests
 			MainGUI gui = MainActivity.getInstance().Main_GUI;
 			string no_arrow = Language.Get("no_arrow", "Mun_dialog");
 			MonsterController monster = EnterMonsterCell(game);
-			Talk(game);
+			game.Talk();
 			game.Do("wait 7");	// the intro's end shows the HUD again, with the empty hand
 			AppPlayerPrefs.recordValue("BOW_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("call /Canvas/MainGUI selectTool BOW");
 			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
-			Assert.Contains(no_arrow, Talk(game));
+			Assert.Contains(no_arrow, game.Talk());
 			ItemsActivity.getInstance().addInventoryNumObject("ARROW", 1);
 			game.Do("call /Canvas/MainGUI selectTool BOW", "tap /Enemies/" + monster.name + "/collider", "wait 4");
 			Assert.True(monster.current_hp < monster.MAX_HP);
 			Assert.Equal(0, Bag("ARROW"));
 			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
-			Assert.Contains(no_arrow, Talk(game));
+			Assert.Contains(no_arrow, game.Talk());
 		}
 	}
 
@@ -122,7 +109,7 @@ public class CombatTests
 			game.Do("wait 20", "call /Scenario Teleport 57 true", "wait 6");
 			Hero.damageCharacter(Hero.current_PV - 10);
 			Hero.hitCharacter(1000);
-			Talk(game);
+			game.Talk();
 			game.Do("wait 8");
 			Assert.Equal("56", AppPlayerPrefs.getValue("current_cell", AppPlayerPrefs.PARAM_TYPE.INT));
 			Assert.Equal(Hero.MAX_PV, Hero.current_PV);

@@ -4,6 +4,7 @@
  * run one at a time.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,6 +36,31 @@ public class Game : IDisposable
 		foreach (string line in lines) Program.Do(line);
 		Assert.Equal(0, Program.thrown + Player.ExceptionCount);
 		Assert.Equal(0, Program.errors);
+	}
+
+	// A game past the intro and the first tutorial, so no dialogue runs on its own; more sets
+	// further prefs on the fresh data folder.
+	public static Game Played(Action more = null)
+	{
+		return new Game(before: () =>
+		{
+			foreach (string key in new string[] { "intro_end", "pantry_tuto", "map_tuto", "direction_tuto", "chest_tuto", "stairs_tuto", "quest_tuto" })
+				PlayerPrefs.SetInt(key, 1);
+			if (more != null) more();
+		});
+	}
+
+	// Clicks through the dialogue and gives the lines it showed.
+	public List<string> Talk()
+	{
+		List<string> lines = new List<string>();
+		MainGUI gui = MainActivity.getInstance().Main_GUI;
+		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
+		{
+			Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			lines.Add(gui.Dialog_text.text);
+		}
+		return lines;
 	}
 
 	public static GameObject Find(string path)

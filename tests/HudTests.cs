@@ -10,18 +10,6 @@ using Xunit;
 
 public class HudTests
 {
-	// A game past the intro and the first tutorial, so no dialogue runs on its own; more sets
-	// further prefs on the fresh data folder.
-	internal static Game Played(Action more = null)
-	{
-		return new Game(before: () =>
-		{
-			foreach (string key in new string[] { "intro_end", "pantry_tuto", "map_tuto", "direction_tuto", "chest_tuto", "stairs_tuto", "quest_tuto" })
-				PlayerPrefs.SetInt(key, 1);
-			if (more != null) more();
-		});
-	}
-
 	static MainGUI Hud { get { return MainActivity.getInstance().Main_GUI; } }
 
 	// --- 23: HUD ---
@@ -29,7 +17,7 @@ public class HudTests
 	[Fact]
 	public void StatusBarsFollowHealthAndLevel()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			MainActivity.getInstance().character.MAX_PV = 100;
 			ItemsActivity.getInstance().setStatusParam("PV", 50);
@@ -43,7 +31,7 @@ public class HudTests
 	[Fact]
 	public void HudHidesBagAndMapUntilTheMapTutorial()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
 		{
 			Hud.show();
 			Assert.False(Hud.bag_GO.activeSelf);
@@ -60,7 +48,7 @@ public class HudTests
 	[Fact]
 	public void SelectingTheShovelShowsItsLevelAndPutsItInHand()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
 		{
 			Hud.tool_icons[3].name = "SHOVEL-2";	// the art's sprite of that name
 			game.Do("wait 20", "call /Canvas/ToolsGUI show");
@@ -78,7 +66,7 @@ public class HudTests
 	[Fact]
 	public void TheBowWithoutArrowsFallsBackToBareHands()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
 		{
 			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
 			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
@@ -91,7 +79,7 @@ public class HudTests
 	[Fact]
 	public void DialogueOpensTypesAndClosesAfterNext()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			Hud.TypeTextMessage("hi", 0, 0);
 			game.Do("wait 1");
@@ -106,7 +94,7 @@ public class HudTests
 	[Fact]
 	public void QueuedMessagesFollowEachOther()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			Hud.TypeTextMessage("one", 0, 0);
 			Hud.TypeTextMessage("two", 0, 0);
@@ -123,7 +111,7 @@ public class HudTests
 	[Fact]
 	public void CounterShowsTheChangeThenTheSumThenFades()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			ElementCounterAnim counter = Hud.element_counter;
 			Hud.showCounter("WOOD", 5, 3);
@@ -144,7 +132,7 @@ public class HudTests
 	[Fact]
 	public void StateBadgeIsShownOncePerKeyAndRemoved()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			Hud.ShowAlterateState("POISON");
 			Hud.ShowAlterateState("POISON");
@@ -162,7 +150,7 @@ public class HudTests
 	[Fact]
 	public void UnlockingAStructureSetsItsFlagAndSlidesInTheNotice()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			NotifyController notify = MainActivity.getInstance().notify_controller;
 			MainActivity.getInstance().enableCraftRecipe("WELL");
@@ -176,7 +164,7 @@ public class HudTests
 	[Fact]
 	public void UnlockingAToolFlagsItsNextLevel()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
 		{
 			MainActivity.getInstance().enableCraftRecipe("HAMMER");
 			game.Do("wait 1");
@@ -191,7 +179,7 @@ public class HudTests
 	[Fact]
 	public void HammerLevelTwoUnlocksItsRecipes()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("HAMMER_LV", 1)))
 		{
 			MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
 			Assert.Equal(2, PlayerPrefs.GetInt("HAMMER_LV"));
@@ -204,7 +192,7 @@ public class HudTests
 	[Fact]
 	public void ToolLevelStopsAtThree()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("SAW_LV", 3)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("SAW_LV", 3)))
 		{
 			MainActivity.getInstance().updateTool(Params.Tool.SAW);
 			Assert.Equal(3, PlayerPrefs.GetInt("SAW_LV"));
@@ -216,7 +204,7 @@ public class HudTests
 	[Fact]
 	public void AnEmptyBatterySwitchesTheLanternOff()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 8");	// dawn switches the lantern off
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
@@ -233,7 +221,7 @@ public class HudTests
 	[Fact]
 	public void ABatteryItemKeepsTheLanternCharged()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
@@ -248,7 +236,7 @@ public class HudTests
 	[Fact]
 	public void AWatchedAdPaysTheOfferedItems()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			UnityEngine.Advertisements.Advertisement.AnswerReady = true;
 			try
@@ -273,7 +261,7 @@ public class HudTests
 	[Fact]
 	public void NoOfferWithoutAReadyAd()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			MainActivity.getInstance().ShowRewardAdvice();
 			Assert.False(Hud.ad_slot.activeSelf);
@@ -285,7 +273,7 @@ public class HudTests
 	[Fact]
 	public void TheTransporterTakesYouBackToTheSpaceship()
 	{
-		using (var game = Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
+		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
 		{
 			game.Do("wait 20", "call /Canvas/ToolsGUI Teleport");
 			Assert.True(Hud.confirmation_panel.activeSelf);
@@ -302,7 +290,7 @@ public class HudTests
 	[Fact]
 	public void TheTeleporterTakesYouToADiscoveredCell()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("cell_44_discovered", 1)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("cell_44_discovered", 1)))
 		{
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			game.Do("wait 20", "call /Canvas/ToolsGUI show");
@@ -326,7 +314,7 @@ public class HudTests
 	[Fact]
 	public void SleepingUsesUpTheLastNightOfATent()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			ItemsActivity.getInstance().addInventoryNumObject("TENT", 1);
 			AppPlayerPrefs.recordValue("TENT_count", "1", AppPlayerPrefs.PARAM_TYPE.INT);
@@ -344,7 +332,7 @@ public class HudTests
 	[Fact]
 	public void WaitingRestsHalfwayAndCostsFood()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			game.Do("call /Canvas/ToolsGUI wait", "wait 5");

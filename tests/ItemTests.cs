@@ -21,7 +21,7 @@ public class ItemTests
 	[Fact]
 	public void TheMaterialsFilterListsOnlyMaterials()
 	{
-		using (var game = HudTests.Played())
+		using (var game = Game.Played())
 		{
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
@@ -36,7 +36,7 @@ public class ItemTests
 	[Fact]
 	public void TheChosenFilterIsKeptForTheNextStart()
 	{
-		var first = HudTests.Played();
+		var first = Game.Played();
 		Items.addInventoryNumObject("WOOD", 3);
 		Items.addInventoryNumObject("SNACK", 1);
 		first.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI changeFilter 2");
@@ -52,7 +52,7 @@ public class ItemTests
 	[Fact]
 	public void EatingBreadFeedsAndTakesOne()
 	{
-		using (var game = HudTests.Played())
+		using (var game = Game.Played())
 		{
 			Items.addInventoryNumObject("BREAD", 2);
 			Mun.current_HUNGRY = 50;
@@ -69,7 +69,7 @@ public class ItemTests
 	[Fact]
 	public void BottledWaterQuenchesThirstOnlyToHalf()
 	{
-		using (var game = HudTests.Played())
+		using (var game = Game.Played())
 		{
 			Items.addInventoryNumObject("WATER_BOTTLE", 1);
 			Mun.current_THIRST = 40;
@@ -84,7 +84,7 @@ public class ItemTests
 	[Fact]
 	public void AHealthPotionHealsFully()
 	{
-		using (var game = HudTests.Played())
+		using (var game = Game.Played())
 		{
 			Items.addInventoryNumObject("HEALTH_POTION", 1);
 			Mun.current_PV = 10;
@@ -97,7 +97,7 @@ public class ItemTests
 	[Fact]
 	public void ABandageHealsAShareAndTheAdventurePotionFillsEveryNeed()
 	{
-		using (var game = HudTests.Played())
+		using (var game = Game.Played())
 		{
 			Mun.current_PV = 10;
 			Mun.useItem("BANDAGE");
@@ -155,7 +155,7 @@ public class ItemTests
 	[Fact]
 	public void TheFirstMapShowsOnlyTheStartCell()
 	{
-		using (var game = HudTests.Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
 		{
 			game.Do("wait 20", "call /Canvas/MainGUI showMap", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
@@ -179,7 +179,7 @@ public class ItemTests
 	[Fact]
 	public void ASphereSwitchesThePortalOn()
 	{
-		using (var game = HudTests.Played(AtThePortal))
+		using (var game = Game.Played(AtThePortal))
 		{
 			game.Do("wait 20");
 			Items.addInventoryNumObject("SPHERE", 1);
@@ -195,7 +195,7 @@ public class ItemTests
 	[Fact]
 	public void AnOpenPortalRefusesTheNorthPortalUntilItIsOn()
 	{
-		using (var game = HudTests.Played(() => { AtThePortal(); PlayerPrefs.SetInt("first_portal_enabled", 1); }))
+		using (var game = Game.Played(() => { AtThePortal(); PlayerPrefs.SetInt("first_portal_enabled", 1); }))
 		{
 			game.Do("wait 20", "tap /Scenario/Tile 21", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;

@@ -7,22 +7,10 @@ using Xunit;
 
 public class PlacesTests
 {
-	// A game past the intro and the first tutorial, so no dialogue runs on its own; more sets
-	// further prefs on the fresh data folder.
-	internal static Game Played(Action more = null)
-	{
-		return new Game(before: () =>
-		{
-			foreach (string key in new string[] { "intro_end", "pantry_tuto", "map_tuto", "direction_tuto", "chest_tuto", "stairs_tuto", "quest_tuto" })
-				PlayerPrefs.SetInt(key, 1);
-			if (more != null) more();
-		});
-	}
-
 	// The same, saved in cell (on its node 35), with coins in the bag; waits for the cell to load.
 	static Game InCell(int cell, int coins = 0, Action more = null)
 	{
-		Game game = Played(() =>
+		Game game = Game.Played(() =>
 		{
 			PlayerPrefs.SetInt("first_init_scenario", 1);
 			PlayerPrefs.SetInt("current_cell", cell);
@@ -49,7 +37,7 @@ public class PlacesTests
 	[Fact]
 	public void RestNeedsFiftyCoins()
 	{
-		using (var game = Played(() => PlayerPrefs.SetInt("inventory_COIN", 49)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("inventory_COIN", 49)))
 		{
 			game.Do("call /Canvas/MerchantGUI show");
 			Assert.False(Game.Get<MerchantGUI>("/Canvas/MerchantGUI").sleep_btn.interactable);
@@ -62,7 +50,7 @@ public class PlacesTests
 	[Fact]
 	public void BuyingTakesThePriceAndSellingGivesCoins()
 	{
-		using (var game = Played())
+		using (var game = Game.Played())
 		{
 			ShopGUI shop = Game.Get<ShopGUI>("/Canvas/ShopGUI");
 			game.Do("call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Buy");
@@ -204,7 +192,7 @@ public class PlacesTests
 	[Fact]
 	public void TheSecondDayOpensTheSecondChest()
 	{
-		using (var game = Played(LastSeen(1, 1)))
+		using (var game = Game.Played(LastSeen(1, 1)))
 		{
 			DailyRewardGUI daily = Game.Get<DailyRewardGUI>("/Canvas/DailyRewardGUI");
 			Assert.True(daily.is_visible);
@@ -221,7 +209,7 @@ public class PlacesTests
 	[Fact]
 	public void AMissedDayStartsTheStreakAgain()
 	{
-		using (var game = Played(LastSeen(3, 2)))
+		using (var game = Game.Played(LastSeen(3, 2)))
 		{
 			DailyRewardGUI daily = Game.Get<DailyRewardGUI>("/Canvas/DailyRewardGUI");
 			Assert.True(daily.open_chest_btn[0].activeSelf);

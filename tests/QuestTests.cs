@@ -9,19 +9,6 @@ public class QuestTests
 {
 	static string Pref(string key) { return AppPlayerPrefs.getValue(key, AppPlayerPrefs.PARAM_TYPE.INT); }
 
-	// clicks through the dialogue and gives the lines it showed
-	static List<string> Talk(Game game)
-	{
-		List<string> lines = new List<string>();
-		MainGUI gui = MainActivity.getInstance().Main_GUI;
-		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
-		{
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
-			lines.Add(gui.Dialog_text.text);
-		}
-		return lines;
-	}
-
 	// a monster of that type on tile 20, killed
 	static void Kill(Game game, Monster.type type)
 	{
@@ -49,7 +36,7 @@ public class QuestTests
 			Kill(game, Monster.type.SNOW_WOLFIE);
 			Assert.Equal("2", Pref("current_quest_1_phase"));
 			quests.CheckQuest(1);
-			Talk(game);
+			game.Talk();
 			game.Do("wait 1");
 			Assert.Equal("4", Pref("current_quest_1"));
 			Assert.Equal("0", Pref("current_quest_1_phase"));
@@ -84,7 +71,7 @@ public class QuestTests
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", 40 - ItemsActivity.getInstance().getInventoryNumObject("COIN"));
 			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 6");
 			Assert.False(sail.is_visible);
-			Assert.Contains(Language.Get("no_sail", "Mun_dialog"), Talk(game));
+			Assert.Contains(Language.Get("no_sail", "Mun_dialog"), game.Talk());
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", 10);
 			game.Do("wait 7", "tap /Scenario/ANK_fishers3(Clone)/Ship");	// once the intro has ended
 			Assert.True(sail.is_visible);

@@ -19,7 +19,7 @@ public class ShopCameraTests
 		int limit = Params.MAX_INVENTORY_ITEMS;
 		try
 		{
-			using (var game = PlacesTests.Played(() => PlayerPrefs.SetInt("explorer_bag_purchased", 1)))
+			using (var game = Game.Played(() => PlayerPrefs.SetInt("explorer_bag_purchased", 1)))
 			{
 				game.Do("call /Canvas/InappGUI show");
 				Assert.False(Shop.inapp_slots[1].activeSelf);
@@ -36,7 +36,7 @@ public class ShopCameraTests
 	[Fact]
 	public void AnUnpaidPurchaseGivesNothingAndCloses()
 	{
-		using (var game = PlacesTests.Played())
+		using (var game = Game.Played())
 		{
 			int limit = Params.MAX_INVENTORY_ITEMS;
 			game.Do("call /Canvas/InappGUI show");
@@ -56,7 +56,7 @@ public class ShopCameraTests
 	public void APaidBagHoldsFiveHundred()
 	{
 		int limit = Params.MAX_INVENTORY_ITEMS;
-		using (var game = PlacesTests.Played())
+		using (var game = Game.Played())
 		{
 			StoreController.AnswerPaid = true;
 			try
@@ -78,7 +78,7 @@ public class ShopCameraTests
 	[Fact]
 	public void TheRadarShowsItsPhasesUpToTheSavedOne()
 	{
-		using (var game = PlacesTests.Played(() => PlayerPrefs.SetInt("radar_fase", 2)))
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("radar_fase", 2)))
 		{
 			game.Do("wait 20");
 			RadarController radar = Game.Get<RadarController>("/Scenario/Radar(Clone)");
@@ -91,7 +91,7 @@ public class ShopCameraTests
 	[Fact]
 	public void TheEndSceneClosesTheLastQuestAndQuits()
 	{
-		using (var game = PlacesTests.Played())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().EndScene();
@@ -110,7 +110,7 @@ public class ShopCameraTests
 	[Fact]
 	public void FadeGoesToBlackAndBack()
 	{
-		using (var game = PlacesTests.Played())
+		using (var game = Game.Played())
 		{
 			Visor3DActivity.getInstance().Fade();
 			game.Do("wait 0.25");
@@ -125,7 +125,7 @@ public class ShopCameraTests
 	[Fact]
 	public void AOneFingerDragTurnsTheCameraPivot()
 	{
-		using (var game = PlacesTests.Played())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			Transform pivot = Game.Find("/CameraPivot").transform;
@@ -151,7 +151,7 @@ public class ShopCameraTests
 	[Fact]
 	public void TheCampfireLightFollowsTheNightAndHeavyRainPutsItOut()
 	{
-		using (var game = PlacesTests.Played(() => PlayerPrefs.SetInt("climate_current_time", 250)))	// late in the day
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("climate_current_time", 250)))	// late in the day
 		{
 			game.Do("wait 20");
 			Game.Get<BlockController>("/Scenario/Tile 20").enableStructure(17);
