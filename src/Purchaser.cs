@@ -30,7 +30,8 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		store.InitiatePurchase(productId);
 	}
 
-	public void OnPurchaseCompleted(string productId)
+	// The store's answers reach only the store: no button can call them.
+	void IStoreListener.OnPurchaseCompleted(string productId)
 	{
 		if (productId == "hunter_bow") {
 			// The same steps that MainActivity.ResetGame uses to give the bow back.
@@ -84,7 +85,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		}
 	}
 
-	public void OnPurchaseFailed(string productId)
+	void IStoreListener.OnPurchaseFailed(string productId)
 	{
 		// Nothing is given.
 		Debug.Log("Purchase not completed: " + productId);
