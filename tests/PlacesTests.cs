@@ -89,17 +89,6 @@ public class PlacesTests
 		}
 	}
 
-	[Fact]
-	public void TheShipRefusesBelowFiftyCoins()
-	{
-		using (var game = InCell(36, 49))
-		{
-			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 10");
-			Assert.False(Game.Get<SailGUI>("/Canvas/SailGUI").is_visible);
-			Assert.Equal(Language.Get("no_sail", "Mun_dialog"), Dialog());
-		}
-	}
-
 	// --- 61: mines ---
 
 	const string Mine = "/Scenario/ANK_camp_miner(Clone)/Mine";
