@@ -94,7 +94,9 @@ public static class Program
 	}
 
 	// A button press: the first component on the object, its parents or its children that has a
-	// public method of that name and arity; arguments are converted to the parameter types.
+	// public method of that name and arity; arguments are converted to the parameter types. Only
+	// what a player can press: a component below a Canvas, on a shown panel, and not on an object
+	// whose Button the code made non-interactable.
 	static void Call(GameObject go, string method, string[] args)
 	{
 		var comps = new System.Collections.Generic.List<MonoBehaviour>();
@@ -106,12 +108,26 @@ public static class Program
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
 			if (m == null) continue;
+			Button b = go.GetComponent<Button>();
+			if (!Shown(c.transform) || b != null && !b.interactable) throw new HostError(go.name + " cannot be pressed");
 			object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
 			object r = m.Invoke(c, values);
 			if (r is System.Collections.IEnumerator e) c.StartCoroutine(e);
 			return;
 		}
 		throw new HostError("no public method " + method + " with " + args.Length + " argument(s) on " + go.name);
+	}
+
+	// below a Canvas (on it or a parent), and the nearest Gui on it or its parents, if any, is shown
+	static bool Shown(Transform t)
+	{
+		Gui gui = null;
+		for (; t != null; t = t.parent)
+		{
+			if (gui == null) gui = t.GetComponent<Gui>();
+			if (t.GetComponent<Canvas>() != null) return gui == null || gui.is_visible;
+		}
+		return false;
 	}
 
 	static object Convert(string s, Type type)

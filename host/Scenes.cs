@@ -66,8 +66,9 @@ public static class Scenes
 		Obj("/Tuto_arrow");
 		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
 
-		// /Canvas: every panel as a sibling (found by path, or the one of its type that fields get),
-		// with the CanvasGroup that Gui.Awake takes from it
+		// /Canvas, a Canvas: every panel as a sibling (found by path, or the one of its type that
+		// fields get), with the CanvasGroup that Gui.Awake takes from it
+		Obj("/Canvas", typeof(Canvas));
 		foreach (Type gui in new Type[] { typeof(MainGUI), typeof(CraftGUI), typeof(ActionsGUI), typeof(FishingGUI),
 			typeof(MapGUI), typeof(RunesGUI), typeof(MineGUI), typeof(MerchantGUI), typeof(LevelUpGUI), typeof(PantryGUI),
 			typeof(DieGUI), typeof(SailGUI), typeof(InappGUI), typeof(QuestDetailGUI), typeof(DailyRewardGUI), typeof(RateGUI),

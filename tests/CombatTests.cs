@@ -16,7 +16,9 @@ public class CombatTests
 	// after the first run's cell copies, enters cell 55 and gives its monster
 	static MonsterController EnterMonsterCell(Game game)
 	{
-		game.Do("wait 20", "call /Scenario Teleport 55 true", "wait 6");
+		game.Do("wait 20");
+		MainActivity.getInstance().scenario_manager.Teleport(55, true);
+		game.Do("wait 6");
 		return Game.Find("/Enemies").transform.GetChild(0).GetComponent<MonsterController>();
 	}
 
@@ -106,7 +108,9 @@ public class CombatTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Scenario Teleport 57 true", "wait 6");
+			game.Do("wait 20");
+			MainActivity.getInstance().scenario_manager.Teleport(57, true);
+			game.Do("wait 6");
 			Hero.damageCharacter(Hero.current_PV - 10);
 			Hero.hitCharacter(1000);
 			game.Talk();
@@ -140,7 +144,7 @@ public class CombatTests
 			MonsterController monster = EnterMonsterCell(game);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
 			Until(game, () => Hero.combat_enabled);
-			game.Do("call /Canvas/InventoryGUI show");
+			Game.Get<InventoryGUI>("/Canvas/InventoryGUI").show();	// the HUD's bag button
 			float time = Time.time;
 			int pv = Hero.current_PV;
 			game.Do("wait 10");

@@ -16,8 +16,9 @@ public class CraftTests
 	{
 		foreach (Mat mat in MainActivity.getInstance().builds_manager.builds[(int)structure].materials)
 			Items.addInventoryNumObject(mat.key, mat.number);
-		game.Do("call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe " + structure + " true",
-			"call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
+		MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
+		MainActivity.getInstance().enableCraftRecipe(structure.ToString(), true);
+		game.Do("call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
 			"call /Canvas/StructuresGUI selectStructure " + (int)structure, "tap /Scenario/Tile 36/EditTile", "wait 7");
 	}
 
@@ -28,7 +29,7 @@ public class CraftTests
 		{
 			game.Do("wait 20");
 			Build(game, Params.Structure.TABLE);
-			game.Do("call /Activities/MainActivity enableCraftRecipe HAMMER true");
+			MainActivity.getInstance().enableCraftRecipe("HAMMER", true);
 			Items.addInventoryNumObject("WOOD", 5);
 			Items.addInventoryNumObject("ROPE", 2);
 			game.Do("tap /Scenario/Tile 36");
@@ -47,10 +48,13 @@ public class CraftTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe HAMMER true");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
+			MainActivity.getInstance().enableCraftRecipe("HAMMER", true);
 			Items.addInventoryNumObject("WOOD", 5);
 			Items.addInventoryNumObject("ROPE", 1);
-			game.Do("call /Canvas/CraftGUI showCraft false", "call /Canvas/CraftGUI craftItem HAMMER");
+			Craft.showCraft(false);	// as the table does
+			game.Do("call /Canvas/CraftGUI craftItem HAMMER");
 			Assert.Equal(1, PlayerPrefs.GetInt("HAMMER_LV"));
 			Assert.Equal(5, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(1, Items.getInventoryNumObject("ROPE"));
@@ -85,7 +89,8 @@ public class CraftTests
 			game.Do("wait 20");
 			Items.addInventoryNumObject("LARVA", 1);
 			Items.addInventoryNumObject("FISHINGROD", 1);
-			game.Do("call /Canvas/ActionsGUI showAction FISHING", "call /Canvas/ActionsGUI selectAction 1", "wait 1");
+			Game.Get<ActionsGUI>("/Canvas/ActionsGUI").showAction(ActionsGUI.Action.FISHING);	// as a tap on a fish does
+			game.Do("call /Canvas/ActionsGUI selectAction 1", "wait 1");
 			Assert.Equal(0, Items.getInventoryNumObject("LARVA"));
 			game.Do("call /Canvas/FishingGUI/fish fishEnable", "call /Canvas/FishingGUI CheckCaught", "wait 5");
 			Assert.Equal(1, Items.getInventoryNumObject("FISH1") + Items.getInventoryNumObject("FISH2"));

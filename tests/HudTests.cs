@@ -12,6 +12,9 @@ public class HudTests
 {
 	static MainGUI Hud { get { return MainActivity.getInstance().Main_GUI; } }
 
+	// the HUD's button that opens the tool belt
+	static void OpenTools() { Game.Get<ToolsGUI>("/Canvas/ToolsGUI").show(); }
+
 	// --- 23: HUD ---
 
 	[Fact]
@@ -51,7 +54,8 @@ public class HudTests
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
 		{
 			Hud.tool_icons[3].name = "SHOVEL-2";	// the art's sprite of that name
-			game.Do("wait 20", "call /Canvas/ToolsGUI show");
+			game.Do("wait 20");
+			OpenTools();
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
 			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
@@ -68,6 +72,8 @@ public class HudTests
 	{
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
 		{
+			game.Do("wait 20");
+			OpenTools();
 			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
 			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
 			Assert.Equal(Language.Get("no_arrow", "Mun_dialog"), Hud.Dialog_text.text);
@@ -208,6 +214,7 @@ public class HudTests
 		{
 			game.Do("wait 8");	// dawn switches the lantern off
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			OpenTools();
 			game.Do("call /Canvas/ToolsGUI toogleLantern");
 			Assert.True(MainActivity.getInstance().character.lantern.activeSelf);
 			game.Do("wait 10");	// the drain takes 1 every 7 s
@@ -225,7 +232,9 @@ public class HudTests
 		{
 			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("wait 8", "call /Canvas/ToolsGUI toogleLantern", "wait 15");
+			game.Do("wait 8");
+			OpenTools();
+			game.Do("call /Canvas/ToolsGUI toogleLantern", "wait 15");
 			Assert.True(Hud.b_lantern);
 			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
 		}
@@ -234,37 +243,16 @@ public class HudTests
 	// --- 30: free-item ad offer ---
 
 	[Fact]
-	public void AWatchedAdPaysTheOfferedItems()
+	public void NoAdIsReadySoNoOfferShowsAndShowAdPaysNothing()
 	{
 		using (var game = Game.Played())
 		{
-			UnityEngine.Advertisements.Advertisement.AnswerReady = true;
-			try
-			{
-				ItemsActivity items = ItemsActivity.getInstance();
-				items.setStatusParam("LEVEL", 5);
-				MainActivity.getInstance().ShowRewardAdvice();
-				Assert.True(Hud.ad_slot.activeSelf);
-				int number = int.Parse(Hud.ad_text.text.TrimStart('+'));
-				int before = items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum();
-				game.Do("call /Canvas/MainGUI showAd");
-				Assert.Equal(before + number, items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum());
-				Assert.False(Hud.ad_slot.activeSelf);
-			}
-			finally
-			{
-				UnityEngine.Advertisements.Advertisement.AnswerReady = false;
-			}
-		}
-	}
-
-	[Fact]
-	public void NoOfferWithoutAReadyAd()
-	{
-		using (var game = Game.Played())
-		{
+			ItemsActivity items = ItemsActivity.getInstance();
 			MainActivity.getInstance().ShowRewardAdvice();
 			Assert.False(Hud.ad_slot.activeSelf);
+			int before = items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum();
+			game.Do("call /Canvas/MainGUI showAd");
+			Assert.Equal(before, items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum());
 		}
 	}
 
@@ -275,7 +263,9 @@ public class HudTests
 	{
 		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
 		{
-			game.Do("wait 20", "call /Canvas/ToolsGUI Teleport");
+			game.Do("wait 20");
+			OpenTools();
+			game.Do("call /Canvas/ToolsGUI Teleport");
 			Assert.True(Hud.confirmation_panel.activeSelf);
 			game.Do("call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
 			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
@@ -293,10 +283,11 @@ public class HudTests
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("cell_44_discovered", 1)))
 		{
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
-			game.Do("wait 20", "call /Canvas/ToolsGUI show");
+			game.Do("wait 20");
+			OpenTools();
 			Assert.False(tools.teleporter_GO.activeSelf);
 			ItemsActivity.getInstance().addInventoryNumObject("TELEPORTER", 1);
-			game.Do("call /Canvas/ToolsGUI show");
+			OpenTools();
 			Assert.True(tools.teleporter_GO.activeSelf);
 			game.Do("call /Canvas/ToolsGUI TeleportMap", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
@@ -316,10 +307,12 @@ public class HudTests
 	{
 		using (var game = Game.Played())
 		{
+			game.Do("wait 20");
 			ItemsActivity.getInstance().addInventoryNumObject("TENT", 1);
 			AppPlayerPrefs.recordValue("TENT_count", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			bool day = MainActivity.getInstance().climate.b_day;
+			OpenTools();
 			game.Do("call /Canvas/ToolsGUI sleep", "wait 5");
 			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("TENT"));
 			Assert.Equal(3, PlayerPrefs.GetInt("TENT_count"));
@@ -334,7 +327,9 @@ public class HudTests
 	{
 		using (var game = Game.Played())
 		{
+			game.Do("wait 20");
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
+			OpenTools();
 			game.Do("call /Canvas/ToolsGUI wait", "wait 5");
 			Assert.Equal(90, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
 			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));

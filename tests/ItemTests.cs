@@ -16,6 +16,14 @@ public class ItemTests
 		return content.gameObject.GetComponentsInChildren<SlotItem>(false).Select(x => x.item_name.text).ToArray();
 	}
 
+	// the HUD's bag button
+	static InventoryGUI OpenBag()
+	{
+		InventoryGUI bag = Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
+		bag.show();
+		return bag;
+	}
+
 	// --- 34: bag ---
 
 	[Fact]
@@ -25,8 +33,8 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
-			game.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI changeFilter 2");
-			InventoryGUI bag = Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
+			InventoryGUI bag = OpenBag();
+			game.Do("call /Canvas/InventoryGUI changeFilter 2");
 			Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(bag.inventory_content));
 			Assert.Equal("4/100", bag.capacity.text);
 			Assert.Equal(2, PlayerPrefs.GetInt("inventory_filter"));
@@ -36,14 +44,14 @@ public class ItemTests
 	[Fact]
 	public void TheChosenFilterIsKeptForTheNextStart()
 	{
-		var first = Game.Played();
-		Items.addInventoryNumObject("WOOD", 3);
-		Items.addInventoryNumObject("SNACK", 1);
-		first.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI changeFilter 2");
-		using (var game = new Game(data: first.data))
+		using (var first = Game.Played())
 		{
-			game.Do("call /Canvas/InventoryGUI show");
-			Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(Game.Get<InventoryGUI>("/Canvas/InventoryGUI").inventory_content));
+			Items.addInventoryNumObject("WOOD", 3);
+			Items.addInventoryNumObject("SNACK", 1);
+			OpenBag();
+			first.Do("call /Canvas/InventoryGUI changeFilter 2");
+			using (var game = new Game(data: first.data))
+				Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(OpenBag().inventory_content));
 		}
 	}
 
@@ -56,7 +64,8 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("BREAD", 2);
 			Mun.current_HUNGRY = 50;
-			game.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI showDescription BREAD");
+			OpenBag();
+			game.Do("call /Canvas/InventoryGUI showDescription BREAD");
 			DescriptionGUI description = Game.Get<DescriptionGUI>("/Canvas/DescriptionGUI");
 			Assert.True(description.eat_btn.activeSelf);
 			game.Do("call /Canvas/DescriptionGUI use");
@@ -73,6 +82,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WATER_BOTTLE", 1);
 			Mun.current_THIRST = 40;
+			OpenBag();
 			game.Do("call /Canvas/InventoryGUI showDescription WATER_BOTTLE", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(50, Items.getStatusParam("THIRST"));
 			Assert.Equal(0, Items.getInventoryNumObject("WATER_BOTTLE"));
@@ -88,6 +98,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("HEALTH_POTION", 1);
 			Mun.current_PV = 10;
+			OpenBag();
 			game.Do("call /Canvas/InventoryGUI showDescription HEALTH_POTION", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(Mun.MAX_PV, Items.getStatusParam("PV"));
 			Assert.Equal(0, Items.getInventoryNumObject("HEALTH_POTION"));

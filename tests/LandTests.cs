@@ -20,8 +20,9 @@ public class LandTests
 	// picks a structure from the hammer's list (its recipe unlocked): the tiles it may go on are offered
 	static void Choose(Game game, Params.Structure structure)
 	{
-		game.Do("call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe " + structure + " true",
-			"call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
+		MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
+		MainActivity.getInstance().enableCraftRecipe(structure.ToString(), true);
+		game.Do("call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
 			"call /Canvas/StructuresGUI selectStructure " + (int)structure);
 	}
 
@@ -36,7 +37,8 @@ public class LandTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool SHOVEL");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
 			Items.addInventoryNumObject("SOIL", 1);
 			game.Do("call /Canvas/MainGUI selectTool SHOVEL", "call /Canvas/MainGUI selectHability 1", "tap /Scenario/Tile 36/EditTile", "wait 7");
 			Assert.Equal(3, Scenario.cell.h[36]);
@@ -50,7 +52,8 @@ public class LandTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool SHOVEL");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
 			game.Do("call /Canvas/MainGUI selectTool SHOVEL", "call /Canvas/MainGUI selectHability 1");
 			Assert.True(Offered(36));
 			game.Do("tap /Scenario/Tile 36/EditTile", "wait 7");
@@ -112,7 +115,9 @@ public class LandTests
 		using (var game = new Game())
 		{
 			AppPlayerPrefs.recordValue("map_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("wait 20", "call /Scenario cellRight", "wait 6", "tap /Scenario/Tile 13", "wait 8");
+			game.Do("wait 20");
+			Scenario.cellRight();
+			game.Do("wait 6", "tap /Scenario/Tile 13", "wait 8");
 			Items.addInventoryNumObject("WOOD", 2);
 			Items.addInventoryNumObject("STONE", 4);
 			Build(game, Params.Structure.CAMPFIRE, 12);
@@ -128,7 +133,9 @@ public class LandTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool PICKAXE", "tap /Scenario/Tile 40", "wait 5");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.PICKAXE);
+			game.Do("tap /Scenario/Tile 40", "wait 5");
 			game.Do("call /Canvas/MainGUI selectTool PICKAXE", "tap /Scenario/Tile 48/EditTile", "wait 7");
 			Assert.Equal(2, Scenario.cell.rocks[48]);
 			Assert.Equal(2, Items.getInventoryNumObject("STONE"));
@@ -140,7 +147,9 @@ public class LandTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool SAW", "tap /Scenario/Tile 45", "wait 5");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.SAW);
+			game.Do("tap /Scenario/Tile 45", "wait 5");
 			game.Do("call /Canvas/MainGUI selectTool SAW", "tap /Scenario/Tile 46/EditTile", "wait 7");
 			Assert.Equal(1, Scenario.cell.vegetation[46]);
 			Assert.Equal(2, Items.getInventoryNumObject("WOOD"));
@@ -152,7 +161,9 @@ public class LandTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Activities/MainActivity updateTool HOE", "call /Canvas/MainGUI selectTool HOE", "call /Canvas/MainGUI selectHability 2");
+			game.Do("wait 20");
+			MainActivity.getInstance().updateTool(Params.Tool.HOE);
+			game.Do("call /Canvas/MainGUI selectTool HOE", "call /Canvas/MainGUI selectHability 2");
 			Assert.False(Offered(35));	// no water next to the start node
 			Items.addInventoryNumObject("CARROT", 1);
 			game.Do("tap /Scenario/Tile 21", "wait 5", "tap /Scenario/Tile 21/EditTile", "wait 7");
@@ -201,7 +212,9 @@ public class LandTests
 		using (var game = new Game())
 		{
 			AppPlayerPrefs.recordValue("map_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("wait 20", "call /Scenario cellRight", "wait 6", "tap /Scenario/Tile 21", "wait 8");
+			game.Do("wait 20");
+			Scenario.cellRight();
+			game.Do("wait 6", "tap /Scenario/Tile 21", "wait 8");
 			Assert.Equal(1, PlayerPrefs.GetInt("chest_tuto"));
 			Assert.Equal(3, Items.total_weight);	// two of a tier-1 good and one ore
 			Assert.NotEmpty(Game.Get<ElementCounterAnim>("/Canvas/MainGUI/element_counter").value.text);

@@ -8,7 +8,7 @@ using Xunit;
 public class PlacesTests
 {
 	// The same, saved in cell (on its node 35), with coins in the bag; waits for the cell to load.
-	static Game InCell(int cell, int coins = 0, Action more = null)
+	internal static Game InCell(int cell, int coins = 0, Action more = null)
 	{
 		Game game = Game.Played(() =>
 		{
@@ -32,18 +32,34 @@ public class PlacesTests
 		return MainActivity.getInstance().Main_GUI.Dialog_text.text;
 	}
 
+	// each host command is refused, as a mistyped one is
+	static void Refused(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			Program.Do(line);
+			Assert.Equal(1, Program.errors);
+			Program.errors = 0;
+		}
+	}
+
 	// --- 59: merchant ---
 
+	// The host presses only what a player can: not a singleton, not a closed panel, and not the
+	// rest button that the merchant disables below 50 COIN.
 	[Fact]
-	public void RestNeedsFiftyCoins()
+	public void RestIsRefusedBelowFiftyCoinsAsAreSingletonsAndClosedPanels()
 	{
-		using (var game = Game.Played(() => PlayerPrefs.SetInt("inventory_COIN", 49)))
+		using (var game = InCell(82, 49))
 		{
-			game.Do("call /Canvas/MerchantGUI show");
-			Assert.False(Game.Get<MerchantGUI>("/Canvas/MerchantGUI").sleep_btn.interactable);
-			ItemsActivity.getInstance().addInventoryNumObject("COIN", 1);
-			game.Do("call /Canvas/MerchantGUI show");
-			Assert.True(Game.Get<MerchantGUI>("/Canvas/MerchantGUI").sleep_btn.interactable);
+			Refused("call /Activities/ItemsActivity addInventoryNumObject PERIAPT 1 false", "call /Canvas/MerchantGUI Rest");
+			Assert.Equal(0, Bag("PERIAPT"));
+			game.Do("tap /Scenario/ANK_camp_miner(Clone)", "wait 10");
+			Refused("call /Canvas/MerchantGUI/sleep_btn Rest");
+			Assert.Equal(49, Bag("COIN"));
+			ItemsActivity.getInstance().addInventoryNumObject("COIN", 71);
+			game.Do("call /Canvas/MerchantGUI hide", "tap /Scenario/ANK_camp_miner(Clone)", "wait 1", "call /Canvas/MerchantGUI/sleep_btn Rest");
+			Assert.Equal(70, Bag("COIN"));
 		}
 	}
 
@@ -53,7 +69,8 @@ public class PlacesTests
 		using (var game = Game.Played())
 		{
 			ShopGUI shop = Game.Get<ShopGUI>("/Canvas/ShopGUI");
-			game.Do("call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Buy");
+			MainActivity.getInstance().Merchant_GUI.show();	// as a merchant's camp does
+			game.Do("call /Canvas/MerchantGUI Buy");
 			int price = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", price + 1);
 			game.Do("call /Canvas/ShopGUI buyItem SNACK");
@@ -63,7 +80,9 @@ public class PlacesTests
 			Assert.Equal(1, Bag("COIN"));
 			Assert.Equal(1, Bag("SNACK"));
 
-			game.Do("call /Canvas/ShopGUI hide", "call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Sell");
+			game.Do("call /Canvas/ShopGUI hide");
+			MainActivity.getInstance().Merchant_GUI.show();
+			game.Do("call /Canvas/MerchantGUI Sell");
 			int offer = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
 			game.Do("call /Canvas/ShopGUI sellItem SNACK");
 			Assert.Equal(0, Bag("SNACK"));

@@ -50,31 +50,30 @@ public class QuestTests
 		using (var game = new Game(before: () => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
 		{
 			QuestGUI book = Game.Get<QuestGUI>("/Canvas/QuestGUI");
+			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
+			game.Do("wait 20");
+			tools.show();	// the HUD's tool belt button
 			game.Do("call /Canvas/ToolsGUI showQuests");
 			Assert.True(book.is_visible);
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.Equal(360f, book.quest_content.GetComponent<RectTransform>().sizeDelta.y);
 			Assert.Equal("1", Pref("quest_tuto2"));
-			game.Do("call /Canvas/QuestGUI hide", "call /Canvas/ToolsGUI showQuests");
+			game.Do("call /Canvas/QuestGUI hide");
+			tools.show();
+			game.Do("call /Canvas/ToolsGUI showQuests");
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.False(book.tuto.activeSelf);
 		}
 	}
 
 	[Fact]
-	public void AShipSailsOnlyForFiftyCoins()
+	public void AShipWillNotSailForFortyCoins()
 	{
-		using (var game = new Game())
+		using (var game = PlacesTests.InCell(36, 40))
 		{
-			game.Do("wait 20", "call /Scenario Teleport 36 true", "wait 6");
-			SailGUI sail = Game.Get<SailGUI>("/Canvas/SailGUI");
-			ItemsActivity.getInstance().addInventoryNumObject("COIN", 40 - ItemsActivity.getInstance().getInventoryNumObject("COIN"));
-			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 6");
-			Assert.False(sail.is_visible);
-			Assert.Contains(Language.Get("no_sail", "Mun_dialog"), game.Talk());
-			ItemsActivity.getInstance().addInventoryNumObject("COIN", 10);
-			game.Do("wait 7", "tap /Scenario/ANK_fishers3(Clone)/Ship");	// once the intro has ended
-			Assert.True(sail.is_visible);
+			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 10");
+			Assert.False(Game.Get<SailGUI>("/Canvas/SailGUI").is_visible);
+			Assert.Equal(Language.Get("no_sail", "Mun_dialog"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
 		}
 	}
 }

@@ -76,7 +76,7 @@ public class SessionTests
 				ReadDialogue(game);
 				Assert.Equal(1, main.tuto_step);
 				Assert.False(main.Main_GUI.map_GO.activeSelf);
-				game.Do("call /Canvas/PantryGUI show", "wait 0.1");
+				game.Do("tap /Scenario/Spaceship(Clone)", "wait 8");
 				Assert.Equal(2, main.tuto_step);
 				Assert.True(main.Main_GUI.bag_GO.activeSelf);
 				Assert.True(main.Main_GUI.map_GO.activeSelf);

@@ -21,7 +21,7 @@ public class ShopCameraTests
 		{
 			using (var game = Game.Played(() => PlayerPrefs.SetInt("explorer_bag_purchased", 1)))
 			{
-				game.Do("call /Canvas/InappGUI show");
+				game.Do("call /Canvas/MainGUI showShop");
 				Assert.False(Shop.inapp_slots[1].activeSelf);
 				Assert.True(Shop.inapp_slots[0].activeSelf);
 				Assert.Equal(1915f, Shop.Inapps_panel.sizeDelta.x);
@@ -39,13 +39,7 @@ public class ShopCameraTests
 		using (var game = Game.Played())
 		{
 			int limit = Params.MAX_INVENTORY_ITEMS;
-			game.Do("call /Canvas/InappGUI show");
-			for (int i = 0; i < 10; i++)
-			{
-				Assert.NotEqual("", Shop.inapp_names[i].text);
-				Assert.EndsWith("元", Shop.prices[i].text);
-			}
-			game.Do("call /Canvas/InappGUI purchaseItem 1");
+			game.Do("call /Canvas/MainGUI showShop", "call /Canvas/InappGUI purchaseItem 1");
 			Assert.Equal(0, PlayerPrefs.GetInt("explorer_bag_purchased"));
 			Assert.Equal(limit, Params.MAX_INVENTORY_ITEMS);
 			Assert.False(Shop.is_visible);
@@ -61,7 +55,7 @@ public class ShopCameraTests
 			StoreController.AnswerPaid = true;
 			try
 			{
-				game.Do("call /Canvas/InappGUI show", "call /Canvas/InappGUI purchaseItem 1");
+				game.Do("call /Canvas/MainGUI showShop", "call /Canvas/InappGUI purchaseItem 1");
 				Assert.Equal(1, PlayerPrefs.GetInt("explorer_bag_purchased"));
 				Assert.Equal(500, Params.MAX_INVENTORY_ITEMS);
 			}

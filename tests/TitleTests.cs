@@ -168,19 +168,19 @@ public class TitleTests
 	{
 		using (var game = new Game(title: true))
 		{
-			string[] buttons = typeof(MainLoadScene).GetMethods().Select(m => m.Name).Where(n => n.StartsWith("goTo")).ToArray();
-			Assert.Equal(6, buttons.Length);
-			foreach (string button in buttons)
+			string[] pages = { "http://facebook.com/examplestudio/", "http://m.u77.com", "http://shop.example/buy-game/",
+				"https://www.youtube.com/watch?v=VIDEO_ID&list=PLAYLIST_ID", "https://play.google.com/store/apps/dev?id=DEVELOPER_ID",
+				"https://play.google.com/store/apps/details?id=com.example.game" };
+			var opened = new System.Collections.Generic.List<string>();
+			foreach (string button in typeof(MainLoadScene).GetMethods().Select(m => m.Name).Where(n => n.StartsWith("goTo")))
 			{
-				Player.LastURL = null;
 				game.Do("call CanvasTitle " + button);
-				Assert.StartsWith("http", Player.LastURL);
+				opened.Add(Player.LastURL);
 			}
-			game.Do("call CanvasTitle goToPS4");
-			Assert.Equal("http://shop.example/buy-game/", Player.LastURL);
+			Assert.Equal(pages.OrderBy(u => u), opened.OrderBy(u => u));
 			Assert.StartsWith("event Banner click", Analytics.GetInstance().Sent.Last());
 			Assert.False(Title().ps4_Banner.activeSelf);
-			game.Do("call /Canvas/RateGUI Rate");
+			Game.Get<RateGUI>("/Canvas/RateGUI").Rate();	// no code shows the rate prompt
 			Assert.StartsWith("market://details?id=", Player.LastURL);
 			Assert.Equal(-1, PlayerPrefs.GetInt("Num_inits"));
 		}

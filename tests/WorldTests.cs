@@ -79,16 +79,18 @@ public class WorldTests
 	[Fact]
 	public void QuitSavesTheCellAndANewStartLoadsIt()
 	{
-		var first = new Game();
-		first.Do("wait 20");
-		Scenario.cell.rocks[20] = 6;
-		Application.Quit();
-		Assert.Contains("<int>6</int>", File.ReadAllText(Path.Combine(first.data, "Cell56.xml")));
-		using (var game = new Game(data: first.data))
+		using (var first = new Game())
 		{
-			game.Do("wait 2");
-			Assert.Equal(56, Scenario.cell.id);
-			Assert.Equal(6, Scenario.cell.rocks[20]);
+			first.Do("wait 20");
+			Scenario.cell.rocks[20] = 6;
+			Application.Quit();
+			Assert.Contains("<int>6</int>", File.ReadAllText(Path.Combine(first.data, "Cell56.xml")));
+			using (var game = new Game(data: first.data))
+			{
+				game.Do("wait 2");
+				Assert.Equal(56, Scenario.cell.id);
+				Assert.Equal(6, Scenario.cell.rocks[20]);
+			}
 		}
 	}
 
@@ -112,7 +114,9 @@ public class WorldTests
 	{
 		using (var game = new Game())
 		{
-			game.Do("wait 20", "call /Scenario cellRight", "wait 3");
+			game.Do("wait 20");
+			Scenario.cellRight();
+			game.Do("wait 3");
 			Assert.Equal(56, Scenario.current_cell);
 			Assert.Equal(56, PlayerPrefs.GetInt("current_cell"));
 			Game.Find("/Scenario/Spaceship(Clone)");
@@ -189,13 +193,15 @@ public class WorldTests
 	[Fact]
 	public void QuitSavesTheClock()
 	{
-		var first = new Game(before: () => PlayerPrefs.SetInt("climate_current_time", 100));
-		first.Do("wait 10");
-		Application.Quit();
-		int saved = PlayerPrefs.GetInt("climate_current_time");
-		Assert.InRange(saved, 115, 120);
-		using (var game = new Game(data: first.data))
-			Assert.InRange(Climate.current_time, saved, saved + 7);
+		using (var first = new Game(before: () => PlayerPrefs.SetInt("climate_current_time", 100)))
+		{
+			first.Do("wait 10");
+			Application.Quit();
+			int saved = PlayerPrefs.GetInt("climate_current_time");
+			Assert.InRange(saved, 115, 120);
+			using (var game = new Game(data: first.data))
+				Assert.InRange(Climate.current_time, saved, saved + 7);
+		}
 	}
 
 	// job 18: the dark cells get the dark sky, the fog and the fight theme; others lose them

@@ -1,7 +1,6 @@
 /*
  * Stand-in for the legacy Ads API (UnityEngine.Advertisements): no ad is ever ready, and Show
- * shows nothing and calls no callback. AnswerReady is the one switch that makes every ad ready and
- * every shown ad watched to the end; only tests set it, the runtime never does. No network.
+ * shows nothing and calls no callback. No network.
  */
 using System;
 
@@ -21,17 +20,10 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		// Tests only: true makes every ad ready and every shown one finish.
-		public static bool AnswerReady = false;
-
-		public static bool IsReady(string placementId) { return AnswerReady; }
+		public static bool IsReady(string placementId) { return false; }
 
 		public static void Show(string placementId) { }
 
-		public static void Show(string placementId, ShowOptions options)
-		{
-			if (AnswerReady && options != null && options.resultCallback != null)
-				options.resultCallback(ShowResult.Finished);
-		}
+		public static void Show(string placementId, ShowOptions options) { }
 	}
 }

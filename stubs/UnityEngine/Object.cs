@@ -40,7 +40,7 @@ namespace UnityEngine {
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject g = obj as GameObject;
 			if ((object)g == null && obj is Component) g = ((Component)obj).go;
-			if (g) g.transform.root.gameObject.keep = true;
+			if (g) g.keep = true;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {

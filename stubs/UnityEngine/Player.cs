@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public static class Player {
 
 		public static int ExceptionCount;
-		public static Action<Exception> OnException;
 		public static bool QuitRequested;
 		public static string LastURL;
 		public static string resourcesPath;
@@ -502,7 +501,7 @@ namespace UnityEngine {
 
 		internal static void Report(Exception e) {
 			ExceptionCount++;
-			if (OnException != null) OnException(e); else Console.Error.WriteLine(e);
+			Console.Error.WriteLine(e);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator routine) {

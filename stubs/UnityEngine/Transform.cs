@@ -102,14 +102,6 @@ namespace UnityEngine {
 			set { SetParent(value, true); }
 		}
 
-		public Transform root {
-			get {
-				Transform t = this;
-				while ((object)t.par != null) t = t.par;
-				return t;
-			}
-		}
-
 		public void SetParent(Transform p) {
 			SetParent(p, true);
 		}
