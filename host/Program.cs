@@ -3,12 +3,14 @@
  * machine, registers the two scenes as skeletons (Scenes.cs), builds the title scene, then runs
  * frames of 1/30 s and reads one command a line from stdin:
  *   wait SECONDS | call PATH METHOD [ARGS] | tap PATH | show PATH | prefs KEY... | quit
+ * A path element NAME[N] names the n-th (from 1) of the active siblings of that name.
  * An exception is printed with its stack and the run goes on; the exit status is then non-zero.
  */
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,9 +88,19 @@ public static class Program
 		}
 	}
 
+	// NAME[N] in a path: the n-th (from 1) of the active children of that name, as a player picks
+	// one of a list's slots
 	static GameObject Find(string path)
 	{
-		GameObject go = GameObject.Find(path);
+		Match m = Regex.Match(path, @"^(.*)/([^/]+)\[(\d+)\]((/[^/\[]+)*)$");
+		GameObject go = m.Success ? null : GameObject.Find(path);
+		if (m.Success)
+		{
+			Transform t = Find(m.Groups[1].Value).transform.Cast<Transform>()
+				.Where(c => c.name == m.Groups[2].Value && c.gameObject.activeSelf).ElementAtOrDefault(int.Parse(m.Groups[3].Value) - 1);
+			if (t != null && m.Groups[4].Length > 0) t = t.Find(m.Groups[4].Value.Substring(1));
+			if (t != null && t.gameObject.activeInHierarchy) go = t.gameObject;
+		}
 		if (go == null) throw new HostError("no active object at " + path);
 		return go;
 	}

@@ -9,7 +9,8 @@
  * clones, slot lists) are emptied again right after the wiring (Unset), with their blanks.
  * Besides names, only the kind of a location or a tile is set (LocationController.type,
  * BlockController.type "water"): it says what the template is; and who lives at a location
- * (LocationController.id_character), which its icon needs.
+ * (LocationController.id_character), which its icon needs; and the method that a pantry slot
+ * hands its key to (ShopSlotItem.action).
  */
 using System;
 using System.Collections;
@@ -158,8 +159,11 @@ public static class Scenes
 		// --- the panels' slot templates and the parts the code takes from their children ---
 		// the bag clones its slot as it is, so the slot is the panel's own, which show activates
 		GUI<InventoryGUI>().slot_item_ref = Obj("/Canvas/InventoryGUI/SlotItem", typeof(SlotItem));
+		// a pantry slot hands its key to the method of the panel that moves it to the other list
 		GUI<PantryGUI>().inventory_slot_ref = Prefab("PantryInventorySlot", typeof(Shared.ShopSlotItem));
+		GUI<PantryGUI>().inventory_slot_ref.GetComponent<Shared.ShopSlotItem>().action = "AddItemtoPantry";
 		GUI<PantryGUI>().pantry_slot_ref = Prefab("PantrySlot", typeof(Shared.ShopSlotItem));
+		GUI<PantryGUI>().pantry_slot_ref.GetComponent<Shared.ShopSlotItem>().action = "AddItemtoInventory";
 		GUI<CraftGUI>().slot_recipe_ref = Prefab("RecipeSlot", typeof(Shared.ShopSlotItem));
 		GUI<CraftGUI>().slot_material_ref = Prefab("MaterialSlot", typeof(Shared.ShopSlotItem));
 		GUI<ShopGUI>().slot_ref = Prefab("ShopSlot", typeof(Shared.ShopSlotItem));

@@ -194,6 +194,7 @@ public class CraftGUI : Gui {
 
 			ShopSlotItem slot = new_slot.GetComponent<ShopSlotItem>();
 			slot.key = recipes[i].name;
+			slot.action = "craftItem";
 			slot.item_name.text = Language.Get(recipes[i].name.ToLower(), "Items");
 			if (isTool(recipes[i].name))
 			{

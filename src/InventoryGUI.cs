@@ -140,6 +140,7 @@ public class InventoryGUI : Gui {
 					slot_item.GetComponent<SlotItem>().item_name.text = Language.Get (ItemsActivity.getInstance().inventory_items[i].key.ToLower(),"Items");
 					slot_item.GetComponent<SlotItem>().item_count.text = ItemsActivity.getInstance().getInventoryNumObject(ItemsActivity.getInstance().inventory_items[i].key).ToString();
 					slot_item.GetComponent<SlotItem>().item_icon.sprite = ItemsActivity.getInstance().inventory_items[i].icon;
+					slot_item.GetComponent<SlotItem>().key = ItemsActivity.getInstance().inventory_items[i].key;
 					Item currentItem = ItemsActivity.getInstance().inventory_items[i];
 					if(currentItem.type == Item.Type.CONSUMIBLE){
 						slot_item.GetComponent<SlotItem>().apple_icon.SetActive(true);

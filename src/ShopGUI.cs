@@ -3,8 +3,8 @@
  * In buyer mode it lists the merchant's goods with their price in COIN; buyItem(key) takes the
  * price and gives one item, and is refused with too few COIN. In seller mode it lists the bag's
  * items that have a price; sellItem(key) takes one and gives half its price in COIN. Each slot is
- * a clone of slot_ref (ShopSlotItem: name, price, icon, key). vendors_icon holds the merchant's
- * portrait per cell id.
+ * a clone of slot_ref (ShopSlotItem: name, price, icon, key), which buys or sells when pressed.
+ * vendors_icon holds the merchant's portrait per cell id.
  */
 using System.Collections.Generic;
 using Shared;
@@ -108,6 +108,7 @@ public class ShopGUI : Gui {
 
 		ShopSlotItem slot = new_slot.GetComponent<ShopSlotItem>();
 		slot.key = key;
+		slot.action = mode == "buyer" ? "buyItem" : "sellItem";
 		slot.item_icon.sprite = MainActivity.getInstance().Main_GUI.getItemIcon(key);
 		slot.item_name.text = Language.Get(key.ToLower(), "Items");
 		if (count >= 0)

@@ -10,6 +10,7 @@ public class CraftTests
 	static ScenarioManager Scenario { get { return Game.Get<ScenarioManager>("/Scenario"); } }
 	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }
 	static CraftGUI Craft { get { return Game.Get<CraftGUI>("/Canvas/CraftGUI"); } }
+	const string FirstRecipe = "/Canvas/CraftGUI/recipes_content/RecipeSlot(Clone)[1]";
 
 	// builds a structure of the hammer's list on tile 36, its materials given
 	static void Build(Game game, Params.Structure structure)
@@ -35,7 +36,7 @@ public class CraftTests
 			Assert.True(Craft.is_visible);
 			Assert.Equal("HAMMER", Assert.Single(Craft.recipes_slots).key);
 			Assert.Equal("LV 2", Craft.recipes_slots[0].item_count.text);
-			game.Do("call /Canvas/CraftGUI craftItem HAMMER");
+			game.Do("call " + FirstRecipe + " Press");
 			Assert.Equal(2, PlayerPrefs.GetInt("HAMMER_LV"));
 			Assert.Equal(1, PlayerPrefs.GetInt("WOOD_BRIDGE_enabled"));
 			Assert.Equal(0, Items.getInventoryNumObject("WOOD") + Items.getInventoryNumObject("ROPE"));
@@ -50,7 +51,7 @@ public class CraftTests
 			game.Do("wait 20", "call /Activities/MainActivity updateTool HAMMER", "call /Activities/MainActivity enableCraftRecipe HAMMER true");
 			Items.addInventoryNumObject("WOOD", 5);
 			Items.addInventoryNumObject("ROPE", 1);
-			game.Do("call /Canvas/CraftGUI showCraft false", "call /Canvas/CraftGUI craftItem HAMMER");
+			game.Do("call /Canvas/CraftGUI showCraft false", "call " + FirstRecipe + " Press");
 			Assert.Equal(1, PlayerPrefs.GetInt("HAMMER_LV"));
 			Assert.Equal(5, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(1, Items.getInventoryNumObject("ROPE"));
@@ -71,7 +72,7 @@ public class CraftTests
 			Assert.Equal(20, Scenario.cell.structure[36]);
 			Assert.Equal(0, Items.getInventoryNumObject("CAULDRON"));
 			Assert.Equal("BREAD", Assert.Single(Craft.recipes_slots).key);
-			game.Do("call /Canvas/CraftGUI craftItem BREAD");
+			game.Do("call " + FirstRecipe + " Press");
 			Assert.Equal(1, Items.getInventoryNumObject("BREAD"));
 			Assert.Equal(0, Items.getInventoryNumObject("WHEAT"));
 		}

@@ -302,8 +302,8 @@ public class HudTests
 			MapGUI map = MainActivity.getInstance().Map_GUI;
 			Assert.Equal(MapGUI.Mode.TELEPORT, map.map_mode);
 			Assert.True(map.map_slots[44].location_background.gameObject.activeSelf);
-			map.map_slots[44].SelectLocation();
-			game.Do("wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("call /Canvas/MapGUI/map_parent/MapSlot(Clone)[45]/location_background SelectLocation",	// slot 44
+				"wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
 			Assert.Equal(44, PlayerPrefs.GetInt("current_cell"));
 			Assert.Equal(2, PlayerPrefs.GetInt("current_node"));
 		}

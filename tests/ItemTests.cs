@@ -10,6 +10,8 @@ public class ItemTests
 {
 	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }
 	static Character Mun { get { return MainActivity.getInstance().character; } }
+	// the bag's n-th slot is Slot + "[n]"; the bag lists in the order of ItemsActivity's items
+	const string Slot = "/Canvas/InventoryGUI/inventory_content/SlotItem(Clone)";
 
 	static string[] SlotNames(Transform content)
 	{
@@ -30,6 +32,22 @@ public class ItemTests
 			Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(bag.inventory_content));
 			Assert.Equal("4/100", bag.capacity.text);
 			Assert.Equal(2, PlayerPrefs.GetInt("inventory_filter"));
+		}
+	}
+
+	[Fact]
+	public void TheDeleteButtonDropsAnItemFromTheBag()
+	{
+		using (var game = Game.Played())
+		{
+			Items.addInventoryNumObject("BREAD", 2);
+			Items.addInventoryNumObject("WOOD", 3);
+			Items.addInventoryNumObject("STONE", 4);
+			game.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI toogleDelete", "call " + Slot + "[2]/delete_btn Delete");
+			Assert.Equal(0, Items.getInventoryNumObject("WOOD"));
+			Assert.Equal(4, Items.getInventoryNumObject("STONE"));
+			InventoryGUI bag = Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
+			Assert.Equal(new[] { Language.Get("bread", "Items"), Language.Get("stone", "Items") }, SlotNames(bag.inventory_content));
 		}
 	}
 
@@ -56,7 +74,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("BREAD", 2);
 			Mun.current_HUNGRY = 50;
-			game.Do("call /Canvas/InventoryGUI show", "call /Canvas/InventoryGUI showDescription BREAD");
+			game.Do("call /Canvas/InventoryGUI show", "call " + Slot + "[1] Press");
 			DescriptionGUI description = Game.Get<DescriptionGUI>("/Canvas/DescriptionGUI");
 			Assert.True(description.eat_btn.activeSelf);
 			game.Do("call /Canvas/DescriptionGUI use");
@@ -73,7 +91,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WATER_BOTTLE", 1);
 			Mun.current_THIRST = 40;
-			game.Do("call /Canvas/InventoryGUI showDescription WATER_BOTTLE", "call /Canvas/DescriptionGUI use");
+			game.Do("call /Canvas/InventoryGUI show", "call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(50, Items.getStatusParam("THIRST"));
 			Assert.Equal(0, Items.getInventoryNumObject("WATER_BOTTLE"));
 		}
@@ -88,7 +106,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("HEALTH_POTION", 1);
 			Mun.current_PV = 10;
-			game.Do("call /Canvas/InventoryGUI showDescription HEALTH_POTION", "call /Canvas/DescriptionGUI use");
+			game.Do("call /Canvas/InventoryGUI show", "call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(Mun.MAX_PV, Items.getStatusParam("PV"));
 			Assert.Equal(0, Items.getInventoryNumObject("HEALTH_POTION"));
 		}
@@ -123,10 +141,10 @@ public class ItemTests
 			Assert.True(pantry.is_visible);
 			Assert.Equal(1, PlayerPrefs.GetInt("pantry_tuto"));
 			Assert.Equal("3/100", pantry.capacity.text);
-			game.Do("call /Canvas/PantryGUI AddItemtoInventory SNACK");
+			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[1] Press");	// SNACK, WATER_BOTTLE
 			Assert.Equal(4, Items.getPantryNumObject("SNACK"));
 			Assert.Equal(1, Items.getInventoryNumObject("SNACK"));
-			game.Do("call /Canvas/PantryGUI AddItemtoPantry WOOD");
+			game.Do("call /Canvas/PantryGUI/inventory_content/PantryInventorySlot(Clone)[1] Press");	// WOOD, SNACK
 			Assert.Equal(2, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(1, Items.getPantryNumObject("WOOD"));
 			Assert.Equal("3/100", pantry.capacity.text);
@@ -141,9 +159,9 @@ public class ItemTests
 			game.Do("wait 20", "tap /Scenario/Spaceship(Clone)", "wait 8");
 			PantryGUI pantry = Game.Get<PantryGUI>("/Canvas/PantryGUI");
 			Shared.ShopSlotItem water = pantry.items_pantry.Find(x => x.key == "WATER_BOTTLE");
-			game.Do("call /Canvas/PantryGUI AddItemtoInventory WATER_BOTTLE");
+			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2] Press");	// SNACK, WATER_BOTTLE
 			Assert.True(water.gameObject.activeSelf);
-			game.Do("call /Canvas/PantryGUI AddItemtoInventory WATER_BOTTLE");
+			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2] Press");
 			Assert.False(water.gameObject.activeSelf);
 			Assert.Equal(0, Items.getPantryNumObject("WATER_BOTTLE"));
 			Assert.Equal(2, Items.getInventoryNumObject("WATER_BOTTLE"));

@@ -56,16 +56,16 @@ public class PlacesTests
 			game.Do("call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Buy");
 			int price = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", price + 1);
-			game.Do("call /Canvas/ShopGUI buyItem SNACK");
+			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// SNACK, the first of the goods
 			Assert.Equal(1, Bag("COIN"));
 			Assert.Equal(1, Bag("SNACK"));
-			game.Do("call /Canvas/ShopGUI buyItem SNACK");	// 1 COIN is too few
+			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// 1 COIN is too few
 			Assert.Equal(1, Bag("COIN"));
 			Assert.Equal(1, Bag("SNACK"));
 
 			game.Do("call /Canvas/ShopGUI hide", "call /Canvas/MerchantGUI show", "call /Canvas/MerchantGUI Sell");
 			int offer = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
-			game.Do("call /Canvas/ShopGUI sellItem SNACK");
+			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// SNACK, the bag's only item with a price
 			Assert.Equal(0, Bag("SNACK"));
 			Assert.Equal(1 + offer, Bag("COIN"));
 		}
@@ -101,8 +101,8 @@ public class PlacesTests
 			MineGUI gui = MainActivity.getInstance().Mine_GUI;
 			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 10");	// the idle mine is ready: the board opens
 			Assert.True(gui.is_visible);
-			gui.mineSlot_parent.GetChild(2).GetComponent<MineSlot>().Click();	// ground 0, SILVER_STONE
-			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 5");
+			game.Do("call /Canvas/MineGUI/mineSlot_parent/MineSlot(Clone)[3] Click",	// slot 2: ground 0, SILVER_STONE
+				"wait " + Params.MINE_TIME, "tap " + Mine, "wait 5");
 			Assert.Equal(1, Bag("SILVER_STONE"));
 			Assert.Equal("1", PlayerPrefs.GetString("mine82_extraction").Split('-')[2]);
 		}

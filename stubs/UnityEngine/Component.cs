@@ -29,6 +29,13 @@ namespace UnityEngine {
 		public T GetComponent<T>() {
 			return go.GetComponent<T>();
 		}
+
+		// calls the method of that name on every MonoBehaviour of this object and its parents
+		public void SendMessageUpwards(string methodName, object value) {
+			for (Transform t = transform; (object)t != null; t = t.parent)
+				foreach (Component c in t.go.components.ToArray())
+					if (c is MonoBehaviour) Player.Call((MonoBehaviour)c, methodName, new object[] { value });
+		}
 	}
 
 	public class Behaviour : Component {
