@@ -1203,9 +1203,9 @@ public class QuestActivity : Activity
         // not held back as a reward.
         getPreObjets(id_cell);
 
-        // OTHER quests go straight to phase 2 and re-enter CheckQuest, which starts the end phase
+        // TALK quests go straight to phase 2 and re-enter CheckQuest, which starts the end phase
         // at once. They are never added to accepted_quests here.
-        if (quests[id_cell][id_quest].quest_type == Quest.Type.OTHER)
+        if (quests[id_cell][id_quest].quest_type == Quest.Type.TALK)
         {
             AppPlayerPrefs.recordValue("current_quest_" + id_cell + "_phase", "2", AppPlayerPrefs.PARAM_TYPE.INT);
             CheckQuest(id_cell);

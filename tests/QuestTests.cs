@@ -45,6 +45,54 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void TheLastRadarPartEndsTheGame()
+	{
+		// a game saved in cell 87 past quest 53-2, with the radar at phase 2
+		using (var game = Game.Played(() =>
+		{
+			PlayerPrefs.SetInt("first_init_scenario", 1);
+			PlayerPrefs.SetInt("current_cell", 87);
+			PlayerPrefs.SetInt("current_node", 20);
+			PlayerPrefs.SetInt("current_quest_53", 3);
+			PlayerPrefs.SetInt("current_quest_56", 1);
+			PlayerPrefs.SetInt("current_quest_87", 9);
+			PlayerPrefs.SetInt("radar_fase", 2);
+		}))
+		{
+			game.Do("wait 20");
+			Assert.Equal("1", Pref("current_quest_87_phase"));
+			Assert.Equal("87-9", AppPlayerPrefs.getValue("accepted_quest", AppPlayerPrefs.PARAM_TYPE.STRING));
+			Assert.Equal(1, ItemsActivity.getInstance().getInventoryNumObject("RADAR3"));
+			Game.Get<ToolsGUI>("/Canvas/ToolsGUI").show();	// the HUD's tools button
+			game.Do("call /Canvas/ToolsGUI Teleport", "call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
+			Assert.Equal(Language.Get("endquest87_9_1", "Quest"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
+			game.Talk();
+			game.Do("wait 1");
+			Assert.True(Game.Get<RadarController>("/Scenario/Radar(Clone)").fase3.activeSelf);
+			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("RADAR3"));
+			game.Do("wait 4", "call /Canvas/LevelUpGUI upgradeFeature 0");
+			Assert.Equal("3", Pref("current_quest_56"));
+			game.Do("wait 10");
+			Assert.True(Player.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void AConditionQuestWaitsForItsCondition()
+	{
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("current_quest_27", 4)))
+		{
+			game.Do("wait 20");
+			QuestActivity.getInstance().CheckQuest(27);
+			game.Do("wait 2");
+			Assert.Equal("4", Pref("current_quest_27"));
+			Assert.Equal("1", Pref("current_quest_27_phase"));
+			Assert.Equal("5", Pref("current_quest_27_count"));
+		}
+	}
+
+	[Fact]
 	public void TheQuestBookShowsOneSlotForEachAcceptedQuest()
 	{
 		using (var game = new Game(before: () => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
