@@ -1,8 +1,9 @@
 /*
  * The host: it does the Unity player's part and no more. It points the data folders at this
- * machine, registers the two scenes as skeletons (Scenes.cs), builds the title scene, then runs
- * frames of 1/30 s and reads one command a line from stdin:
- *   wait SECONDS | call PATH METHOD [ARGS] | tap PATH | show PATH | prefs KEY... | quit
+ * machine, registers the scenes as skeletons (Scenes.cs), builds the title scene (or the one
+ * --scene names), then runs frames of 1/30 s and reads one command a line from stdin:
+ *   wait SECONDS | call PATH METHOD [ARGS] | tap PATH | rtap PATH | gui LABEL | key NAME SECONDS
+ *   | show PATH | prefs KEY... | quit
  * An exception is printed with its stack and the run goes on; the exit status is then non-zero.
  */
 using System;
@@ -20,9 +21,11 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".survival-game");
+		string scene = "title";
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--data") data = args[i + 1];
-		Start(data);
+			else if (args[i] == "--scene") scene = args[i + 1];
+		Start(data, scene);
 
 		string line;
 		while (!Player.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -33,8 +36,8 @@ public static class Program
 		return thrown == 0 ? 0 : 1;
 	}
 
-	// Points the data folders at this machine, registers the scenes and builds the title scene.
-	public static void Start(string data)
+	// Points the data folders at this machine, registers the scenes and builds the first one.
+	public static void Start(string data, string scene = "title")
 	{
 		Directory.CreateDirectory(data);
 		string root = CheckoutRoot();
@@ -43,7 +46,7 @@ public static class Program
 		Player.resourcesPath = Path.Combine(root, "Resources");
 		thrown = errors = 0;
 		Scenes.Register();
-		Run(() => Player.LoadScene("title"));
+		Run(() => Player.LoadScene(scene));
 		Run(() => Player.Frame(FRAME));
 	}
 
@@ -56,7 +59,7 @@ public static class Program
 
 	static void Command(string[] w)
 	{
-		int need = w[0] == "call" ? 3 : w[0] == "prefs" ? 1 : 2;
+		int need = w[0] == "call" || w[0] == "key" ? 3 : w[0] == "prefs" ? 1 : 2;
 		if (w.Length < need) throw new HostError("too few arguments for " + w[0]);
 		switch (w[0])
 		{
@@ -69,9 +72,21 @@ public static class Program
 				Player.Frame(FRAME);
 				break;
 			case "tap":	// a path may hold spaces ("/Scenario/Tile 12"): the rest of the line
-				Player.Tap(Find(string.Join(" ", w.Skip(1))));
+			case "rtap":	// with the right button
+				Player.Tap(Find(string.Join(" ", w.Skip(1))), w[0] == "rtap" ? 1 : 0);
 				Player.Frame(FRAME);
 				Player.Frame(FRAME);
+				break;
+			case "gui":	// an on-screen (IMGUI) button, by its label
+				Player.Press(string.Join(" ", w.Skip(1)));
+				Player.Frame(FRAME);
+				break;
+			case "key":	// holds a key (KeyCode name) down for SECONDS
+				KeyCode held;
+				if (!Enum.TryParse(w[1], out held)) throw new HostError("unknown key " + w[1]);
+				Player.Hold(held, true);
+				try { Command(new string[] { "wait", w[2] }); }
+				finally { Player.Hold(held, false); }
 				break;
 			case "show":
 				foreach (Text t in Find(string.Join(" ", w.Skip(1))).GetComponentsInChildren<Text>(false))

@@ -1,6 +1,6 @@
 /*
- * The two scenes as skeletons, registered by name with the stand-in player: "title" and
- * "test_scene". A skeleton is what the game's code finds and asks for: the objects it finds by
+ * The scenes as skeletons, registered by name with the stand-in player: "title", "test_scene"
+ * and "samples" (the sample and debug scripts, which the game never loads). A skeleton is what the game's code finds and asks for: the objects it finds by
  * path, each with the components it takes from them; the uniquely named children of /Templates
  * with what the code takes from their clones; and the prefabs of scene fields whose clones the
  * code asks for components (active objects under the inactive /Prefabs, as prefab assets are).
@@ -18,6 +18,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
+using MapNavKit;
 
 public static class Scenes
 {
@@ -30,6 +31,7 @@ public static class Scenes
 	{
 		Player.RegisterScene("title", Title);
 		Player.RegisterScene("test_scene", Game);
+		Player.RegisterScene("samples", Samples);
 	}
 
 	// MainLoadScene on MainTitle_GO (kept across the load); the entries it finds and hides; the
@@ -281,6 +283,35 @@ public static class Scenes
 
 		Player.Wire(Obj("/Prefabs"));
 		Player.Wire(Obj("/Templates"));
+	}
+
+	// The map sample: its screen, the camera it refocuses, the map with its tile and path marker
+	// prefabs and a 5 x 5 grid made as the map kit's editor makes it (nodes one unit apart, then
+	// OnGridChanged(true), which makes the tiles), a door between two of its nodes. The debug
+	// scripts, with Sphere1 and the three lizards they find by name.
+	static void Samples()
+	{
+		made.Clear();
+		Obj("/Prefabs").SetActive(false);
+		Obj("/SampleGUI", typeof(SampleGUI));
+		Obj("/Main Camera", typeof(Camera), typeof(CameraController)).tag = "MainCamera";
+		Obj("/Main Camera").transform.position = new Vector3(0f, 0f, -10f);	// the orbit's distance
+		MySquareMap map = Add<MySquareMap>("/MySquareMap");
+		map.tileFab = Prefab("Tile", typeof(Renderer));
+		map.pathMarkerFab = Prefab("PathMarker");
+		map.mapHorizontalSize = map.mapVerticalSize = 5;
+		map.grid = new MapNavNode[25];
+		for (int i = 0; i < map.grid.Length; i++)
+			map.grid[i] = new MapNavNode { idx = i, localPosition = new Vector3(i / 5, 0f, i % 5) };
+		map.OnGridChanged(true);
+		Sample6Door door = Add<Sample6Door>("/Door");
+		door.map = map;
+		door.node1 = new Vector2(1f, 2f);
+		door.node2 = new Vector2(2f, 2f);
+		Obj("/Samples", typeof(TestingRigidbodyCS), typeof(GUITest));
+		Obj("/Sphere1");
+		foreach (string lizard in new string[] { "lizard_a_PF", "lizard_b_PF", "lizard_c_PF" })
+			Obj("/" + lizard, typeof(Animation));
 	}
 
 	// --- helpers ---

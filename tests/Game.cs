@@ -15,9 +15,9 @@ public class Game : IDisposable
 {
 	public readonly string data;
 
-	// title: true stops at the title screen; false presses Start and waits 3 s in the game.
-	// before runs on the fresh data folder, before the title scene is built.
-	public Game(bool title = false, string data = null, Action before = null)
+	// title: true stops at the title screen (or the scene named); false presses Start and waits
+	// 3 s in the game. before runs on the fresh data folder, before the first scene is built.
+	public Game(bool title = false, string data = null, Action before = null, string scene = "title")
 	{
 		this.data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Player.Reset();
@@ -25,7 +25,7 @@ public class Game : IDisposable
 		typeof(Params).TypeInitializer.Invoke(null, null);	// a new process: the perks' statics back at their start
 		Application.persistentDataPath = this.data;
 		if (before != null) before();
-		Program.Start(this.data);
+		Program.Start(this.data, scene);
 		Do("wait 3");
 		if (!title) Do("call CanvasTitle StartButton", "wait 3");
 	}

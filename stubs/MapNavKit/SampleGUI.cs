@@ -1,6 +1,7 @@
 /*
  * Stand-in for the MapNavKit sample screen that the sample map script MySquareMap reads: the
- * block-tiles switch, the ring switch, the neighbour radius text, and the distance it shows.
+ * block-tiles switch (a button on it), the ring switch, the neighbour radius text, and the
+ * distance it shows.
  */
 using UnityEngine;
 
@@ -16,5 +17,12 @@ public class SampleGUI : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	// the block-tiles switch, a button that turns it on and off
+	void OnGUI()
+	{
+		if (GUI.Button(new Rect(10, 10, 120, 20), "Block tiles"))
+			markInvalids = !markInvalids;
 	}
 }

@@ -1,8 +1,9 @@
 /*
  * Stand-in only (no Unity here): Player plays the Unity player's part for the host and the tests.
- * It keeps every GameObject, runs frames (Start, Update, coroutines, scene loads, LateUpdate,
- * end-of-frame coroutines, pending destroys), builds scenes from builders registered by name and
- * wires their components' empty fields with blanks, feeds input for the next frame, and
+ * It keeps every GameObject, runs frames (Start, OnMouseUpAsButton, Update, coroutines, scene
+ * loads, LateUpdate, OnGUI, end-of-frame coroutines, pending destroys), builds scenes from
+ * builders registered by name and wires their components' empty fields with blanks, feeds input
+ * (touches, a right click, keys held, an IMGUI button pressed) for the next frame, and
  * counts the exceptions that game code throws (they are reported and the frame goes on).
  */
 using System;
@@ -30,6 +31,7 @@ namespace UnityEngine {
 		// non-null while a scene (or a prefab) is built: lifecycle waits, `built` gets wired
 		static List<Component> built, deferred;
 		static bool atEndOfFrame;
+		internal static bool Building { get { return built != null; } }
 		internal static int scene, frame;
 		internal static double clock;
 
@@ -75,6 +77,12 @@ namespace UnityEngine {
 				}
 			}
 			Physics.Triggers();
+			if (Input.GetMouseButtonUp(0) && Input.target && Input.target.gameObject.activeInHierarchy) {
+				foreach (Component c in Input.target.gameObject.components.ToArray()) {
+					MonoBehaviour mb = c as MonoBehaviour;
+					if (mb != null && mb.live && !mb.destroyed) Call(mb, "OnMouseUpAsButton", null);
+				}
+			}
 			Message("Update");
 			RunCoroutines();
 			foreach (AsyncOperation op in loads.ToArray()) {
@@ -88,6 +96,8 @@ namespace UnityEngine {
 				}
 			}
 			Message("LateUpdate");
+			Message("OnGUI");
+			GUI.pressed = null;
 			atEndOfFrame = true;
 			RunCoroutines();
 			atEndOfFrame = false;
@@ -105,9 +115,10 @@ namespace UnityEngine {
 			routines.RemoveAll(c => c.done);
 		}
 
-		// a touch on go: a press in the next frame and the release in the one after; in both,
-		// Physics.Raycast hits go's collider (a BoxCollider is added when it has none)
-		public static void Tap(GameObject go) {
+		// a touch on go (button 1: a right click, no touch): a press in the next frame and the
+		// release in the one after; in both, Physics.Raycast hits go's collider (a BoxCollider is
+		// added when it has none); the release is OnMouseUpAsButton on go
+		public static void Tap(GameObject go, int button = 0) {
 			Collider col = go.GetComponent<Collider>();
 			if (!col) col = go.AddComponent<BoxCollider>();
 			Camera cam = Camera.main;
@@ -115,14 +126,24 @@ namespace UnityEngine {
 			Touch t = new Touch();
 			t.position = new Vector2(p.x, p.y);
 			t.phase = TouchPhase.Began;
-			Input.Push(new Touch[] { t }, col);
+			Input.Push(new Touch[] { t }, col, button);
 			t.phase = TouchPhase.Ended;
-			Input.Push(new Touch[] { t }, col);
+			Input.Push(new Touch[] { t }, col, button);
 		}
 
 		// raw touches for the next frame (after any input already queued)
 		public static void Touches(params Touch[] t) {
-			Input.Push(t, null);
+			Input.Push(t, null, 0);
+		}
+
+		// a key down until released here
+		public static void Hold(KeyCode key, bool down) {
+			if (down) Input.held.Add(key); else Input.held.Remove(key);
+		}
+
+		// the IMGUI button with that label answers true in the next frame's OnGUI
+		public static void Press(string label) {
+			GUI.pressed = label;
 		}
 
 		// for tests: forgets every object (kept ones too, without callbacks), the scenes, clock,
@@ -146,6 +167,7 @@ namespace UnityEngine {
 			Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Input.Reset();
+			GUI.pressed = null;
 			Physics.touching.Clear();
 			ExceptionCount = 0;
 			QuitRequested = false;

@@ -26,8 +26,9 @@ namespace UnityEngine {
 
 		public static string streamingAssetsPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets");
 
+		// false while a scene is built: what its builder makes, the editor made
 		public static bool isPlaying {
-			get { return true; }
+			get { return !Player.Building; }
 		}
 
 		// stored in Player.LastURL and printed; nothing is opened

@@ -18,12 +18,20 @@ namespace UnityEngine
 		public int sortingOrder;
 	}
 
-	// nothing is shown and no button is ever pressed
+	// nothing is shown; the one button pressed is the first asked for with the label that
+	// Player.Press gave for this frame
 	public static class GUI
 	{
+		internal static string pressed;
+
 		public static void Box(Rect position, string text) { }
 
-		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text)
+		{
+			if (text != pressed) return false;
+			pressed = null;
+			return true;
+		}
 	}
 
 	public static class GUIUtility
