@@ -75,7 +75,11 @@ public static class Program
 				break;
 			case "tap":	// a path may hold spaces ("/Scenario/Tile 12"): the rest of the line
 			case "rtap":	// with the right button
-				Player.Tap(Find(string.Join(" ", w.Skip(1))), w[0] == "rtap" ? 1 : 0);
+				GameObject go = Find(string.Join(" ", w.Skip(1)));
+				Button button = go.GetComponent<Button>();
+				if (button == null) Player.Tap(go, w[0] == "rtap" ? 1 : 0);
+				else if (Shown(go.transform) && button.interactable) button.onClick.Invoke();	// a UI button: pressed
+				else throw new HostError(go.name + " cannot be pressed");
 				Player.Frame(FRAME);
 				Player.Frame(FRAME);
 				break;

@@ -179,6 +179,9 @@ public static class Scenes
 		GUI<MapGUI>().map_slot_ref = map_slot.gameObject;
 		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
 		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup)).tag = "notShow_notHide";	// fades by itself, HUD shown or not
+		// the HUD's buttons that open the bag and the tool belt, which no code opens
+		Add<Button>("/Canvas/MainGUI/bag_btn").onClick.AddListener(GUI<InventoryGUI>().show);
+		Add<Button>("/Canvas/MainGUI/tools_btn").onClick.AddListener(GUI<ToolsGUI>().show);
 		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
 		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
 		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready

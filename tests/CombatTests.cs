@@ -144,7 +144,7 @@ public class CombatTests
 			MonsterController monster = EnterMonsterCell(game);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
 			Until(game, () => Hero.combat_enabled);
-			Game.Get<InventoryGUI>("/Canvas/InventoryGUI").show();	// the HUD's bag button
+			game.Do("tap /Canvas/MainGUI/bag_btn");
 			float time = Time.time;
 			int pv = Hero.current_PV;
 			game.Do("wait 10");

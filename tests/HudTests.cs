@@ -12,9 +12,6 @@ public class HudTests
 {
 	static MainGUI Hud { get { return MainActivity.getInstance().Main_GUI; } }
 
-	// the HUD's button that opens the tool belt
-	static void OpenTools() { Game.Get<ToolsGUI>("/Canvas/ToolsGUI").show(); }
-
 	// --- 23: HUD ---
 
 	[Fact]
@@ -55,7 +52,7 @@ public class HudTests
 		{
 			Hud.tool_icons[3].name = "SHOVEL-2";	// the art's sprite of that name
 			game.Do("wait 20");
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
 			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
@@ -73,7 +70,7 @@ public class HudTests
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
 		{
 			game.Do("wait 20");
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
 			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
 			Assert.Equal(Language.Get("no_arrow", "Mun_dialog"), Hud.Dialog_text.text);
@@ -214,7 +211,7 @@ public class HudTests
 		{
 			game.Do("wait 8");	// dawn switches the lantern off
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI toogleLantern");
 			Assert.True(MainActivity.getInstance().character.lantern.activeSelf);
 			game.Do("wait 10");	// the drain takes 1 every 7 s
@@ -233,7 +230,7 @@ public class HudTests
 			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("wait 8");
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI toogleLantern", "wait 15");
 			Assert.True(Hud.b_lantern);
 			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
@@ -264,7 +261,7 @@ public class HudTests
 		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
 		{
 			game.Do("wait 20");
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI Teleport");
 			Assert.True(Hud.confirmation_panel.activeSelf);
 			game.Do("call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
@@ -284,10 +281,10 @@ public class HudTests
 		{
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			game.Do("wait 20");
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			Assert.False(tools.teleporter_GO.activeSelf);
 			ItemsActivity.getInstance().addInventoryNumObject("TELEPORTER", 1);
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			Assert.True(tools.teleporter_GO.activeSelf);
 			game.Do("call /Canvas/ToolsGUI TeleportMap", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
@@ -312,7 +309,7 @@ public class HudTests
 			AppPlayerPrefs.recordValue("TENT_count", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			bool day = MainActivity.getInstance().climate.b_day;
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI sleep", "wait 5");
 			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("TENT"));
 			Assert.Equal(3, PlayerPrefs.GetInt("TENT_count"));
@@ -329,7 +326,7 @@ public class HudTests
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
-			OpenTools();
+			game.Do("tap /Canvas/MainGUI/tools_btn");
 			game.Do("call /Canvas/ToolsGUI wait", "wait 5");
 			Assert.Equal(90, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
 			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));

@@ -18,12 +18,10 @@ public class ItemTests
 		return content.gameObject.GetComponentsInChildren<SlotItem>(false).Select(x => x.item_name.text).ToArray();
 	}
 
-	// the HUD's bag button
-	static InventoryGUI OpenBag()
+	static InventoryGUI OpenBag(Game game)
 	{
-		InventoryGUI bag = Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
-		bag.show();
-		return bag;
+		game.Do("tap /Canvas/MainGUI/bag_btn");
+		return Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
 	}
 
 	// --- 34: bag ---
@@ -35,7 +33,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
-			InventoryGUI bag = OpenBag();
+			InventoryGUI bag = OpenBag(game);
 			game.Do("call /Canvas/InventoryGUI changeFilter 2");
 			Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(bag.inventory_content));
 			Assert.Equal("4/100", bag.capacity.text);
@@ -51,7 +49,7 @@ public class ItemTests
 			Items.addInventoryNumObject("BREAD", 2);
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("STONE", 4);
-			OpenBag();
+			OpenBag(game);
 			game.Do("call /Canvas/InventoryGUI toogleDelete", "call " + Slot + "[2]/delete_btn Delete");
 			Assert.Equal(0, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(4, Items.getInventoryNumObject("STONE"));
@@ -67,10 +65,10 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
-			OpenBag();
+			OpenBag(first);
 			first.Do("call /Canvas/InventoryGUI changeFilter 2");
 			using (var game = new Game(data: first.data))
-				Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(OpenBag().inventory_content));
+				Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(OpenBag(game).inventory_content));
 		}
 	}
 
@@ -83,7 +81,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("BREAD", 2);
 			Mun.current_HUNGRY = 50;
-			OpenBag();
+			OpenBag(game);
 			game.Do("call " + Slot + "[1] Press");
 			DescriptionGUI description = Game.Get<DescriptionGUI>("/Canvas/DescriptionGUI");
 			Assert.True(description.eat_btn.activeSelf);
@@ -101,7 +99,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("WATER_BOTTLE", 1);
 			Mun.current_THIRST = 40;
-			OpenBag();
+			OpenBag(game);
 			game.Do("call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(50, Items.getStatusParam("THIRST"));
 			Assert.Equal(0, Items.getInventoryNumObject("WATER_BOTTLE"));
@@ -117,7 +115,7 @@ public class ItemTests
 		{
 			Items.addInventoryNumObject("HEALTH_POTION", 1);
 			Mun.current_PV = 10;
-			OpenBag();
+			OpenBag(game);
 			game.Do("call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
 			Assert.Equal(Mun.MAX_PV, Items.getStatusParam("PV"));
 			Assert.Equal(0, Items.getInventoryNumObject("HEALTH_POTION"));

@@ -63,8 +63,7 @@ public class QuestTests
 			Assert.Equal("1", Pref("current_quest_87_phase"));
 			Assert.Equal("87-9", AppPlayerPrefs.getValue("accepted_quest", AppPlayerPrefs.PARAM_TYPE.STRING));
 			Assert.Equal(1, ItemsActivity.getInstance().getInventoryNumObject("RADAR3"));
-			Game.Get<ToolsGUI>("/Canvas/ToolsGUI").show();	// the HUD's tools button
-			game.Do("call /Canvas/ToolsGUI Teleport", "call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MainGUI/tools_btn", "call /Canvas/ToolsGUI Teleport", "call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
 			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
 			Assert.Equal(Language.Get("endquest87_9_1", "Quest"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
 			game.Talk();
@@ -98,17 +97,14 @@ public class QuestTests
 		using (var game = new Game(before: () => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
 		{
 			QuestGUI book = Game.Get<QuestGUI>("/Canvas/QuestGUI");
-			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			game.Do("wait 20");
-			tools.show();	// the HUD's tool belt button
-			game.Do("call /Canvas/ToolsGUI showQuests");
+			game.Do("tap /Canvas/MainGUI/tools_btn", "call /Canvas/ToolsGUI showQuests");
 			Assert.True(book.is_visible);
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.Equal(360f, book.quest_content.GetComponent<RectTransform>().sizeDelta.y);
 			Assert.Equal("1", Pref("quest_tuto2"));
 			game.Do("call /Canvas/QuestGUI hide");
-			tools.show();
-			game.Do("call /Canvas/ToolsGUI showQuests");
+			game.Do("tap /Canvas/MainGUI/tools_btn", "call /Canvas/ToolsGUI showQuests");
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.False(book.tuto.activeSelf);
 		}

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Unity's UI parts: CanvasGroup, Canvas, the immediate-mode GUI and GUIUtility in
- * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI. Nothing is drawn;
+ * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI; UnityEvent. Nothing is drawn;
  * they hold the state the game sets (text, sprite, colour, fill, alpha, interactable ...).
  */
 
@@ -68,5 +68,21 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable { }
+	public class Button : Selectable
+	{
+		// what the scene wires to the button; the host's tap on it runs them
+		public UnityEngine.Events.UnityEvent onClick = new UnityEngine.Events.UnityEvent();
+	}
+}
+
+namespace UnityEngine.Events
+{
+	public class UnityEvent
+	{
+		System.Action listeners;
+
+		public void AddListener(System.Action call) { listeners += call; }
+
+		public void Invoke() { if (listeners != null) listeners(); }
+	}
 }
