@@ -310,7 +310,7 @@ public static class Scenes
 		map.mapHorizontalSize = map.mapVerticalSize = 5;
 		map.grid = new MapNavNode[25];
 		for (int i = 0; i < map.grid.Length; i++)
-			map.grid[i] = new MapNavNode { idx = i, localPosition = new Vector3(i / 5, 0f, i % 5) };
+			map.grid[i] = new Sample4Tile { idx = i, localPosition = new Vector3(i / 5, 0f, i % 5) };
 		map.OnGridChanged(true);
 		Sample6Door door = Add<Sample6Door>("/Door");
 		door.map = map;

@@ -1,6 +1,6 @@
 /*
- * Jobs of (a), the sample and debug scripts, in the "samples" scene: the square map sample, the
- * door, the tweened sphere and the lizards' IMGUI panel.
+ * Jobs of (a), the sample and debug scripts, in the "samples" scene: the square map sample with
+ * its camera, the door, the tweened sphere and the lizards' IMGUI panel.
  */
 using UnityEngine;
 using Xunit;
@@ -14,6 +14,12 @@ public class SampleTests
 	{
 		using (var game = new Game(true, scene: "samples"))
 		{
+			Transform camera = Game.Find("/Main Camera").transform;
+			Assert.Equal(0f, Vector3.Distance(new Vector3(2f, 0f, -8f), camera.position), 3);	// on the map's centre
+			game.Do("key LeftArrow 0.5");
+			Assert.Equal(50f, camera.eulerAngles.y, 1);
+			Assert.Equal(10f, Vector3.Distance(new Vector3(2f, 0f, 2f), camera.position), 3);
+
 			game.Do("tap /MySquareMap/Tile 0", "rtap /MySquareMap/Tile 4");
 			Assert.Equal(Color.green, Tile(0));
 			Assert.Equal(Color.yellow, Tile(4));
