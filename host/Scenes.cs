@@ -1,20 +1,22 @@
 /*
  * The scenes as skeletons, registered by name with the stand-in player: "title", "test_scene"
- * and "samples" (the sample and debug scripts, which the game never loads). A skeleton is what the game's code finds and asks for: the objects it finds by
- * path, each with the components it takes from them; the uniquely named children of /Templates
- * with what the code takes from their clones; and the prefabs of scene fields whose clones the
+ * and "samples" (the sample and debug scripts, which the game never loads). A skeleton is what
+ * the game's code finds and asks for: the objects it finds by path, each with the components it
+ * takes from them; the uniquely named children of /Templates with what the code takes from their
+ * clones; and the prefabs of scene fields whose clones the
  * code asks for components (active objects under the inactive /Prefabs, as prefab assets are).
- * No values, layouts or art: every other field is left to the engine's wiring, which gives
- * blanks. The few fields that a scene leaves empty and the code fills at run time (targets,
- * clones, slot lists) are emptied again right after the wiring (Unset), with their blanks.
- * Besides names, only the kind of a location or a tile is set (LocationController.type,
- * BlockController.type "water"): it says what the template is; and who lives at a location
- * (LocationController.id_character), which its icon needs; and the method that a pantry slot
- * hands its key to (ShopSlotItem.action).
+ * No layouts or art: every other field is left to the engine's wiring, which gives blanks. The
+ * few fields that a scene leaves empty and the code fills at run time (targets, clones, slot
+ * lists) are emptied again right after the wiring (Unset), with their blanks. Besides names, only
+ * the inspector values that a job cannot run without are set: the kind of a location or a tile,
+ * who lives at a location, the tile it is entered from, the method a pantry slot hands its key
+ * to, what a pickable gives, the fish signal's height, the effects' AutoDestruct, the monsters'
+ * critical tool, and blank sprites named by the keys the HUD's icon lookups search.
  */
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -95,6 +97,8 @@ public static class Scenes
 		climate.moon_GO = Obj("/Climate/moon_GO", typeof(AudioSource)).transform;
 		Unset(scenario, "enemy_target", "animal_target", "location_target", "nodes", "markers");
 		Unset(character, "dest_point", "enemy_target", "mun_status", "energy_effect");
+		character.lantern = Obj("/Character/lantern");	// switched on from the tool belt only
+		character.lantern.SetActive(false);
 
 		// tiles: the code names them "Tile i"; taps hit them on the "Tiles" layer
 		GameObject[] structures = new GameObject[Enum.GetValues(typeof(Params.Structure)).Length];
@@ -117,6 +121,9 @@ public static class Scenes
 		BlockController water = scenario.block_water_prefab.GetComponent<BlockController>();
 		water.type = "water";
 		water.fish_signal = Obj("/Prefabs/Water_block/Fish_signal");	// tapped by that name
+		// shown by BlockController; 0.55 below a bank tile's walker, as the tap's height test asks
+		water.fish_signal.transform.localPosition = new Vector3(0f, -0.35f, 0f);
+		water.fish_signal.SetActive(false);
 
 		// scenery the code only places, in arrays indexed by cell codes
 		GameObject prop = Prefab("Prop");
@@ -135,10 +142,14 @@ public static class Scenes
 		scenario.rocks_desert_prefabs = Many(prop, 3);
 		scenario.rocks_snow_prefabs = Many(prop, 3);
 		scenario.rocks_dark_prefabs = Many(prop, 3);
-		scenario.mushroom_prefabs = Many(prop, 4);
-		scenario.plant_prefabs = Many(prop, 4);
-		scenario.flower_prefabs = Many(prop, 1);
-		scenario.volcanic_rock = scenario.no_volcanic_rock = scenario.frog = scenario.pathMarkerFab = prop;
+		// what is picked up by walking onto it, by biome (defineMap); herbs need the sickle
+		scenario.mushroom_prefabs = new GameObject[] { Pickable("MUSHROOM_RED"), Pickable("MUSHROOM_YELLOW"),
+			Pickable("MUSHROOM_BLUE"), Pickable("MUSHROOM_RED") };
+		scenario.plant_prefabs = new GameObject[] { Pickable("FERN", true), Pickable("SALVIA", true),
+			Pickable("FERN", true), Pickable("SALVIA", true) };
+		scenario.flower_prefabs = new GameObject[] { Pickable("HIBISCUS"), Pickable("VIOLET") };
+		scenario.frog = Pickable("FROG");
+		scenario.volcanic_rock = scenario.no_volcanic_rock = scenario.pathMarkerFab = prop;
 		scenario.output_GO = Prefab("Exit", typeof(ExitController), typeof(BoxCollider));
 		scenario.output_GO.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 2f);	// set a unit off the tile's centre, it reaches back over it
 		scenario.letter_W_GO = Prefab("letter_W", typeof(LetterController));
@@ -217,6 +228,19 @@ public static class Scenes
 			structures_gui.materials1[i] = Add<Text>("/Canvas/StructuresGUI/material1_" + i + "/count");
 			structures_gui.materials2[i] = Add<Text>("/Canvas/StructuresGUI/material2_" + i + "/count");
 		}
+		// the HUD's icons: blank sprites named by the keys that MainGUI's lookups search
+		MainGUI hud = GUI<MainGUI>();
+		List<string> tool_names = new List<string> { "EMPTY" };
+		foreach (Params.Tool tool in Enum.GetValues(typeof(Params.Tool)))
+			if (tool != Params.Tool.EMPTY && tool != Params.Tool.NONE)
+				for (int level = 1; level <= 3; level++) tool_names.Add(tool + "-" + level);
+		hud.tool_icons = Sprites(tool_names.ToArray());
+		hud.hability_icons = Sprites("Shovel_up", "Shovel_down", "Build", "Destroy", "Plant", "Till");
+		hud.structure_icons = Sprites(Enum.GetNames(typeof(Params.Structure)));
+		hud.harvest_icons = Sprites(Enum.GetNames(typeof(Params.Harvest)));
+		object[,] catalogue = (object[,])typeof(ItemsActivity).GetField("catalogue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		hud.product_icons = Sprites(Enumerable.Range(0, catalogue.GetLength(0)).Select(i => (string)catalogue[i, 0]).ToArray());
+		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "PROTECTION", "SHELL", "SPEED");
 		Unset(GUI<InventoryGUI>(), "inventory_slots");
 		Unset(GUI<PantryGUI>(), "items_inventory", "items_pantry");
 		Unset(GUI<CraftGUI>(), "recipes_slots");
@@ -227,12 +251,13 @@ public static class Scenes
 
 		// --- /Templates: one child per name that TemplatesActivity.getTemplateGObyName is given ---
 		Obj("/Templates");
-		Location("Spaceship", LocationController.Type.SPACESHIP);
+		// entered from the tile beside them in the cells that ship them (the code sets the others)
+		Location("Spaceship", LocationController.Type.SPACESHIP).enter_block_id = 35;
 		Location("Spaceship_fragment", LocationController.Type.SPACESHIP);
 		Location("Mine", LocationController.Type.MINE, typeof(MineController));
-		Location("ANK_camp", LocationController.Type.CAMP);
-		Location("ANK_camp_hunter", LocationController.Type.CAMP);
-		Location("ANK_camp_miner", LocationController.Type.CAMP);
+		Location("ANK_camp", LocationController.Type.CAMP).enter_block_id = 35;
+		Location("ANK_camp_hunter", LocationController.Type.CAMP).enter_block_id = 35;
+		Location("ANK_camp_miner", LocationController.Type.CAMP).enter_block_id = 35;
 		// cell 82's mine is part of the miner camp (ScenarioManager points MineGUI at 82 when it places it)
 		LocationController mine82 = Add<LocationController>("/Templates/ANK_camp_miner/Mine");
 		mine82.type = LocationController.Type.MINE;
@@ -244,7 +269,7 @@ public static class Scenes
 			Location(temple, LocationController.Type.TEMPLE);
 		foreach (string harbour in new string[] { "ANK_fishers", "ANK_fishers2", "ANK_fishers3", "ANK_fishers4" })
 		{
-			Location(harbour, LocationController.Type.HARBOR);
+			Location(harbour, LocationController.Type.HARBOR).enter_block_id = harbour == "ANK_fishers" ? 28 : 35;	// 35 is a tree in cell 5
 			LocationController ship = Add<LocationController>("/Templates/" + harbour + "/Ship");
 			ship.type = LocationController.Type.SHIP;
 			ship.ship = Obj("/Templates/" + harbour + "/Ship", typeof(ShipController));
@@ -268,9 +293,11 @@ public static class Scenes
 		Template("EnemyStatus", typeof(EnemyStatusController));
 		Template("MunStatus", typeof(EnemyStatusController));
 		Template("Enemy_drop", typeof(PickableData), typeof(BoxCollider));
-		foreach (string name in new string[] { "Volcano", "ORB", "Feather", "Koba_tomb", "question_icon", "Death_explosion",
-			"Boss_explosion", "GroundHit", "RocksHit", "LeavesHit", "Cure_effect", "Energy_effect" })
+		foreach (string name in new string[] { "Volcano", "ORB", "Feather", "Koba_tomb", "question_icon" })
 			Template(name);
+		foreach (string name in new string[] { "Death_explosion", "Boss_explosion", "GroundHit", "RocksHit", "LeavesHit",
+			"Cure_effect", "Energy_effect" })
+			Template(name, typeof(AutoDestruct));	// gone after its destroy_time
 		Unset(Obj("/Templates/location_icon").GetComponent<LocationIconController>(), "location_controller");
 		Unset(Obj("/Templates/EnemyStatus").GetComponent<EnemyStatusController>(), "enemy_controller");
 		Unset(Obj("/Templates/MunStatus").GetComponent<EnemyStatusController>(), "enemy_controller");
@@ -282,6 +309,7 @@ public static class Scenes
 		foreach (Monster.type type in Enum.GetValues(typeof(Monster.type)))
 		{
 			MonsterController monster = Template(type.ToString(), typeof(MonsterController)).GetComponent<MonsterController>();
+			monster.critical_tool = Params.Tool.NONE;	// no tool strikes it harder
 			monster.monster_data_controller = Add<EnemyDataController>("/Templates/" + type + "/EnemyData");
 			monster.monster_data_controller.monster_controller = monster;
 			// its body, around its middle: what a tap hits and the character walks into
@@ -360,6 +388,24 @@ public static class Scenes
 		GameObject[] all = new GameObject[count];
 		for (int i = 0; i < count; i++) all[i] = prefab;
 		return all;
+	}
+
+	static Sprite[] Sprites(params string[] names)
+	{
+		return names.Select(n => new Sprite { name = n }).ToArray();
+	}
+
+	// a pickable prefab per key, met by the character's collider
+	static GameObject Pickable(string key, bool herb = false)
+	{
+		string name = key + (herb ? "_herb" : "");
+		if (made.ContainsKey("/Prefabs/" + name)) return made["/Prefabs/" + name];
+		GameObject go = Prefab(name, typeof(PickableData), typeof(BoxCollider));
+		PickableData data = go.GetComponent<PickableData>();
+		data.key = key;
+		data.quantity = 1;
+		data.b_herb = herb;
+		return go;
 	}
 
 	// a tile prefab: its structures in Params.Structure order, its crops in Params.Harvest order

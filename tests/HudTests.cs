@@ -50,7 +50,6 @@ public class HudTests
 	{
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
 		{
-			Hud.tool_icons[3].name = "SHOVEL-2";	// the art's sprite of that name
 			game.Do("wait 20");
 			game.Do("tap /Canvas/MainGUI/tools_btn");
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
