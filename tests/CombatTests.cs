@@ -48,6 +48,20 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void ABareHandIsNoMonstersCriticalTool()
+	{
+		using (var game = new Game())
+		{
+			MonsterController monster = EnterMonsterCell(game);
+			Assert.Equal(Params.Tool.EMPTY, MainActivity.getInstance().Main_GUI.selected_tool);
+			Monster data = MonsterActivity.getInstance().getMonster(monster.monster_type);
+			int hp = monster.current_hp;
+			while (monster.current_hp == hp) monster.hitMonster(data.physic_def + monster.level * data.i_physic_def + 10);	// a flying one may dodge
+			Assert.Equal(hp - 10, monster.current_hp);
+		}
+	}
+
+	[Fact]
 	public void TheBowNeedsAnArrowAndGoesBackToTheEmptyHandWithTheLast()
 	{
 		using (var game = new Game())

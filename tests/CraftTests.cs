@@ -85,12 +85,14 @@ public class CraftTests
 	[Fact]
 	public void FishingWithALarvaCatchesAFish()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			Items.addInventoryNumObject("LARVA", 1);
 			Items.addInventoryNumObject("FISHINGROD", 1);
-			Game.Get<ActionsGUI>("/Canvas/ActionsGUI").showAction(ActionsGUI.Action.FISHING);	// as a tap on a fish does
+			MainActivity.getInstance().scenario_manager.nodes[13].GetComponent<BlockController>().fish_signal.SetActive(true);	// the one-in-twenty draw
+			game.Do("tap /Scenario/Tile 21", "wait 5", "tap /Scenario/Tile 13/Fish_signal");
+			Assert.True(Game.Get<ActionsGUI>("/Canvas/ActionsGUI").is_visible);
 			game.Do("call /Canvas/ActionsGUI selectAction 1", "wait 1");
 			Assert.Equal(0, Items.getInventoryNumObject("LARVA"));
 			game.Do("call /Canvas/FishingGUI/fish fishEnable", "call /Canvas/FishingGUI CheckCaught", "wait 5");

@@ -204,6 +204,19 @@ public class HudTests
 	// --- 29: lantern and battery ---
 
 	[Fact]
+	public void ANightLoadLeavesTheLanternOffAndTheBatteryFull()
+	{
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("climate_current_time", 320)))
+		{
+			game.Do("wait 12", "tap /Canvas/MainGUI/tools_btn");
+			Assert.False(MainActivity.getInstance().climate.b_day);
+			Assert.False(Hud.b_lantern);
+			Assert.Equal("OFF", Game.Get<ToolsGUI>("/Canvas/ToolsGUI").lantern_state_text.text);
+			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
+		}
+	}
+
+	[Fact]
 	public void AnEmptyBatterySwitchesTheLanternOff()
 	{
 		using (var game = Game.Played())

@@ -185,13 +185,18 @@ public class LandTests
 		{
 			game.Do("wait 20");
 			PickableData meat = Drop("MEAT", 36);
-			PickableData herb = Drop("SALVIA", 36);
-			herb.b_herb = true;
+			GameObject herb = Object.Instantiate(Scenario.plant_prefabs[1]);	// as defineMap places it
+			herb.transform.SetParent(Scenario.nodes[36].transform);
+			herb.transform.localPosition = Vector3.zero;
 			game.Do("tap /Scenario/Tile 36", "wait 3");
 			Assert.Equal(1, Items.getInventoryNumObject("MEAT"));
 			Assert.False(meat);
 			Assert.Equal(0, Items.getInventoryNumObject("SALVIA"));
 			Assert.True(herb);
+			AppPlayerPrefs.recordValue("SICKLE_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+			game.Do("call /Canvas/MainGUI selectTool SICKLE", "tap /Scenario/Tile 35", "wait 3", "tap /Scenario/Tile 36", "wait 3");
+			Assert.Equal(1, Items.getInventoryNumObject("SALVIA"));
+			Assert.False(herb);
 		}
 	}
 

@@ -93,6 +93,30 @@ public class PlacesTests
 	// --- 60: sailing ---
 
 	[Fact]
+	public void TheWestHarbourIsEnteredFromTheLandAndItsMerchantOpens()
+	{
+		using (var game = InCell(36, 0, () => PlayerPrefs.SetInt("current_node", 20)))
+		{
+			game.Do("tap /Scenario/ANK_fishers3(Clone)", "wait 10");
+			Assert.Equal(35, Game.Get<ScenarioManager>("/Scenario").current_node);
+			Assert.True(MainActivity.getInstance().Merchant_GUI.is_visible);
+		}
+	}
+
+	[Fact]
+	public void HealingAtTheSpaceshipLeavesNoEffectBehind()
+	{
+		using (var game = InCell(56, 0, () => PlayerPrefs.SetInt("current_node", 20)))
+		{
+			MainActivity.getInstance().character.current_PV = 10;
+			game.Do("tap /Scenario/Spaceship(Clone)", "wait 8");
+			Assert.Equal(35, Game.Get<ScenarioManager>("/Scenario").current_node);
+			Assert.Equal(MainActivity.getInstance().character.MAX_PV, MainActivity.getInstance().character.current_PV);
+			Assert.Null(GameObject.Find("/Character/Cure_effect(Clone)"));
+		}
+	}
+
+	[Fact]
 	public void SailingFromTheWestHarbourToTheEast()
 	{
 		using (var game = InCell(36, 60))
