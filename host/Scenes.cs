@@ -142,12 +142,14 @@ public static class Scenes
 		scenario.rocks_desert_prefabs = Many(prop, 3);
 		scenario.rocks_snow_prefabs = Many(prop, 3);
 		scenario.rocks_dark_prefabs = Many(prop, 3);
-		// what is picked up by walking onto it, by biome (defineMap); herbs need the sickle
+		// what is picked up by walking onto it; mushrooms and herbs in defineMap's biome order (forest 1, 4, 3,
+		// and 2 with snow): a biome's is what a quest of its cells asks for (42 SALVIA after the sickle, 64
+		// VIOLET, 27 MUSHROOM_RED and HIBISCUS), the others share the keys left; herbs need the sickle
 		scenario.mushroom_prefabs = new GameObject[] { Pickable("MUSHROOM_RED"), Pickable("MUSHROOM_YELLOW"),
 			Pickable("MUSHROOM_BLUE"), Pickable("MUSHROOM_RED") };
-		scenario.plant_prefabs = new GameObject[] { Pickable("FERN", true), Pickable("SALVIA", true),
-			Pickable("FERN", true), Pickable("SALVIA", true) };
-		scenario.flower_prefabs = new GameObject[] { Pickable("HIBISCUS"), Pickable("VIOLET") };
+		scenario.plant_prefabs = new GameObject[] { Pickable("HIBISCUS", true), Pickable("FERN", true),
+			Pickable("VIOLET", true), Pickable("SALVIA", true) };
+		scenario.flower_prefabs = new GameObject[] { Pickable("HIBISCUS") };
 		scenario.frog = Pickable("FROG");
 		scenario.volcanic_rock = scenario.no_volcanic_rock = scenario.pathMarkerFab = prop;
 		scenario.output_GO = Prefab("Exit", typeof(ExitController), typeof(BoxCollider));
@@ -239,7 +241,8 @@ public static class Scenes
 		hud.structure_icons = Sprites(Enum.GetNames(typeof(Params.Structure)));
 		hud.harvest_icons = Sprites(Enum.GetNames(typeof(Params.Harvest)));
 		object[,] catalogue = (object[,])typeof(ItemsActivity).GetField("catalogue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		hud.product_icons = Sprites(Enumerable.Range(0, catalogue.GetLength(0)).Select(i => (string)catalogue[i, 0]).ToArray());
+		hud.product_icons = Sprites(Enumerable.Range(0, catalogue.GetLength(0)).Select(i => (string)catalogue[i, 0])
+			.Concat(new string[] { "TEMPLE", "SPACESHIP", "ALTAR" }).ToArray());	// and the quests' pictures of places
 		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "PROTECTION", "SHELL", "SPEED");
 		Unset(GUI<InventoryGUI>(), "inventory_slots");
 		Unset(GUI<PantryGUI>(), "items_inventory", "items_pantry");

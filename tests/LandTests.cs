@@ -185,7 +185,7 @@ public class LandTests
 		{
 			game.Do("wait 20");
 			PickableData meat = Drop("MEAT", 36);
-			GameObject herb = Object.Instantiate(Scenario.plant_prefabs[1]);	// as defineMap places it
+			GameObject herb = Object.Instantiate(Scenario.plant_prefabs[3]);	// as defineMap places it
 			herb.transform.SetParent(Scenario.nodes[36].transform);
 			herb.transform.localPosition = Vector3.zero;
 			game.Do("tap /Scenario/Tile 36", "wait 3");
