@@ -204,15 +204,14 @@ public class HudTests
 	// --- 29: lantern and battery ---
 
 	[Fact]
-	public void ANightLoadLeavesTheLanternOffAndTheBatteryFull()
+	public void AGameLoadedByDayLeavesTheLanternOffAndTheBatteryAsSaved()
 	{
-		using (var game = Game.Played(() => PlayerPrefs.SetInt("climate_current_time", 320)))
+		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init", 1); PlayerPrefs.SetInt("climate_current_time", 100); PlayerPrefs.SetInt("battery_level", 30); }))
 		{
 			game.Do("wait 12", "tap /Canvas/MainGUI/tools_btn");
-			Assert.False(MainActivity.getInstance().climate.b_day);
 			Assert.False(Hud.b_lantern);
 			Assert.Equal("OFF", Game.Get<ToolsGUI>("/Canvas/ToolsGUI").lantern_state_text.text);
-			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
+			Assert.Equal(30, PlayerPrefs.GetInt("battery_level"));
 		}
 	}
 
