@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's UI parts: CanvasGroup, Canvas, the immediate-mode GUI and GUIUtility in
- * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI; UnityEvent. Nothing is drawn;
- * they hold the state the game sets (text, sprite, colour, fill, alpha, interactable ...).
+ * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI; UnityEvent.
+ * Nothing is drawn; they hold the state the game sets (text, sprite, colour, fill, alpha,
+ * interactable ...).
  */
 
 namespace UnityEngine
