@@ -2,8 +2,8 @@
  * The host: it does the Unity player's part and no more. It points the data folders at this
  * machine, registers the scenes as skeletons (Scenes.cs), builds the title scene (or the one
  * --scene names), then runs frames of 1/30 s and reads one command a line from stdin:
- *   wait SECONDS | call PATH METHOD [ARGS] | tap PATH | rtap PATH | gui LABEL | key NAME SECONDS
- *   | show PATH | prefs KEY... | quit
+ *   wait SECONDS | tap PATH | rtap PATH | gui LABEL | key NAME SECONDS | show PATH | prefs KEY...
+ *   | quit
  * A path element NAME[N] names the n-th (from 1) of the active siblings of that name.
  * An exception is printed with its stack and the run goes on; the exit status is then non-zero.
  */
@@ -61,7 +61,7 @@ public static class Program
 
 	static void Command(string[] w)
 	{
-		int need = w[0] == "call" || w[0] == "key" ? 3 : w[0] == "prefs" ? 1 : 2;
+		int need = w[0] == "key" ? 3 : w[0] == "prefs" ? 1 : 2;
 		if (w.Length < need) throw new HostError("too few arguments for " + w[0]);
 		switch (w[0])
 		{
@@ -69,17 +69,13 @@ public static class Program
 				int frames = (int)Math.Round(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) / FRAME);
 				for (int i = 0; i < frames && !Player.QuitRequested; i++) Player.Frame(FRAME);
 				break;
-			case "call":
-				Call(Find(w[1]), w[2], w.Skip(3).ToArray());
-				Player.Frame(FRAME);
-				break;
 			case "tap":	// a path may hold spaces ("/Scenario/Tile 12"): the rest of the line
 			case "rtap":	// with the right button
 				GameObject go = Find(string.Join(" ", w.Skip(1)));
 				Button button = go.GetComponent<Button>();
-				if (button == null) Player.Tap(go, w[0] == "rtap" ? 1 : 0);
-				else if (Shown(go.transform) && button.interactable) button.onClick.Invoke();	// a UI button: pressed
-				else throw new HostError(go.name + " cannot be pressed");
+				if (button != null && Pressable(button)) button.onClick.Invoke();	// a UI button: pressed
+				else if (button != null || UnderCanvas(go.transform)) throw new HostError(go.name + " cannot be pressed");
+				else Player.Tap(go, w[0] == "rtap" ? 1 : 0);	// the world
 				Player.Frame(FRAME);
 				Player.Frame(FRAME);
 				break;
@@ -95,8 +91,9 @@ public static class Program
 				finally { Player.Hold(held, false); }
 				break;
 			case "show":
-				foreach (Text t in Find(string.Join(" ", w.Skip(1))).GetComponentsInChildren<Text>(false))
-					Console.WriteLine(PathOf(t.transform) + ": " + t.text);
+				foreach (Component c in Find(string.Join(" ", w.Skip(1))).GetComponentsInChildren<Component>(false))
+					if (c is Text) Console.WriteLine(PathOf(c.transform) + ": " + ((Text)c).text);
+					else if (c is Button) Console.WriteLine(PathOf(c.transform) + ": [button" + (Pressable((Button)c) ? "]" : ", cannot be pressed]"));
 				break;
 			case "prefs":
 				foreach (string key in w.Skip(1))
@@ -124,47 +121,26 @@ public static class Program
 		return go;
 	}
 
-	// A button press: the first component on the object, its parents or its children that has a
-	// public method of that name and arity; arguments are converted to the parameter types. Only
-	// what a player can press: a component below a Canvas, on a shown panel, and not on an object
-	// whose Button the code made non-interactable.
-	static void Call(GameObject go, string method, string[] args)
+	// A Button can be pressed when it is active, enabled and interactable, under no CanvasGroup
+	// that is not interactable, and the nearest Gui on it or its parents, if any, is shown.
+	static bool Pressable(Button b)
 	{
-		var comps = new System.Collections.Generic.List<MonoBehaviour>();
-		for (Transform t = go.transform; t != null; t = t.parent)
-			comps.AddRange(t.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == t.gameObject));
-		comps.AddRange(go.GetComponentsInChildren<MonoBehaviour>(false));
-		foreach (MonoBehaviour c in comps)
-		{
-			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-			if (m == null) continue;
-			Button b = go.GetComponent<Button>();
-			if (!Shown(c.transform) || b != null && !b.interactable) throw new HostError(go.name + " cannot be pressed");
-			object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
-			object r = m.Invoke(c, values);
-			if (r is System.Collections.IEnumerator e) c.StartCoroutine(e);
-			return;
-		}
-		throw new HostError("no public method " + method + " with " + args.Length + " argument(s) on " + go.name);
-	}
-
-	// below a Canvas (on it or a parent), and the nearest Gui on it or its parents, if any, is shown
-	static bool Shown(Transform t)
-	{
+		if (!b.gameObject.activeInHierarchy || !b.enabled || !b.interactable) return false;
 		Gui gui = null;
-		for (; t != null; t = t.parent)
+		for (Transform t = b.transform; t != null; t = t.parent)
 		{
+			CanvasGroup group = t.GetComponent<CanvasGroup>();
+			if (group != null && !group.interactable) return false;
 			if (gui == null) gui = t.GetComponent<Gui>();
-			if (t.GetComponent<Canvas>() != null) return gui == null || gui.is_visible;
 		}
-		return false;
+		return gui == null || gui.is_visible;
 	}
 
-	static object Convert(string s, Type type)
+	static bool UnderCanvas(Transform t)
 	{
-		if (type.IsEnum) return Enum.Parse(type, s, true);
-		return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
+		for (; t != null; t = t.parent)
+			if (t.GetComponent<Canvas>() != null) return true;
+		return false;
 	}
 
 	static string Pref(string key)

@@ -193,8 +193,8 @@ public static class Scenes
 		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
 		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup)).tag = "notShow_notHide";	// fades by itself, HUD shown or not
 		// the HUD's buttons that open the bag and the tool belt, which no code opens
-		Add<Button>("/Canvas/MainGUI/bag_btn").onClick.AddListener(GUI<InventoryGUI>().show);
-		Add<Button>("/Canvas/MainGUI/tools_btn").onClick.AddListener(GUI<ToolsGUI>().show);
+		GUI<MainGUI>().bag_GO = Btn("/Canvas/MainGUI/bag_GO", GUI<InventoryGUI>().show).gameObject;
+		GUI<MainGUI>().tools_group = Btn("/Canvas/MainGUI/tools_group", GUI<ToolsGUI>().show).gameObject;
 		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
 		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
 		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready
@@ -374,6 +374,22 @@ public static class Scenes
 	static T Add<T>(string path) where T : Component
 	{
 		return (T)Obj(path).AddComponent(typeof(T));
+	}
+
+	// the Button at path (made if missing), its onClick wired to the handler with the fixed argument
+	// it carries, as the scene wires it
+	static Button Btn(string path, Action handler)
+	{
+		Button button = Obj(path).GetComponent<Button>() ?? Add<Button>(path);
+		button.onClick.AddPersistentListener(handler);
+		return button;
+	}
+
+	static Button Btn<T>(string path, Action<T> handler, T argument)
+	{
+		Button button = Obj(path).GetComponent<Button>() ?? Add<Button>(path);
+		button.onClick.AddPersistentListener(handler, argument);
+		return button;
 	}
 
 	static T GUI<T>() where T : Component

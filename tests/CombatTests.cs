@@ -158,7 +158,7 @@ public class CombatTests
 			MonsterController monster = EnterMonsterCell(game);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
 			Until(game, () => Hero.combat_enabled);
-			game.Do("tap /Canvas/MainGUI/bag_btn");
+			game.Do("tap /Canvas/MainGUI/bag_GO");
 			float time = Time.time;
 			int pv = Hero.current_PV;
 			game.Do("wait 10");

@@ -51,7 +51,7 @@ public class HudTests
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("SHOVEL_LV", 2)))
 		{
 			game.Do("wait 20");
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
 			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
@@ -69,7 +69,7 @@ public class HudTests
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("BOW_LV", 1)))
 		{
 			game.Do("wait 20");
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
 			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
 			Assert.Equal(Language.Get("no_arrow", "Mun_dialog"), Hud.Dialog_text.text);
@@ -208,7 +208,7 @@ public class HudTests
 	{
 		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init", 1); PlayerPrefs.SetInt("climate_current_time", 100); PlayerPrefs.SetInt("battery_level", 30); }))
 		{
-			game.Do("wait 12", "tap /Canvas/MainGUI/tools_btn");
+			game.Do("wait 12", "tap /Canvas/MainGUI/tools_group");
 			Assert.False(Hud.b_lantern);
 			Assert.Equal("OFF", Game.Get<ToolsGUI>("/Canvas/ToolsGUI").lantern_state_text.text);
 			Assert.Equal(30, PlayerPrefs.GetInt("battery_level"));
@@ -222,7 +222,7 @@ public class HudTests
 		{
 			game.Do("wait 8");	// dawn switches the lantern off
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI toogleLantern");
 			Assert.True(MainActivity.getInstance().character.lantern.activeSelf);
 			game.Do("wait 10");	// the drain takes 1 every 7 s
@@ -241,7 +241,7 @@ public class HudTests
 			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("wait 8");
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI toogleLantern", "wait 15");
 			Assert.True(Hud.b_lantern);
 			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
@@ -272,7 +272,7 @@ public class HudTests
 		using (var game = Game.Played(() => { PlayerPrefs.SetInt("first_init_scenario", 1); PlayerPrefs.SetInt("current_cell", 57); PlayerPrefs.SetInt("current_node", 35); }))
 		{
 			game.Do("wait 20");
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI Teleport");
 			Assert.True(Hud.confirmation_panel.activeSelf);
 			game.Do("call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
@@ -292,10 +292,10 @@ public class HudTests
 		{
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			game.Do("wait 20");
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			Assert.False(tools.teleporter_GO.activeSelf);
 			ItemsActivity.getInstance().addInventoryNumObject("TELEPORTER", 1);
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			Assert.True(tools.teleporter_GO.activeSelf);
 			game.Do("call /Canvas/ToolsGUI TeleportMap", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
@@ -320,7 +320,7 @@ public class HudTests
 			AppPlayerPrefs.recordValue("TENT_count", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			bool day = MainActivity.getInstance().climate.b_day;
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI sleep", "wait 5");
 			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("TENT"));
 			Assert.Equal(3, PlayerPrefs.GetInt("TENT_count"));
@@ -337,7 +337,7 @@ public class HudTests
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
-			game.Do("tap /Canvas/MainGUI/tools_btn");
+			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("call /Canvas/ToolsGUI wait", "wait 5");
 			Assert.Equal(90, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
 			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));

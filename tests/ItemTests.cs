@@ -20,7 +20,7 @@ public class ItemTests
 
 	static InventoryGUI OpenBag(Game game)
 	{
-		game.Do("tap /Canvas/MainGUI/bag_btn");
+		game.Do("tap /Canvas/MainGUI/bag_GO");
 		return Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
 	}
 

@@ -361,6 +361,7 @@ namespace UnityEngine {
 			if (v == null) return null;
 			object m;
 			if (v is Object) return map.TryGetValue(v, out m) ? m : v;
+			if (v is Events.UnityEvent) return ((Events.UnityEvent)v).Copy(e => Remap(e, map));
 			Array a = v as Array;
 			if (a != null) {
 				a = (Array)a.Clone();

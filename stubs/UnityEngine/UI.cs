@@ -2,7 +2,7 @@
  * Stand-in for Unity's UI parts: CanvasGroup, Canvas, the immediate-mode GUI and GUIUtility in
  * UnityEngine; Graphic, Text, Image, Selectable and Button in UnityEngine.UI; UnityEvent.
  * Nothing is drawn; they hold the state the game sets (text, sprite, colour, fill, alpha,
- * interactable ...).
+ * interactable ...); a button's onClick calls what the scene wired to it.
  */
 
 namespace UnityEngine
@@ -78,12 +78,30 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
+	// the calls the scene wires to an event: a method of an object of the scene, with the fixed
+	// argument it carries; a copy of the event (Instantiate) calls the copy of that object
 	public class UnityEvent
 	{
-		System.Action listeners;
+		readonly System.Collections.Generic.List<(Object target, System.Reflection.MethodInfo method, object[] args)> calls =
+			new System.Collections.Generic.List<(Object, System.Reflection.MethodInfo, object[])>();
 
-		public void AddListener(System.Action call) { listeners += call; }
+		public void AddPersistentListener(System.Action call) { Add(call, new object[0]); }
 
-		public void Invoke() { if (listeners != null) listeners(); }
+		public void AddPersistentListener<T>(System.Action<T> call, T argument) { Add(call, new object[] { argument }); }
+
+		void Add(System.Delegate call, object[] args) { calls.Add(((Object)call.Target, call.Method, args)); }
+
+		public void Invoke()
+		{
+			foreach (var c in calls.ToArray())
+				if (c.target) c.method.Invoke(c.target, System.Reflection.BindingFlags.DoNotWrapExceptions, null, c.args, null);
+		}
+
+		internal UnityEvent Copy(System.Func<object, object> remap)
+		{
+			UnityEvent copy = new UnityEvent();
+			foreach (var c in calls) copy.calls.Add(((Object)remap(c.target), c.method, c.args));
+			return copy;
+		}
 	}
 }
