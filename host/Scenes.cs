@@ -37,20 +37,59 @@ public static class Scenes
 		Player.RegisterScene("samples", Samples);
 	}
 
-	// MainLoadScene on MainTitle_GO (kept across the load); the entries it finds and hides; the
-	// camera that toggleQuality reaches through Visor3DActivity while the game scene loads.
+	// MainLoadScene on MainTitle_GO (kept across the load); every other part of the title in
+	// CanvasTitle, which StartButton destroys: the entries it finds and hides, the buttons with
+	// their labels, the options, language, credits and reset panels (hidden until their buttons
+	// show them); the camera that toggleQuality reaches through Visor3DActivity while the game
+	// scene loads.
 	static void Title()
 	{
 		made.Clear();
+		const string canvas = "/MainTitle_GO/CanvasTitle/";
 		MainLoadScene title = Add<MainLoadScene>("/MainTitle_GO");
 		Obj("/MainTitle_GO", typeof(Canvas));
 		title.MainTitle_GO = Obj("/MainTitle_GO");
-		title.main_title_canvas_group = Add<CanvasGroup>("/MainTitle_GO/CanvasTitle/MainTitle");
-		title.main_menu_canvas_group = Obj("/MainTitle_GO/CanvasTitle/MainMenu", typeof(CanvasGroup));
+		title.main_title_canvas_group = Add<CanvasGroup>(canvas + "MainTitle");
+		title.main_menu_canvas_group = Obj(canvas + "MainMenu", typeof(CanvasGroup));
 		foreach (string entry in new string[] { "Language", "Credits", "u77_link", "facebook", "youtube" })
-			Obj("/MainTitle_GO/CanvasTitle/MainMenu/" + entry);
-		foreach (FieldInfo label in typeof(MainLoadScene).GetFields())	// the labels are the title canvas's
-			if (label.FieldType == typeof(Text)) label.SetValue(title, Add<Text>("/MainTitle_GO/CanvasTitle/" + label.Name));
+			Obj(canvas + "MainMenu/" + entry);
+		Btn(canvas + "MainMenu/start", title.StartButton);
+		Btn(canvas + "MainMenu/options", title.showOptions);
+		Btn(canvas + "options_canvas_group/music", title.toggleMusic);
+		Btn(canvas + "options_canvas_group/hight_quality", title.toggleQuality);
+		Btn(canvas + "options_canvas_group/language", title.hideOptions);	// the panel gives way to the next
+		Btn(canvas + "options_canvas_group/language", title.showLanguage);
+		Btn(canvas + "options_canvas_group/credits", title.hideOptions);
+		Btn(canvas + "options_canvas_group/credits", title.showCredits);
+		Btn(canvas + "options_canvas_group/reset", title.showReset);
+		Btn(canvas + "options_canvas_group/back", title.hideOptions);
+		Btn(canvas + "language_canvas_group/back", title.hideLanguage);
+		Btn(canvas + "credits_canvas_group/back", title.hideCredits);
+		Btn(canvas + "credits_canvas_group/facebook", title.goToFacebook);
+		Btn(canvas + "credits_canvas_group/youtube", title.goToYoutube);
+		Btn(canvas + "credits_canvas_group/gallezo", title.goToGallezo);
+		Btn(canvas + "reset_GO/yes_text", title.DeleteAll);
+		Btn(canvas + "reset_GO/no_text", title.hideReset);
+		Btn(canvas + "Deiland_canvas_group/deiland_text", title.goToDeiland);
+		Btn(canvas + "u77_btn", title.goToU77);
+		Btn(canvas + "ps4_Banner", title.goToPS4);
+		string[] codes = { "EN", "ES", "CA", "FR", "RU", "DE", "PL", "PT", "IT", "ZH", "CS", "JA" };	// setLanguage's flags
+		for (int i = 0; i < codes.Length; i++)
+			Btn(canvas + "language_canvas_group/flag" + (i + 1), title.changeLanguage, codes[i]);
+		foreach (string part in new string[] { "options_canvas_group/options_title", "options_canvas_group/hight_quality/quality_icon",
+			"options_canvas_group/music/music_icon", "language_canvas_group/language_title", "language_canvas_group/selected_flag",
+			"language_canvas_group/translate_collaboration", "credits_canvas_group/credits_title", "reset_GO/reset_description_text" })
+			Obj(canvas + part);
+		// each other field: the part of its name made above, else one of its name in the canvas
+		foreach (FieldInfo f in typeof(MainLoadScene).GetFields())
+		{
+			if (f.GetValue(title) != null || f.FieldType == typeof(Sprite)) continue;
+			GameObject go = Obj(made.Keys.FirstOrDefault(p => p.StartsWith(canvas) && p.EndsWith("/" + f.Name)) ?? canvas + f.Name);
+			f.SetValue(title, f.FieldType == typeof(GameObject) ? go : f.FieldType == typeof(RectTransform) ? go.transform
+				: go.AddComponent(f.FieldType));
+		}
+		foreach (GameObject panel in new GameObject[] { title.options_canvas_group, title.language_canvas_group, title.credits_canvas_group, title.reset_GO })
+			panel.SetActive(false);
 		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
 	}
 
@@ -211,7 +250,12 @@ public static class Scenes
 		for (int i = 0; i < GUI<ToolsGUI>().tool_icons.Length; i++)
 			GUI<ToolsGUI>().tool_icons[i] = Add<Image>("/Canvas/ToolsGUI/tool" + i + "/icon");
 		Prefab("MineSlot").GetComponent<MineSlot>().content_icon = Add<Image>("/Prefabs/MineSlot/content/content_icon");
-		Prefab("SlotQuest").GetComponent<SlotQuest>().item_icon = Add<Image>("/Prefabs/SlotQuest/goal/frame/item_icon");
+		SlotQuest slot_quest = Prefab("SlotQuest").GetComponent<SlotQuest>();
+		slot_quest.item_icon = Add<Image>("/Prefabs/SlotQuest/goal/frame/item_icon");
+		slot_quest.map_btn_text = Add<Text>("/Prefabs/SlotQuest/map_btn/map_btn_text");	// each label on its button
+		slot_quest.detal_btn_text = Add<Text>("/Prefabs/SlotQuest/detail_btn/detal_btn_text");
+		Btn("/Prefabs/SlotQuest/map_btn", slot_quest.showMap);
+		Btn("/Prefabs/SlotQuest/detail_btn", slot_quest.showDetails);
 		RunesGUI runes_gui = GUI<RunesGUI>();	// its arrays come with 3 empty places
 		for (int i = 0; i < 3; i++)
 		{

@@ -27,7 +27,7 @@ public class Game : IDisposable
 		if (before != null) before();
 		Program.Start(this.data, scene);
 		Do("wait 3");
-		if (!title) Do("call CanvasTitle StartButton", "wait 3");
+		if (!title) Do("tap CanvasTitle/MainMenu/start", "wait 3");
 	}
 
 	// Host commands, one a string; a game exception or a mistyped command fails the test.
@@ -57,7 +57,7 @@ public class Game : IDisposable
 		MainGUI gui = MainActivity.getInstance().Main_GUI;
 		for (int i = 0; i < 60 && (gui.b_typing_text || gui.queue_cnt > 0); i++)
 		{
-			Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			Do("tap /Canvas/MainGUI/Character_dialog", "wait 1");
 			lines.Add(gui.Dialog_text.text);
 		}
 		return lines;

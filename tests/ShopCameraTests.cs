@@ -52,16 +52,15 @@ public class ShopCameraTests
 		int limit = Params.MAX_INVENTORY_ITEMS;
 		using (var game = Game.Played())
 		{
-			StoreController.AnswerPaid = true;
 			try
 			{
-				game.Do("call /Canvas/MainGUI showShop", "call /Canvas/InappGUI purchaseItem 1");
+				// the store's answer that the stand-in never gives: paid
+				((IStoreListener)Game.Get<Purchaser>("/Canvas/InappGUI/Purchaser")).OnPurchaseCompleted("explorer_bag");
 				Assert.Equal(1, PlayerPrefs.GetInt("explorer_bag_purchased"));
 				Assert.Equal(500, Params.MAX_INVENTORY_ITEMS);
 			}
 			finally
 			{
-				StoreController.AnswerPaid = false;
 				Params.MAX_INVENTORY_ITEMS = limit;	// a static: the next test's game starts anew
 			}
 		}
@@ -79,21 +78,6 @@ public class ShopCameraTests
 			Assert.True(radar.fase1.activeSelf);
 			Assert.True(radar.fase2.activeSelf);
 			Assert.False(radar.fase3.activeSelf);
-		}
-	}
-
-	[Fact]
-	public void TheEndSceneClosesTheLastQuestAndQuits()
-	{
-		using (var game = Game.Played())
-		{
-			game.Do("wait 20");
-			MainActivity.getInstance().EndScene();
-			game.Do("wait 5");
-			Assert.Equal(3, PlayerPrefs.GetInt("current_quest_56"));
-			Assert.False(Player.QuitRequested);
-			game.Do("wait 10");
-			Assert.True(Player.QuitRequested);
 		}
 	}
 

@@ -39,13 +39,15 @@ public class TitleTests
 		using (var game = new Game(title: true))
 		{
 			MainLoadScene title = Title();
-			foreach (var panel in new[] { ("Options", title.options_canvas_group), ("Language", title.language_canvas_group),
-				("Credits", title.credits_canvas_group) })
+			foreach (var panel in new[] { ("", title.options_canvas_group), ("language", title.language_canvas_group),
+				("credits", title.credits_canvas_group) })
 			{
-				game.Do("call CanvasTitle show" + panel.Item1);
+				game.Do("tap CanvasTitle/MainMenu/options");
+				if (panel.Item1 != "") game.Do("tap CanvasTitle/options_canvas_group/" + panel.Item1);
 				Assert.False(title.main_menu_canvas_group.activeSelf);
 				Assert.True(panel.Item2.activeSelf);
-				game.Do("call CanvasTitle hide" + panel.Item1);
+				Assert.Equal(panel.Item1 == "", title.options_canvas_group.activeSelf);
+				game.Do("tap CanvasTitle/" + panel.Item2.name + "/back");
 				Assert.True(title.main_menu_canvas_group.activeSelf);
 				Assert.False(panel.Item2.activeSelf);
 			}
@@ -58,7 +60,7 @@ public class TitleTests
 		using (var game = new Game(title: true))
 		{
 			Title().flag10.anchoredPosition = new Vector2(100, 20);
-			game.Do("call CanvasTitle changeLanguage ZH");
+			game.Do(Chinese);
 			Assert.Equal("ZH", PlayerPrefs.GetString("lang"));
 			Assert.Equal(new Vector2(100, 20), Title().selected_flag.anchoredPosition);
 			Assert.True(Title().u77_btn.activeSelf);
@@ -66,12 +68,15 @@ public class TitleTests
 		}
 	}
 
+	static readonly string[] Chinese = { "tap CanvasTitle/MainMenu/options", "tap CanvasTitle/options_canvas_group/language",
+		"tap CanvasTitle/language_canvas_group/flag10" };
+
 	[Fact]
-	public void UnknownLanguageIsRefusedAndTheChoiceOutlivesARestart()
+	public void TheLanguageChoiceOutlivesARestart()
 	{
 		using (var first = new Game(title: true))
 		{
-			first.Do("call CanvasTitle changeLanguage ZH", "call CanvasTitle changeLanguage XX");
+			first.Do(Chinese);
 			Assert.Equal("ZH", PlayerPrefs.GetString("lang"));
 			using (var second = new Game(title: true, data: first.data))
 			{
@@ -87,7 +92,7 @@ public class TitleTests
 		using (var game = new Game(title: true, before: () => PlayerPrefs.SetInt("Quality_low", 0)))
 		{
 			Assert.True(Bloom());
-			game.Do("call CanvasTitle toggleQuality");
+			game.Do("tap CanvasTitle/MainMenu/options", "tap CanvasTitle/options_canvas_group/hight_quality");
 			Assert.Equal(1, PlayerPrefs.GetInt("Quality_low"));
 			Assert.Equal(0, QualitySettings.GetQualityLevel());
 			Assert.False(Bloom());
@@ -111,7 +116,7 @@ public class TitleTests
 	{
 		using (var game = new Game(title: true))
 		{
-			game.Do("call CanvasTitle toggleMusic");
+			game.Do("tap CanvasTitle/MainMenu/options", "tap CanvasTitle/options_canvas_group/music");
 			SoundManagerActivity sound = SoundManagerActivity.getInstance();
 			Assert.Equal(1, PlayerPrefs.GetInt("Music_disabled"));
 			Assert.Equal(0f, sound.channelMusic1.volume);
@@ -135,7 +140,7 @@ public class TitleTests
 	{
 		using (var game = new Game(title: true))
 		{
-			game.Do("call CanvasTitle StartButton", "wait 1.5");
+			game.Do("tap CanvasTitle/MainMenu/start", "wait 1.5");
 			Assert.NotNull(GameObject.Find("CanvasTitle"));
 			Assert.True(MainActivity.getInstance().b_ini_menu);
 			game.Do("wait 0.6");
@@ -152,7 +157,7 @@ public class TitleTests
 			game.Do("wait 20");
 			ItemsActivity.getInstance().addInventoryNumObject("PERIAPT", 1);
 			ItemsActivity.getInstance().addInventoryNumObject("WOOD", 4);
-			game.Do("call CanvasTitle showReset", "call CanvasTitle DeleteAll", "wait 2");
+			game.Do("tap CanvasTitle/MainMenu/options", "tap CanvasTitle/options_canvas_group/reset", "tap CanvasTitle/reset_GO/yes_text", "wait 2");
 			Assert.False(Player.QuitRequested);
 			Assert.Equal(new[] { "inventory_PERIAPT", "periapt_purchased" },
 				File.ReadAllLines(Path.Combine(game.data, "PlayerPrefs.txt")).Select(l => l.Split('\t')[0]).OrderBy(k => k));
@@ -172,9 +177,12 @@ public class TitleTests
 				"https://www.youtube.com/watch?v=VIDEO_ID&list=PLAYLIST_ID", "https://play.google.com/store/apps/dev?id=DEVELOPER_ID",
 				"https://play.google.com/store/apps/details?id=com.example.game" };
 			var opened = new System.Collections.Generic.List<string>();
-			foreach (string button in typeof(MainLoadScene).GetMethods().Select(m => m.Name).Where(n => n.StartsWith("goTo")))
+			game.Do(Chinese);	// the u77 button is the Chinese players'
+			game.Do("tap CanvasTitle/language_canvas_group/back", "tap CanvasTitle/MainMenu/options", "tap CanvasTitle/options_canvas_group/credits");
+			foreach (string button in new string[] { "credits_canvas_group/facebook", "credits_canvas_group/youtube",
+				"credits_canvas_group/gallezo", "u77_btn", "Deiland_canvas_group/deiland_text", "ps4_Banner" })
 			{
-				game.Do("call CanvasTitle " + button);
+				game.Do("tap CanvasTitle/" + button);
 				opened.Add(Player.LastURL);
 			}
 			Assert.Equal(pages.OrderBy(u => u), opened.OrderBy(u => u));

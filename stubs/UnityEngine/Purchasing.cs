@@ -1,8 +1,7 @@
 /*
  * Plain stand-in for the store's billing (namespace UnityEngine.Purchasing); it answers every
  * purchase as not paid. Only what Purchaser calls: a store that takes a purchase request for a
- * product id and reports the answer to its listener at once. AnswerPaid is the one switch that
- * makes it answer paid; only tests set it, the runtime never does. No network.
+ * product id and reports the answer to its listener at once. No network.
  */
 namespace UnityEngine.Purchasing
 {
@@ -14,9 +13,6 @@ namespace UnityEngine.Purchasing
 
 	public class StoreController
 	{
-		// Tests only: true makes every purchase answer paid.
-		public static bool AnswerPaid = false;
-
 		private readonly IStoreListener listener;
 
 		public StoreController(IStoreListener listener)
@@ -26,10 +22,7 @@ namespace UnityEngine.Purchasing
 
 		public void InitiatePurchase(string productId)
 		{
-			if (AnswerPaid)
-				listener.OnPurchaseCompleted(productId);
-			else
-				listener.OnPurchaseFailed(productId);
+			listener.OnPurchaseFailed(productId);
 		}
 	}
 }
