@@ -47,7 +47,11 @@ public class Cell{
 	// --------------------------------------------
 	// cria a célula com os valores iniciais
 	private void defineCell(){
-
+		// a flat, empty cell: ground at height 2 and nothing (-1) on it; the exits stay -1
+		for(int i = 0; i < h.Length; i++){
+			h[i] = 2;
+			vegetation[i] = structure[i] = decoration[i] = rocks[i] = water_level[i] = harvest[i] = -1;
+		}
 	}
 
 	public bool checkOutput(int id){

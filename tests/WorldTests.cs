@@ -108,6 +108,27 @@ public class WorldTests
 		}
 	}
 
+	// job 12: every cell of the world loads by the map's teleport, with its id and no exception
+	[Fact]
+	public void TeleportLoadsEveryCell()
+	{
+		// every cell discovered and level 9 from no experience, so no level-up pauses the trip
+		using (var game = Game.Played(() =>
+		{
+			for (int id = 0; id < Params.WORLD_SIZE * Params.WORLD_SIZE; id++) PlayerPrefs.SetInt("cell_" + id + "_discovered", 1);
+			PlayerPrefs.SetInt("status_LEVEL", 9);
+		}))
+		{
+			game.Do("wait 20");
+			for (int id = 0; id < Params.WORLD_SIZE * Params.WORLD_SIZE; id++)
+			{
+				Scenario.Teleport(id, false);
+				for (int i = 0; i < 100 && PlayerPrefs.GetInt("current_cell") != id; i++) game.Do("wait 0.1");
+				Assert.Equal(id, Scenario.cell.id);
+			}
+		}
+	}
+
 	// job 14: the east exit is closed until the map has been opened once (map_tuto)
 	[Fact]
 	public void EastExitIsRefusedBeforeTheMapTutorial()
