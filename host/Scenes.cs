@@ -227,21 +227,15 @@ public static class Scenes
 		GUI<MineGUI>().MineSlot_ref = Prefab("MineSlot", typeof(MineSlot));
 		MapSlotController map_slot = Prefab("MapSlot", typeof(MapSlotController)).GetComponent<MapSlotController>();
 		map_slot.location_background = Add<Image>("/Prefabs/MapSlot/location_background");
-		Obj("/Prefabs/MapSlot/location_background", typeof(Button));
 		GUI<MapGUI>().map_slot_ref = map_slot.gameObject;
 		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
 		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup)).tag = "notShow_notHide";	// fades by itself, HUD shown or not
-		// the HUD's buttons that open the bag and the tool belt, which no code opens
-		GUI<MainGUI>().bag_GO = Btn("/Canvas/MainGUI/bag_GO", GUI<InventoryGUI>().show).gameObject;
-		GUI<MainGUI>().tools_group = Btn("/Canvas/MainGUI/tools_group", GUI<ToolsGUI>().show).gameObject;
-		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
 		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
 		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready
 		// the fish that each bait can catch: a sprite's name is the key of the fish item given
 		GUI<FishingGUI>().fishes_bait1 = new Sprite[] { new Sprite { name = "FISH1" }, new Sprite { name = "FISH2" } };
 		GUI<FishingGUI>().fishes_bait2 = new Sprite[] { new Sprite { name = "FISH3" }, new Sprite { name = "FISH4" } };
 		// parts whose parent the code shows or hides: each sits in its own holder, not on the panel
-		GUI<ActionsGUI>().option2_text = Add<Text>("/Canvas/ActionsGUI/option2/option2_text");
 		GUI<QuestDetailGUI>().character_name = Add<Text>("/Canvas/QuestDetailGUI/character/character_name");
 		GUI<QuestDetailGUI>().item_quantities = new Text[3];
 		for (int i = 0; i < 3; i++)
@@ -274,8 +268,119 @@ public static class Scenes
 			structures_gui.materials1[i] = Add<Text>("/Canvas/StructuresGUI/material1_" + i + "/count");
 			structures_gui.materials2[i] = Add<Text>("/Canvas/StructuresGUI/material2_" + i + "/count");
 		}
-		// the HUD's icons: blank sprites named by the keys that MainGUI's lookups search
+		// --- the buttons a player presses: each on the object that the code shows, hides or enables
+		// for it (or in it), wired to its handler and the fixed argument it carries ---
 		MainGUI hud = GUI<MainGUI>();
+		ToolsGUI belt = GUI<ToolsGUI>();
+		hud.bag_GO = Btn("/Canvas/MainGUI/bag_GO", GUI<InventoryGUI>().show).gameObject;
+		hud.tools_group = Btn("/Canvas/MainGUI/tools_group", belt.show).gameObject;
+		hud.map_GO = Btn("/Canvas/MainGUI/map_GO", hud.showMap).gameObject;
+		hud.shop_GO = Btn("/Canvas/MainGUI/shop_GO", hud.showShop).gameObject;
+		hud.quest_GO = Btn("/Canvas/MainGUI/quest_GO", GUI<QuestGUI>().show).gameObject;
+		hud.hability1_GO = Btn("/Canvas/MainGUI/hability1_GO", hud.selectHability, 1).gameObject;
+		hud.hability2_GO = Btn("/Canvas/MainGUI/hability2_GO", hud.selectHability, 2).gameObject;
+		hud.Character_dialog = Btn("/Canvas/MainGUI/Character_dialog", hud.NextMessage).gameObject;
+		hud.ad_slot = Btn("/Canvas/MainGUI/ad_slot", hud.showAd).gameObject;
+		hud.confirmation_panel = Obj("/Canvas/MainGUI/confirmation_panel");
+		hud.confirmation_yes = Add<Text>("/Canvas/MainGUI/confirmation_panel/yes/confirmation_yes");
+		hud.confirmation_no = Add<Text>("/Canvas/MainGUI/confirmation_panel/no/confirmation_no");
+		Btn("/Canvas/MainGUI/confirmation_panel/yes", hud.ConfirmTeleport);
+		Btn("/Canvas/MainGUI/confirmation_panel/no", hud.HideConfirmation);
+		for (int i = 0; i < belt.tool_icons.Length; i++)	// a slot's tool is Params.Tool i
+		{
+			Btn("/Canvas/ToolsGUI/tool" + i, belt.selectTool, i);
+			if (i > 0) Btn("/Canvas/ToolsGUI/tool" + i + "/info", belt.ShowDescription, ((Params.Tool)i).ToString());
+		}
+		belt.tent_GO = Btn("/Canvas/ToolsGUI/tent_GO", belt.sleep).gameObject;
+		belt.wait_GO = Btn("/Canvas/ToolsGUI/wait_GO", belt.wait).gameObject;
+		belt.lantern_GO = Btn("/Canvas/ToolsGUI/lantern_GO", belt.toogleLantern).gameObject;
+		belt.transporter_GO = Btn("/Canvas/ToolsGUI/transporter_GO", belt.Teleport).gameObject;
+		belt.teleporter_GO = Btn("/Canvas/ToolsGUI/teleporter_GO", belt.TeleportMap).gameObject;
+		Btn("/Canvas/ToolsGUI/tent_GO/info", belt.ShowDescription, "TENT");
+		Btn("/Canvas/ToolsGUI/lantern_GO/info", belt.ShowDescription, "LANTERN");
+		Btn("/Canvas/ToolsGUI/transporter_GO/info", belt.ShowDescription, "TRANSPORTER");
+		belt.water_text = Add<Text>("/Canvas/ToolsGUI/water/water_text");
+		Btn("/Canvas/ToolsGUI/water/info", belt.ShowDescription, "WATER");
+		Btn("/Canvas/ToolsGUI/quests", belt.showQuests);
+		InventoryGUI bag = GUI<InventoryGUI>();
+		bag.filter_btns = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+			bag.filter_btns[i] = Btn("/Canvas/InventoryGUI/filter" + i, bag.changeFilter, i).gameObject;
+		bag.delete_btn = Btn("/Canvas/InventoryGUI/delete_btn", bag.toogleDelete).gameObject;
+		bag.shop_text = Add<Text>("/Canvas/InventoryGUI/shop/shop_text");
+		Btn("/Canvas/InventoryGUI/shop", bag.showInappGUI);
+		SlotItem slot_item = bag.slot_item_ref.GetComponent<SlotItem>();
+		Btn("/Canvas/InventoryGUI/SlotItem", slot_item.Press);
+		slot_item.delete_btn = Btn("/Canvas/InventoryGUI/SlotItem/delete_btn", slot_item.Delete).gameObject;
+		GUI<DescriptionGUI>().eat_btn = Btn("/Canvas/DescriptionGUI/eat_btn", GUI<DescriptionGUI>().use).gameObject;
+		InappGUI inapp = GUI<InappGUI>();
+		inapp.inapp_slots = new GameObject[10];
+		for (int i = 0; i < 10; i++)	// a slot's number names its product
+			inapp.inapp_slots[i] = Btn("/Canvas/InappGUI/slot" + i, inapp.purchaseItem, i.ToString()).gameObject;
+		StructuresGUI build = GUI<StructuresGUI>();
+		build.struct_buttons = new Button[8];
+		for (int i = 0; i < 8; i++)	// Params.Structure i
+			build.struct_buttons[i] = Btn("/Canvas/StructuresGUI/struct_buttons_" + i, build.selectStructure, i);
+		PlantGUI plant = GUI<PlantGUI>();
+		plant.plant_slots = new GameObject[10];
+		for (int i = 0; i < 10; i++)	// Params.Harvest i + 1, CARROT first
+			plant.plant_slots[i] = Btn("/Canvas/PlantGUI/plant_slots_" + i, plant.selectVegetable, i + 1).gameObject;
+		ActionsGUI offer = GUI<ActionsGUI>();
+		offer.option1_text = Add<Text>("/Canvas/ActionsGUI/option1/option1_text");
+		offer.option2_text = Add<Text>("/Canvas/ActionsGUI/option2/option2_text");
+		Btn("/Canvas/ActionsGUI/option1", offer.selectAction, 1);
+		Btn("/Canvas/ActionsGUI/option2", offer.selectAction, 2);
+		FishingGUI fishing = GUI<FishingGUI>();
+		fishing.fish_scene = Btn("/Canvas/FishingGUI/fish_scene", fishing.CheckCaught).gameObject;	// reel in
+		LevelUpGUI level_up = GUI<LevelUpGUI>();
+		level_up.feature1_text = Add<Text>("/Canvas/LevelUpGUI/feature1/feature1_text");
+		level_up.feature2_text = Add<Text>("/Canvas/LevelUpGUI/feature2/feature2_text");
+		level_up.feature1_icon = Btn("/Canvas/LevelUpGUI/feature1/feature1_icon", level_up.showDescrip, 0).gameObject.AddComponent<Image>();
+		level_up.feature2_icon = Btn("/Canvas/LevelUpGUI/feature2/feature2_icon", level_up.showDescrip, 1).gameObject.AddComponent<Image>();
+		Btn("/Canvas/LevelUpGUI/feature1", level_up.upgradeFeature, 0);
+		Btn("/Canvas/LevelUpGUI/feature2", level_up.upgradeFeature, 1);
+		MerchantGUI merchant = GUI<MerchantGUI>();
+		merchant.buy_text = Add<Text>("/Canvas/MerchantGUI/buy/buy_text");
+		merchant.sell_text = Add<Text>("/Canvas/MerchantGUI/sell/sell_text");
+		Btn("/Canvas/MerchantGUI/buy", merchant.Buy);
+		Btn("/Canvas/MerchantGUI/sell", merchant.Sell);
+		merchant.sleep_btn = Btn("/Canvas/MerchantGUI/sleep_btn", merchant.Rest);
+		SailGUI sail = GUI<SailGUI>();
+		sail.harvor1 = Btn("/Canvas/SailGUI/harvor1", sail.SailTo, 5).gameObject;	// the harbours' cells
+		sail.harvor2 = Btn("/Canvas/SailGUI/harvor2", sail.SailTo, 36).gameObject;
+		sail.harvor3 = Btn("/Canvas/SailGUI/harvor3", sail.SailTo, 119).gameObject;
+		sail.harvor4 = Btn("/Canvas/SailGUI/harvor4", sail.SailTo, 134).gameObject;
+		runes_gui.claim_btn = Btn("/Canvas/RunesGUI/claim_btn", runes_gui.ClaimAction).gameObject;
+		DailyRewardGUI daily = GUI<DailyRewardGUI>();
+		daily.open_chest_btn = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			daily.open_chest_btn[i] = Btn("/Canvas/DailyRewardGUI/open_chest_btn" + i, daily.getReward).gameObject;
+		QuestDetailGUI detail = GUI<QuestDetailGUI>();
+		detail.map_text = Add<Text>("/Canvas/QuestDetailGUI/map/map_text");
+		Btn("/Canvas/QuestDetailGUI/map", detail.showMap);
+		RateGUI rate = GUI<RateGUI>();
+		rate.yes = Btn("/Canvas/RateGUI/yes", rate.Rate).gameObject.AddComponent<Text>();
+		rate.never = Btn("/Canvas/RateGUI/never", rate.NeverRate).gameObject.AddComponent<Text>();
+		rate.later = Btn("/Canvas/RateGUI/later", rate.hide).gameObject.AddComponent<Text>();
+		Btn("/Prefabs/MapSlot/location_background", map_slot.SelectLocation).enabled = false;	// MapGUI enables it by mode
+		MineSlot mine_slot = Prefab("MineSlot").GetComponent<MineSlot>();
+		mine_slot.ground = Btn("/Prefabs/MineSlot/ground", mine_slot.Click).gameObject.AddComponent<Image>();	// gone once dug
+		foreach (Shared.ShopSlotItem shop_slot in new Shared.ShopSlotItem[] { GUI<PantryGUI>().inventory_slot_ref.GetComponent<Shared.ShopSlotItem>(),
+			GUI<PantryGUI>().pantry_slot_ref.GetComponent<Shared.ShopSlotItem>(), GUI<CraftGUI>().slot_recipe_ref.GetComponent<Shared.ShopSlotItem>(),
+			GUI<ShopGUI>().slot_ref.GetComponent<Shared.ShopSlotItem>() })
+			Btn("/Prefabs/" + shop_slot.name, shop_slot.Press);
+		// the close buttons of the panels that a player leaves
+		foreach (Type gui in new Type[] { typeof(ToolsGUI), typeof(InventoryGUI), typeof(DescriptionGUI), typeof(InappGUI),
+			typeof(StructuresGUI), typeof(PlantGUI), typeof(ActionsGUI), typeof(MerchantGUI), typeof(ShopGUI), typeof(CraftGUI),
+			typeof(PantryGUI), typeof(MapGUI), typeof(MineGUI), typeof(RunesGUI), typeof(SailGUI), typeof(QuestGUI),
+			typeof(QuestDetailGUI), typeof(DieGUI), typeof(ScreenshotHelpGUI) })
+		{
+			string panel = gui == typeof(ScreenshotHelpGUI) ? "Screenshot_helpGUI" : gui.Name;
+			Gui owner = Obj("/Canvas/" + panel).GetComponent<Gui>();
+			Btn("/Canvas/" + panel + "/close", (Action)Delegate.CreateDelegate(typeof(Action), owner, gui.GetMethod("hide", Type.EmptyTypes)));
+		}
+
+		// the HUD's icons: blank sprites named by the keys that MainGUI's lookups search
 		List<string> tool_names = new List<string> { "EMPTY" };
 		foreach (Params.Tool tool in Enum.GetValues(typeof(Params.Tool)))
 			if (tool != Params.Tool.EMPTY && tool != Params.Tool.NONE)

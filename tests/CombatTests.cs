@@ -36,7 +36,7 @@ public class CombatTests
 			ItemsActivity.getInstance().setStatusParam("LEVEL", 3);
 			ItemsActivity.getInstance().setStatusParam("STRENGTH", 5);
 			AppPlayerPrefs.recordValue("SPEAR_LV", "2", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("call /Canvas/MainGUI selectTool SPEAR");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SPEAR);
 			MonsterController monster = EnterMonsterCell(game);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
 			Until(game, () => monster.current_hp < monster.MAX_HP);
@@ -72,11 +72,11 @@ public class CombatTests
 			game.Talk();
 			game.Do("wait 7");	// the intro's end shows the HUD again, with the empty hand
 			AppPlayerPrefs.recordValue("BOW_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("call /Canvas/MainGUI selectTool BOW");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.BOW);
 			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
 			Assert.Contains(no_arrow, game.Talk());
 			ItemsActivity.getInstance().addInventoryNumObject("ARROW", 1);
-			game.Do("call /Canvas/MainGUI selectTool BOW", "tap /Enemies/" + monster.name + "/collider", "wait 4");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.BOW, "tap /Enemies/" + monster.name + "/collider", "wait 4");
 			Assert.True(monster.current_hp < monster.MAX_HP);
 			Assert.Equal(0, Bag("ARROW"));
 			Assert.Equal(Params.Tool.EMPTY, gui.selected_tool);
@@ -165,7 +165,7 @@ public class CombatTests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal(time, Time.time);
 			Assert.Equal(pv, Hero.current_PV);
-			game.Do("call /Canvas/InventoryGUI hide", "wait 10");
+			game.Do("tap /Canvas/InventoryGUI/close", "wait 10");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.True(Hero.current_PV < pv || monster.current_hp < monster.MAX_HP);
 		}
@@ -188,7 +188,7 @@ public class CombatTests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal("2", MainActivity.getInstance().Main_GUI.level_count.text);
 			int before = stats();
-			game.Do("call /Canvas/LevelUpGUI upgradeFeature 0");
+			game.Do("tap /Canvas/LevelUpGUI/feature1");
 			Assert.Equal(before + 1, stats());
 			Assert.Equal(1f, Time.timeScale);
 			Assert.False(Game.Get<LevelUpGUI>("/Canvas/LevelUpGUI").is_visible);

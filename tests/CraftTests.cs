@@ -19,8 +19,8 @@ public class CraftTests
 			Items.addInventoryNumObject(mat.key, mat.number);
 		MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
 		MainActivity.getInstance().enableCraftRecipe(structure.ToString(), true);
-		game.Do("call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
-			"call /Canvas/StructuresGUI selectStructure " + (int)structure, "tap /Scenario/Tile 36/EditTile", "wait 7");
+		game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.HAMMER, "tap /Canvas/MainGUI/hability1_GO",
+			"tap /Canvas/StructuresGUI/struct_buttons_" + (int)structure, "tap /Scenario/Tile 36/EditTile", "wait 7");
 	}
 
 	[Fact]
@@ -37,7 +37,7 @@ public class CraftTests
 			Assert.True(Craft.is_visible);
 			Assert.Equal("HAMMER", Assert.Single(Craft.recipes_slots).key);
 			Assert.Equal("LV 2", Craft.recipes_slots[0].item_count.text);
-			game.Do("call " + FirstRecipe + " Press");
+			game.Do("tap " + FirstRecipe);
 			Assert.Equal(2, PlayerPrefs.GetInt("HAMMER_LV"));
 			Assert.Equal(1, PlayerPrefs.GetInt("WOOD_BRIDGE_enabled"));
 			Assert.Equal(0, Items.getInventoryNumObject("WOOD") + Items.getInventoryNumObject("ROPE"));
@@ -55,7 +55,7 @@ public class CraftTests
 			Items.addInventoryNumObject("WOOD", 5);
 			Items.addInventoryNumObject("ROPE", 1);
 			Craft.showCraft(false);	// as the table does
-			game.Do("call " + FirstRecipe + " Press");
+			game.Do("tap " + FirstRecipe);
 			Assert.Equal(1, PlayerPrefs.GetInt("HAMMER_LV"));
 			Assert.Equal(5, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(1, Items.getInventoryNumObject("ROPE"));
@@ -72,11 +72,11 @@ public class CraftTests
 			Items.addInventoryNumObject("CAULDRON", 1);
 			Items.addInventoryNumObject("WHEAT", 2);
 			MainActivity.getInstance().climate.rain_heavy.SetActive(false);	// a fire does not burn in heavy rain
-			game.Do("tap /Scenario/Tile 36", "call /Canvas/ActionsGUI selectAction 2");
+			game.Do("tap /Scenario/Tile 36", "tap /Canvas/ActionsGUI/option2");
 			Assert.Equal(20, Scenario.cell.structure[36]);
 			Assert.Equal(0, Items.getInventoryNumObject("CAULDRON"));
 			Assert.Equal("BREAD", Assert.Single(Craft.recipes_slots).key);
-			game.Do("call " + FirstRecipe + " Press");
+			game.Do("tap " + FirstRecipe);
 			Assert.Equal(1, Items.getInventoryNumObject("BREAD"));
 			Assert.Equal(0, Items.getInventoryNumObject("WHEAT"));
 		}
@@ -93,9 +93,10 @@ public class CraftTests
 			MainActivity.getInstance().scenario_manager.nodes[13].GetComponent<BlockController>().fish_signal.SetActive(true);	// the one-in-twenty draw
 			game.Do("tap /Scenario/Tile 21", "wait 5", "tap /Scenario/Tile 13/Fish_signal");
 			Assert.True(Game.Get<ActionsGUI>("/Canvas/ActionsGUI").is_visible);
-			game.Do("call /Canvas/ActionsGUI selectAction 1", "wait 1");
+			game.Do("tap /Canvas/ActionsGUI/option1", "wait 1");
 			Assert.Equal(0, Items.getInventoryNumObject("LARVA"));
-			game.Do("call /Canvas/FishingGUI/fish fishEnable", "call /Canvas/FishingGUI CheckCaught", "wait 5");
+			Game.Get<FishingGUI>("/Canvas/FishingGUI").fish.fishEnable();
+			game.Do("tap /Canvas/FishingGUI/fish_scene", "wait 5");
 			Assert.Equal(1, Items.getInventoryNumObject("FISH1") + Items.getInventoryNumObject("FISH2"));
 			Assert.Equal(1, PlayerPrefs.GetInt("FISHINGROD_enabled"));
 			Assert.False(Game.Get<FishingGUI>("/Canvas/FishingGUI").is_visible);
@@ -114,7 +115,7 @@ public class CraftTests
 			for (int i = 0; i < 10 && !actions.is_visible; i++)	// it wanders: run after it as a player does
 				game.Do("tap /Animals/PIG(Clone)", "wait 2");
 			Assert.True(actions.is_visible);
-			game.Do("call /Canvas/ActionsGUI selectAction 1");
+			game.Do("tap /Canvas/ActionsGUI/option1");
 			Assert.Equal(0, Items.getInventoryNumObject("RADISH"));
 			Assert.Equal(AnimalController.action.FOLLOW, pig.animal_action);
 			Assert.Equal("MEAT", Game.Get<PickableData>("/Animals/Enemy_drop(Clone)").key);

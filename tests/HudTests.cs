@@ -55,7 +55,7 @@ public class HudTests
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
 			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
-			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.SHOVEL);
+			game.Do("tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SHOVEL);
 			Assert.Equal("SHOVEL-2", Hud.tool_icon.sprite.name);
 			Assert.True(Hud.hability1_GO.activeSelf);
 			Assert.True(Hud.hability2_GO.activeSelf);
@@ -70,7 +70,7 @@ public class HudTests
 		{
 			game.Do("wait 20");
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI selectTool " + (int)Params.Tool.BOW, "wait 2");
+			game.Do("tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.BOW, "wait 2");
 			Assert.Equal(Params.Tool.EMPTY, Hud.selected_tool);
 			Assert.Equal(Language.Get("no_arrow", "Mun_dialog"), Hud.Dialog_text.text);
 		}
@@ -87,7 +87,7 @@ public class HudTests
 			game.Do("wait 1");
 			Assert.True(Hud.Character_dialog.activeSelf);
 			Assert.Equal("hi", Hud.Dialog_text.text);
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 0.6");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 0.6");
 			Assert.False(Hud.Character_dialog.activeSelf);
 			Assert.False(Hud.b_typing_text);
 		}
@@ -102,7 +102,7 @@ public class HudTests
 			Hud.TypeTextMessage("two", 0, 0);
 			game.Do("wait 1");
 			Assert.Equal("one", Hud.Dialog_text.text);
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 1");
 			Assert.True(Hud.Character_dialog.activeSelf);
 			Assert.Equal("two", Hud.Dialog_text.text);
 		}
@@ -223,7 +223,7 @@ public class HudTests
 			game.Do("wait 8");	// dawn switches the lantern off
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI toogleLantern");
+			game.Do("tap /Canvas/ToolsGUI/lantern_GO");
 			Assert.True(MainActivity.getInstance().character.lantern.activeSelf);
 			game.Do("wait 10");	// the drain takes 1 every 7 s
 			Assert.False(Hud.b_lantern);
@@ -242,7 +242,7 @@ public class HudTests
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("wait 8");
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI toogleLantern", "wait 15");
+			game.Do("tap /Canvas/ToolsGUI/lantern_GO", "wait 15");
 			Assert.True(Hud.b_lantern);
 			Assert.Equal(100, PlayerPrefs.GetInt("battery_level"));
 		}
@@ -259,7 +259,7 @@ public class HudTests
 			MainActivity.getInstance().ShowRewardAdvice();
 			Assert.False(Hud.ad_slot.activeSelf);
 			int before = items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum();
-			game.Do("call /Canvas/MainGUI showAd");
+			game.Do("tap /Canvas/MainGUI/ad_slot");
 			Assert.Equal(before, items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum());
 		}
 	}
@@ -273,9 +273,9 @@ public class HudTests
 		{
 			game.Do("wait 20");
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI Teleport");
+			game.Do("tap /Canvas/ToolsGUI/transporter_GO");
 			Assert.True(Hud.confirmation_panel.activeSelf);
-			game.Do("call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MainGUI/confirmation_panel/yes", "wait 2", "tap /Canvas/MainGUI/Character_dialog", "wait 8");
 			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
 			Assert.Equal(56, PlayerPrefs.GetInt("current_cell"));
 			Assert.Equal(36, PlayerPrefs.GetInt("current_node"));
@@ -297,12 +297,12 @@ public class HudTests
 			ItemsActivity.getInstance().addInventoryNumObject("TELEPORTER", 1);
 			game.Do("tap /Canvas/MainGUI/tools_group");
 			Assert.True(tools.teleporter_GO.activeSelf);
-			game.Do("call /Canvas/ToolsGUI TeleportMap", "wait 1");
+			game.Do("tap /Canvas/ToolsGUI/teleporter_GO", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
 			Assert.Equal(MapGUI.Mode.TELEPORT, map.map_mode);
 			Assert.True(map.map_slots[44].location_background.gameObject.activeSelf);
-			game.Do("call /Canvas/MapGUI/map_parent/MapSlot(Clone)[45]/location_background SelectLocation",	// slot 44
-				"wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MapGUI/map_parent/MapSlot(Clone)[45]/location_background",	// slot 44
+				"wait 2", "tap /Canvas/MainGUI/Character_dialog", "wait 8");
 			Assert.Equal(44, PlayerPrefs.GetInt("current_cell"));
 			Assert.Equal(2, PlayerPrefs.GetInt("current_node"));
 		}
@@ -321,7 +321,7 @@ public class HudTests
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			bool day = MainActivity.getInstance().climate.b_day;
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI sleep", "wait 5");
+			game.Do("tap /Canvas/ToolsGUI/tent_GO", "wait 5");
 			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("TENT"));
 			Assert.Equal(3, PlayerPrefs.GetInt("TENT_count"));
 			Assert.Equal(100, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
@@ -338,7 +338,7 @@ public class HudTests
 			game.Do("wait 20");
 			MainActivity.getInstance().character.current_TIREDNESS = 40;
 			game.Do("tap /Canvas/MainGUI/tools_group");
-			game.Do("call /Canvas/ToolsGUI wait", "wait 5");
+			game.Do("tap /Canvas/ToolsGUI/wait_GO", "wait 5");
 			Assert.Equal(90, ItemsActivity.getInstance().getStatusParam("TIREDNESS"));
 			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("HUNGRY"));
 			Assert.Equal(80, ItemsActivity.getInstance().getStatusParam("THIRST"));

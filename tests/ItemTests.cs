@@ -34,7 +34,7 @@ public class ItemTests
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
 			InventoryGUI bag = OpenBag(game);
-			game.Do("call /Canvas/InventoryGUI changeFilter 2");
+			game.Do("tap /Canvas/InventoryGUI/filter2");
 			Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(bag.inventory_content));
 			Assert.Equal("4/100", bag.capacity.text);
 			Assert.Equal(2, PlayerPrefs.GetInt("inventory_filter"));
@@ -50,7 +50,7 @@ public class ItemTests
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("STONE", 4);
 			OpenBag(game);
-			game.Do("call /Canvas/InventoryGUI toogleDelete", "call " + Slot + "[2]/delete_btn Delete");
+			game.Do("tap /Canvas/InventoryGUI/delete_btn", "tap " + Slot + "[2]/delete_btn");
 			Assert.Equal(0, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(4, Items.getInventoryNumObject("STONE"));
 			InventoryGUI bag = Game.Get<InventoryGUI>("/Canvas/InventoryGUI");
@@ -66,7 +66,7 @@ public class ItemTests
 			Items.addInventoryNumObject("WOOD", 3);
 			Items.addInventoryNumObject("SNACK", 1);
 			OpenBag(first);
-			first.Do("call /Canvas/InventoryGUI changeFilter 2");
+			first.Do("tap /Canvas/InventoryGUI/filter2");
 			using (var game = new Game(data: first.data))
 				Assert.Equal(new[] { Language.Get("wood", "Items") }, SlotNames(OpenBag(game).inventory_content));
 		}
@@ -82,10 +82,10 @@ public class ItemTests
 			Items.addInventoryNumObject("BREAD", 2);
 			Mun.current_HUNGRY = 50;
 			OpenBag(game);
-			game.Do("call " + Slot + "[1] Press");
+			game.Do("tap " + Slot + "[1]");
 			DescriptionGUI description = Game.Get<DescriptionGUI>("/Canvas/DescriptionGUI");
 			Assert.True(description.eat_btn.activeSelf);
-			game.Do("call /Canvas/DescriptionGUI use");
+			game.Do("tap /Canvas/DescriptionGUI/eat_btn");
 			Assert.Equal(1, Items.getInventoryNumObject("BREAD"));
 			Assert.Equal(50 + Items.inventory_items.Find(x => x.key == "BREAD").hungry_value, Items.getStatusParam("HUNGRY"));
 			Assert.False(description.is_visible);
@@ -100,7 +100,7 @@ public class ItemTests
 			Items.addInventoryNumObject("WATER_BOTTLE", 1);
 			Mun.current_THIRST = 40;
 			OpenBag(game);
-			game.Do("call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
+			game.Do("tap " + Slot + "[1]", "tap /Canvas/DescriptionGUI/eat_btn");
 			Assert.Equal(50, Items.getStatusParam("THIRST"));
 			Assert.Equal(0, Items.getInventoryNumObject("WATER_BOTTLE"));
 		}
@@ -116,7 +116,7 @@ public class ItemTests
 			Items.addInventoryNumObject("HEALTH_POTION", 1);
 			Mun.current_PV = 10;
 			OpenBag(game);
-			game.Do("call " + Slot + "[1] Press", "call /Canvas/DescriptionGUI use");
+			game.Do("tap " + Slot + "[1]", "tap /Canvas/DescriptionGUI/eat_btn");
 			Assert.Equal(Mun.MAX_PV, Items.getStatusParam("PV"));
 			Assert.Equal(0, Items.getInventoryNumObject("HEALTH_POTION"));
 		}
@@ -151,10 +151,10 @@ public class ItemTests
 			Assert.True(pantry.is_visible);
 			Assert.Equal(1, PlayerPrefs.GetInt("pantry_tuto"));
 			Assert.Equal("3/100", pantry.capacity.text);
-			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[1] Press");	// SNACK, WATER_BOTTLE
+			game.Do("tap /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[1]");	// SNACK, WATER_BOTTLE
 			Assert.Equal(4, Items.getPantryNumObject("SNACK"));
 			Assert.Equal(1, Items.getInventoryNumObject("SNACK"));
-			game.Do("call /Canvas/PantryGUI/inventory_content/PantryInventorySlot(Clone)[1] Press");	// WOOD, SNACK
+			game.Do("tap /Canvas/PantryGUI/inventory_content/PantryInventorySlot(Clone)[1]");	// WOOD, SNACK
 			Assert.Equal(2, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(1, Items.getPantryNumObject("WOOD"));
 			Assert.Equal("3/100", pantry.capacity.text);
@@ -169,9 +169,9 @@ public class ItemTests
 			game.Do("wait 20", "tap /Scenario/Spaceship(Clone)", "wait 8");
 			PantryGUI pantry = Game.Get<PantryGUI>("/Canvas/PantryGUI");
 			Shared.ShopSlotItem water = pantry.items_pantry.Find(x => x.key == "WATER_BOTTLE");
-			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2] Press");	// SNACK, WATER_BOTTLE
+			game.Do("tap /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2]");	// SNACK, WATER_BOTTLE
 			Assert.True(water.gameObject.activeSelf);
-			game.Do("call /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2] Press");
+			game.Do("tap /Canvas/PantryGUI/pantry_content/PantrySlot(Clone)[2]");
 			Assert.False(water.gameObject.activeSelf);
 			Assert.Equal(0, Items.getPantryNumObject("WATER_BOTTLE"));
 			Assert.Equal(2, Items.getInventoryNumObject("WATER_BOTTLE"));
@@ -185,7 +185,7 @@ public class ItemTests
 	{
 		using (var game = Game.Played(() => PlayerPrefs.SetInt("map_tuto", 0)))
 		{
-			game.Do("wait 20", "call /Canvas/MainGUI showMap", "wait 1");
+			game.Do("wait 20", "tap /Canvas/MainGUI/map_GO", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
 			Assert.EndsWith(" 0%", map.exploration.text);
 			Assert.False(map.map_slots[56].hide_sprite.activeSelf);
@@ -214,7 +214,7 @@ public class ItemTests
 			game.Do("tap /Scenario/Tile 21", "wait 2");
 			Assert.Equal(0, Items.getInventoryNumObject("SPHERE"));
 			Assert.Equal(1, PlayerPrefs.GetInt("first_portal_enabled"));
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 8");
 			Assert.Equal(87, PlayerPrefs.GetInt("current_cell"));
 			Assert.Equal(20, PlayerPrefs.GetInt("current_node"));
 		}
@@ -233,7 +233,7 @@ public class ItemTests
 			game.Do("wait 2");
 			Assert.False(map.is_visible);
 			Assert.Equal(Language.Get("no_portal", "Mun_dialog"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 8");
 			Assert.Equal(87, PlayerPrefs.GetInt("current_cell"));
 		}
 	}

@@ -22,8 +22,8 @@ public class LandTests
 	{
 		MainActivity.getInstance().updateTool(Params.Tool.HAMMER);
 		MainActivity.getInstance().enableCraftRecipe(structure.ToString(), true);
-		game.Do("call /Canvas/MainGUI selectTool HAMMER", "call /Canvas/MainGUI selectHability 1",
-			"call /Canvas/StructuresGUI selectStructure " + (int)structure);
+		game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.HAMMER, "tap /Canvas/MainGUI/hability1_GO",
+			"tap /Canvas/StructuresGUI/struct_buttons_" + (int)structure);
 	}
 
 	static void Build(Game game, Params.Structure structure, int tile)
@@ -40,7 +40,7 @@ public class LandTests
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
 			Items.addInventoryNumObject("SOIL", 1);
-			game.Do("call /Canvas/MainGUI selectTool SHOVEL", "call /Canvas/MainGUI selectHability 1", "tap /Scenario/Tile 36/EditTile", "wait 7");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SHOVEL, "tap /Canvas/MainGUI/hability1_GO", "tap /Scenario/Tile 36/EditTile", "wait 7");
 			Assert.Equal(3, Scenario.cell.h[36]);
 			Assert.Equal(0, Items.getInventoryNumObject("SOIL"));
 			Assert.Equal(3, DataActivity.getInstance().LoadCell(56).h[36]);
@@ -54,7 +54,7 @@ public class LandTests
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
-			game.Do("call /Canvas/MainGUI selectTool SHOVEL", "call /Canvas/MainGUI selectHability 1");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SHOVEL, "tap /Canvas/MainGUI/hability1_GO");
 			Assert.True(Offered(36));
 			game.Do("tap /Scenario/Tile 36/EditTile", "wait 7");
 			Assert.Equal(2, Scenario.cell.h[36]);
@@ -102,7 +102,7 @@ public class LandTests
 			Items.addInventoryNumObject("WOOD", 2);
 			Items.addInventoryNumObject("STONE", 4);
 			Build(game, Params.Structure.CAMPFIRE, 36);
-			game.Do("call /Canvas/MainGUI selectHability 2", "tap /Scenario/Tile 36/EditTile", "wait 7");
+			game.Do("tap /Canvas/MainGUI/hability2_GO", "tap /Scenario/Tile 36/EditTile", "wait 7");
 			Assert.Equal(-1, Scenario.cell.structure[36]);
 			Assert.Equal(1, Items.getInventoryNumObject("WOOD"));
 			Assert.Equal(2, Items.getInventoryNumObject("STONE"));
@@ -121,7 +121,7 @@ public class LandTests
 			Items.addInventoryNumObject("WOOD", 2);
 			Items.addInventoryNumObject("STONE", 4);
 			Build(game, Params.Structure.CAMPFIRE, 12);
-			game.Do("call /Canvas/MainGUI selectHability 2");
+			game.Do("tap /Canvas/MainGUI/hability2_GO");
 			Assert.Equal(23, Scenario.cell.structure[21]);
 			Assert.True(Offered(12));
 			Assert.False(Offered(21));
@@ -136,7 +136,7 @@ public class LandTests
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.PICKAXE);
 			game.Do("tap /Scenario/Tile 40", "wait 5");
-			game.Do("call /Canvas/MainGUI selectTool PICKAXE", "tap /Scenario/Tile 48/EditTile", "wait 7");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.PICKAXE, "tap /Scenario/Tile 48/EditTile", "wait 7");
 			Assert.Equal(2, Scenario.cell.rocks[48]);
 			Assert.Equal(2, Items.getInventoryNumObject("STONE"));
 		}
@@ -150,7 +150,7 @@ public class LandTests
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SAW);
 			game.Do("tap /Scenario/Tile 45", "wait 5");
-			game.Do("call /Canvas/MainGUI selectTool SAW", "tap /Scenario/Tile 46/EditTile", "wait 7");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SAW, "tap /Scenario/Tile 46/EditTile", "wait 7");
 			Assert.Equal(1, Scenario.cell.vegetation[46]);
 			Assert.Equal(2, Items.getInventoryNumObject("WOOD"));
 		}
@@ -163,12 +163,12 @@ public class LandTests
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.HOE);
-			game.Do("call /Canvas/MainGUI selectTool HOE", "call /Canvas/MainGUI selectHability 2");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.HOE, "tap /Canvas/MainGUI/hability2_GO");
 			Assert.False(Offered(35));	// no water next to the start node
 			Items.addInventoryNumObject("CARROT", 1);
 			game.Do("tap /Scenario/Tile 21", "wait 5", "tap /Scenario/Tile 21/EditTile", "wait 7");
 			Assert.Equal(0, Scenario.cell.harvest[21]);
-			game.Do("call /Canvas/MainGUI selectHability 1", "call /Canvas/PlantGUI selectVegetable 1", "tap /Scenario/Tile 21/EditTile", "wait 7");
+			game.Do("tap /Canvas/MainGUI/hability1_GO", "tap /Canvas/PlantGUI/plant_slots_0", "tap /Scenario/Tile 21/EditTile", "wait 7");
 			Assert.Equal((int)Params.Harvest.CARROT, Scenario.cell.harvest[21]);
 			Assert.Equal(0, Items.getInventoryNumObject("CARROT"));
 			game.Do("wait " + ((int)Params.HARVEST_TIME + 2));
@@ -194,7 +194,7 @@ public class LandTests
 			Assert.Equal(0, Items.getInventoryNumObject("SALVIA"));
 			Assert.True(herb);
 			AppPlayerPrefs.recordValue("SICKLE_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("call /Canvas/MainGUI selectTool SICKLE", "tap /Scenario/Tile 35", "wait 3", "tap /Scenario/Tile 36", "wait 3");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SICKLE, "tap /Scenario/Tile 35", "wait 3", "tap /Scenario/Tile 36", "wait 3");
 			Assert.Equal(1, Items.getInventoryNumObject("SALVIA"));
 			Assert.False(herb);
 		}

@@ -45,20 +45,19 @@ public class PlacesTests
 
 	// --- 59: merchant ---
 
-	// The host presses only what a player can: not a singleton, not a closed panel, and not the
-	// rest button that the merchant disables below 50 COIN.
+	// The host presses only what a player can: not a closed panel's button, and not the rest
+	// button that the merchant disables below 50 COIN.
 	[Fact]
-	public void RestIsRefusedBelowFiftyCoinsAsAreSingletonsAndClosedPanels()
+	public void RestIsRefusedBelowFiftyCoinsAndOnAClosedPanel()
 	{
 		using (var game = InCell(82, 49))
 		{
-			Refused("call /Activities/ItemsActivity addInventoryNumObject PERIAPT 1 false", "call /Canvas/MerchantGUI Rest");
-			Assert.Equal(0, Bag("PERIAPT"));
+			Refused("tap /Canvas/MerchantGUI/sleep_btn");
 			game.Do("tap /Scenario/ANK_camp_miner(Clone)", "wait 10");
-			Refused("call /Canvas/MerchantGUI/sleep_btn Rest");
+			Refused("tap /Canvas/MerchantGUI/sleep_btn");
 			Assert.Equal(49, Bag("COIN"));
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", 71);
-			game.Do("call /Canvas/MerchantGUI hide", "tap /Scenario/ANK_camp_miner(Clone)", "wait 1", "call /Canvas/MerchantGUI/sleep_btn Rest");
+			game.Do("tap /Canvas/MerchantGUI/close", "tap /Scenario/ANK_camp_miner(Clone)", "wait 1", "tap /Canvas/MerchantGUI/sleep_btn");
 			Assert.Equal(70, Bag("COIN"));
 		}
 	}
@@ -70,21 +69,21 @@ public class PlacesTests
 		{
 			ShopGUI shop = Game.Get<ShopGUI>("/Canvas/ShopGUI");
 			MainActivity.getInstance().Merchant_GUI.show();	// as a merchant's camp does
-			game.Do("call /Canvas/MerchantGUI Buy");
+			game.Do("tap /Canvas/MerchantGUI/buy");
 			int price = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
 			ItemsActivity.getInstance().addInventoryNumObject("COIN", price + 1);
-			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// SNACK, the first of the goods
+			game.Do("tap /Canvas/ShopGUI/content/ShopSlot(Clone)[1]");	// SNACK, the first of the goods
 			Assert.Equal(1, Bag("COIN"));
 			Assert.Equal(1, Bag("SNACK"));
-			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// 1 COIN is too few
+			game.Do("tap /Canvas/ShopGUI/content/ShopSlot(Clone)[1]");	// 1 COIN is too few
 			Assert.Equal(1, Bag("COIN"));
 			Assert.Equal(1, Bag("SNACK"));
 
-			game.Do("call /Canvas/ShopGUI hide");
+			game.Do("tap /Canvas/ShopGUI/close");
 			MainActivity.getInstance().Merchant_GUI.show();
-			game.Do("call /Canvas/MerchantGUI Sell");
+			game.Do("tap /Canvas/MerchantGUI/sell");
 			int offer = int.Parse(shop.items_slots.Find(s => s.key == "SNACK").item_count.text);
-			game.Do("call /Canvas/ShopGUI/content/ShopSlot(Clone)[1] Press");	// SNACK, the bag's only item with a price
+			game.Do("tap /Canvas/ShopGUI/content/ShopSlot(Clone)[1]");	// SNACK, the bag's only item with a price
 			Assert.Equal(0, Bag("SNACK"));
 			Assert.Equal(1 + offer, Bag("COIN"));
 		}
@@ -125,7 +124,7 @@ public class PlacesTests
 			game.Do("tap /Scenario/ANK_fishers3(Clone)/Ship", "wait 10");
 			Assert.True(sail.is_visible);
 			Assert.False(sail.harvor2.activeSelf);	// the harbour you are in
-			game.Do("call /Canvas/SailGUI SailTo 119", "wait 8");
+			game.Do("tap /Canvas/SailGUI/harvor3", "wait 8");
 			Assert.Equal(10, Bag("COIN"));
 			Assert.Equal(119, PlayerPrefs.GetInt("current_cell"));
 			Assert.Equal(44, Game.Get<ScenarioManager>("/Scenario").current_node);
@@ -144,7 +143,7 @@ public class PlacesTests
 			MineGUI gui = MainActivity.getInstance().Mine_GUI;
 			game.Do("wait " + Params.MINE_TIME, "tap " + Mine, "wait 10");	// the idle mine is ready: the board opens
 			Assert.True(gui.is_visible);
-			game.Do("call /Canvas/MineGUI/mineSlot_parent/MineSlot(Clone)[3] Click",	// slot 2: ground 0, SILVER_STONE
+			game.Do("tap /Canvas/MineGUI/mineSlot_parent/MineSlot(Clone)[3]/ground",	// slot 2: ground 0, SILVER_STONE
 				"wait " + Params.MINE_TIME, "tap " + Mine, "wait 5");
 			Assert.Equal(1, Bag("SILVER_STONE"));
 			Assert.Equal("1", PlayerPrefs.GetString("mine82_extraction").Split('-')[2]);
@@ -176,7 +175,7 @@ public class PlacesTests
 			Cell cell = Game.Get<ScenarioManager>("/Scenario").cell;
 			cell.structure[10] = 17;	// campfire
 			cell.structure[12] = 18;	// well
-			game.Do("call /Canvas/RunesGUI show");
+			game.Do("tap /Canvas/RunesGUI/close", "tap /Scenario/ANK_runes(Clone)", "wait 10");
 			Assert.True(runes.claim_btn.activeSelf);
 		}
 	}
@@ -191,7 +190,7 @@ public class PlacesTests
 			cell.structure[12] = 18;
 			game.Do("tap /Scenario/ANK_runes(Clone)", "wait 10");
 			int exp = ItemsActivity.getInstance().getStatusParam("EXP_POINTS");
-			game.Do("call /Canvas/RunesGUI ClaimAction", "wait 3", "call /Canvas/MainGUI NextMessage", "wait 3");
+			game.Do("tap /Canvas/RunesGUI/claim_btn", "wait 3", "tap /Canvas/MainGUI/Character_dialog", "wait 3");
 			Assert.Equal(1, PlayerPrefs.GetInt("runes_1_type"));
 			Assert.True(ItemsActivity.getInstance().getStatusParam("EXP_POINTS") > exp);
 			LocationController village = Game.Get<LocationController>("/Scenario/ANK_runes(Clone)");
@@ -231,7 +230,7 @@ public class PlacesTests
 			Assert.True(daily.open_chest_btn[1].activeSelf);
 			Assert.False(daily.open_chest_btn[2].activeSelf);
 			Assert.Equal(2, PlayerPrefs.GetInt("count_day"));
-			game.Do("call /Canvas/DailyRewardGUI getReward");
+			game.Do("tap /Canvas/DailyRewardGUI/open_chest_btn1");
 			Assert.Equal(2, Sum("TENT", "BANDAGE", "PAINT", "COAT", "CAULDRON"));
 			Assert.Equal(1, Sum("SILVER", "SILVER_KEY", "GOLD", "GEM"));
 			Assert.False(daily.is_visible);

@@ -63,14 +63,14 @@ public class QuestTests
 			Assert.Equal("1", Pref("current_quest_87_phase"));
 			Assert.Equal("87-9", AppPlayerPrefs.getValue("accepted_quest", AppPlayerPrefs.PARAM_TYPE.STRING));
 			Assert.Equal(1, ItemsActivity.getInstance().getInventoryNumObject("RADAR3"));
-			game.Do("tap /Canvas/MainGUI/tools_group", "call /Canvas/ToolsGUI Teleport", "call /Canvas/MainGUI ConfirmTeleport", "wait 2", "call /Canvas/MainGUI NextMessage", "wait 8");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/transporter_GO", "tap /Canvas/MainGUI/confirmation_panel/yes", "wait 2", "tap /Canvas/MainGUI/Character_dialog", "wait 8");
 			Assert.Equal(56, MainActivity.getInstance().scenario_manager.current_cell);
 			Assert.Equal(Language.Get("endquest87_9_1", "Quest"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
 			game.Talk();
 			game.Do("wait 1");
 			Assert.True(Game.Get<RadarController>("/Scenario/Radar(Clone)").fase3.activeSelf);
 			Assert.Equal(0, ItemsActivity.getInstance().getInventoryNumObject("RADAR3"));
-			game.Do("wait 4", "call /Canvas/LevelUpGUI upgradeFeature 0");
+			game.Do("wait 4", "tap /Canvas/LevelUpGUI/feature1");
 			Assert.Equal("3", Pref("current_quest_56"));
 			game.Do("wait 10");
 			Assert.True(Player.QuitRequested);
@@ -98,13 +98,13 @@ public class QuestTests
 		{
 			QuestGUI book = Game.Get<QuestGUI>("/Canvas/QuestGUI");
 			game.Do("wait 20");
-			game.Do("tap /Canvas/MainGUI/tools_group", "call /Canvas/ToolsGUI showQuests");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/quests");
 			Assert.True(book.is_visible);
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.Equal(360f, book.quest_content.GetComponent<RectTransform>().sizeDelta.y);
 			Assert.Equal("1", Pref("quest_tuto2"));
-			game.Do("call /Canvas/QuestGUI hide");
-			game.Do("tap /Canvas/MainGUI/tools_group", "call /Canvas/ToolsGUI showQuests");
+			game.Do("tap /Canvas/QuestGUI/close");
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/quests");
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.False(book.tuto.activeSelf);
 		}

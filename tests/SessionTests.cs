@@ -22,7 +22,7 @@ public class SessionTests
 	static void ReadDialogue(Game game)
 	{
 		for (int i = 0; i < 30 && MainActivity.getInstance().Main_GUI.b_typing_text; i++)
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 1");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 1");
 		Assert.False(MainActivity.getInstance().Main_GUI.b_typing_text);
 	}
 
@@ -80,7 +80,7 @@ public class SessionTests
 				Assert.Equal(2, main.tuto_step);
 				Assert.True(main.Main_GUI.bag_GO.activeSelf);
 				Assert.True(main.Main_GUI.map_GO.activeSelf);
-				game.Do("call /Canvas/PantryGUI hide", "call /Canvas/MainGUI showMap", "wait 0.1");
+				game.Do("tap /Canvas/PantryGUI/close", "tap /Canvas/MainGUI/map_GO", "wait 0.1");
 				Assert.Equal(1, PlayerPrefs.GetInt("map_tuto"));
 				Assert.Equal(3, main.tuto_step);
 			}

@@ -21,7 +21,7 @@ public class ShopCameraTests
 		{
 			using (var game = Game.Played(() => PlayerPrefs.SetInt("explorer_bag_purchased", 1)))
 			{
-				game.Do("call /Canvas/MainGUI showShop");
+				game.Do("tap /Canvas/MainGUI/shop_GO");
 				Assert.False(Shop.inapp_slots[1].activeSelf);
 				Assert.True(Shop.inapp_slots[0].activeSelf);
 				Assert.Equal(1915f, Shop.Inapps_panel.sizeDelta.x);
@@ -39,7 +39,7 @@ public class ShopCameraTests
 		using (var game = Game.Played())
 		{
 			int limit = Params.MAX_INVENTORY_ITEMS;
-			game.Do("call /Canvas/MainGUI showShop", "call /Canvas/InappGUI purchaseItem 1");
+			game.Do("tap /Canvas/MainGUI/shop_GO", "tap /Canvas/InappGUI/slot1");
 			Assert.Equal(0, PlayerPrefs.GetInt("explorer_bag_purchased"));
 			Assert.Equal(limit, Params.MAX_INVENTORY_ITEMS);
 			Assert.False(Shop.is_visible);

@@ -187,7 +187,7 @@ public class WorldTests
 			game.Do("tap /Scenario/Tile 3", "wait 5");
 			Assert.Equal(27, Scenario.current_node);
 			Assert.Empty(Scenario.markers);
-			game.Do("call /Canvas/MainGUI NextMessage", "wait 3");
+			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 3");
 			Assert.Equal(Language.Get("night_afraid", "Mun_dialog"), Game.Get<MainGUI>("/Canvas/MainGUI").Dialog_text.text);
 
 			Scenario.cell.structure[10] = 17;
@@ -269,7 +269,7 @@ public class WorldTests
 	{
 		using (var game = new Game(before: StartIn(5, 36)))
 		{
-			game.Do("wait 20", "call /Canvas/MainGUI NextMessage", "wait 1");
+			game.Do("wait 20", "tap /Canvas/MainGUI/Character_dialog", "wait 1");
 			ItemsActivity.getInstance().setStatusParam("STAMINA", 0);
 			int cold = ItemsActivity.getInstance().getStatusParam("COLD");
 			for (int i = 0; i < 30 && ItemsActivity.getInstance().getStatusParam("COLD") == cold; i++) game.Do("wait 1");
@@ -287,7 +287,7 @@ public class WorldTests
 	{
 		using (var game = new Game(before: StartIn(56, 35)))
 		{
-			game.Do("wait 20", "call /Canvas/MainGUI NextMessage", "wait 1");
+			game.Do("wait 20", "tap /Canvas/MainGUI/Character_dialog", "wait 1");
 			Assert.False(QuestActivity.getInstance().quest_lock);
 			game.Do("wait 60");
 			Assert.Equal(100, ItemsActivity.getInstance().getStatusParam("HUNGRY"));
