@@ -10,8 +10,9 @@
  * lists) are emptied again right after the wiring (Unset), with their blanks. Besides names, only
  * the inspector values that a job cannot run without are set: the kind of a location or a tile,
  * who lives at a location, the tile it is entered from, the method a pantry slot hands its key
- * to, what a pickable gives, the fish signal's height, the effects' AutoDestruct, the monsters'
- * critical tool, and blank sprites named by the keys the HUD's icon lookups search.
+ * to, what a pickable gives, the fish signal's height, the fish clip's length and events, the
+ * effects' AutoDestruct, the monsters' critical tool, and blank sprites named by the keys the
+ * HUD's icon lookups search.
  */
 using System;
 using System.Collections;
@@ -136,6 +137,9 @@ public static class Scenes
 		climate.moon_GO = Obj("/Climate/moon_GO", typeof(AudioSource)).transform;
 		Unset(scenario, "enemy_target", "animal_target", "location_target", "nodes", "markers");
 		Unset(character, "dest_point", "enemy_target", "mun_status", "energy_effect");
+		// its model's, as the wiring gave it, so that the fish's is not the scene's only Animation,
+		// which the wiring would give every Animation field
+		character.anim = Add<Animation>("/Character/anim");
 		character.lantern = Obj("/Character/lantern");	// switched on from the tool belt only
 		character.lantern.SetActive(false);
 
@@ -240,8 +244,23 @@ public static class Scenes
 		// the fish that each bait can catch: a sprite's name is the key of the fish item given
 		GUI<FishingGUI>().fishes_bait1 = new Sprite[] { new Sprite { name = "FISH1" }, new Sprite { name = "FISH2" } };
 		GUI<FishingGUI>().fishes_bait2 = new Sprite[] { new Sprite { name = "FISH3" }, new Sprite { name = "FISH4" } };
+		// the fishing scene, tapped to reel in, and its fish: fish_aprox plays when the fish appears and
+		// calls fishEnable at the bite and where the fish lets go (at any speed, 2 to 4.5 s in is the
+		// bite); the alert is the bite's to show, not the panel's
+		FishingGUI fishing = GUI<FishingGUI>();
+		fishing.fish_scene = Btn("/Canvas/FishingGUI/fish_scene", fishing.CheckCaught).gameObject;
+		FishController fish = fishing.fish = Add<FishController>("/Canvas/FishingGUI/fish_scene/fish");
+		fish.anim = Add<Animation>("/Canvas/FishingGUI/fish_scene/fish");
+		fish.anim.clip = fish.anim["fish_aprox"].clip;
+		fish.anim["fish_aprox"].length = 10f;
+		foreach (float time in new float[] { 1f, 9f })
+			fish.anim.clip.AddEvent(new AnimationEvent { time = time, functionName = "fishEnable" });
+		fish.fish_alert = Obj("/Canvas/FishingGUI/fish_scene/fish/fish_alert");
+		fish.fish_alert.tag = "notShow_notHide";
 		// parts whose parent the code shows or hides: each sits in its own holder, not on the panel
 		GUI<ActionsGUI>().option2_text = Add<Text>("/Canvas/ActionsGUI/option2/option2_text");
+		Btn("/Canvas/ActionsGUI/option1", GUI<ActionsGUI>().selectAction, 1);	// the offer's rows, by number
+		Btn("/Canvas/ActionsGUI/option2", GUI<ActionsGUI>().selectAction, 2);
 		GUI<QuestDetailGUI>().character_name = Add<Text>("/Canvas/QuestDetailGUI/character/character_name");
 		GUI<QuestDetailGUI>().item_quantities = new Text[3];
 		for (int i = 0; i < 3; i++)

@@ -82,23 +82,34 @@ public class CraftTests
 		}
 	}
 
+	// the fish bites when its clip's event fires: reeled during the bite it is caught, before it not
 	[Fact]
-	public void FishingWithALarvaCatchesAFish()
+	public void FishingCatchesAFishOnlyDuringTheBite()
 	{
 		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
-			Items.addInventoryNumObject("LARVA", 1);
+			Items.addInventoryNumObject("LARVA", 2);
 			Items.addInventoryNumObject("FISHINGROD", 1);
-			MainActivity.getInstance().scenario_manager.nodes[13].GetComponent<BlockController>().fish_signal.SetActive(true);	// the one-in-twenty draw
+			GameObject signal = MainActivity.getInstance().scenario_manager.nodes[13].GetComponent<BlockController>().fish_signal;
+			signal.SetActive(true);	// the one-in-twenty draw
 			game.Do("tap /Scenario/Tile 21", "wait 5", "tap /Scenario/Tile 13/Fish_signal");
 			Assert.True(Game.Get<ActionsGUI>("/Canvas/ActionsGUI").is_visible);
-			game.Do("call /Canvas/ActionsGUI selectAction 1", "wait 1");
-			Assert.Equal(0, Items.getInventoryNumObject("LARVA"));
-			game.Do("call /Canvas/FishingGUI/fish fishEnable", "call /Canvas/FishingGUI CheckCaught", "wait 5");
+			game.Do("tap /Canvas/ActionsGUI/option1", "wait 3.5");	// the fade's 0.5 s, then 3 s: within the bite
+			Assert.Equal(1, Items.getInventoryNumObject("LARVA"));
+			Game.Find("/Canvas/FishingGUI/fish_scene/fish/fish_alert");
+			game.Do("tap /Canvas/FishingGUI/fish_scene", "wait 5");
 			Assert.Equal(1, Items.getInventoryNumObject("FISH1") + Items.getInventoryNumObject("FISH2"));
 			Assert.Equal(1, PlayerPrefs.GetInt("FISHINGROD_enabled"));
 			Assert.False(Game.Get<FishingGUI>("/Canvas/FishingGUI").is_visible);
+
+			signal.SetActive(true);	// fishing used it up: another draw
+			game.Do("tap /Scenario/Tile 13/Fish_signal", "tap /Canvas/ActionsGUI/option1", "wait 0.6");
+			Assert.Null(GameObject.Find("/Canvas/FishingGUI/fish_scene/fish/fish_alert"));
+			game.Do("tap /Canvas/FishingGUI/fish_scene");
+			Assert.Equal(Language.Get("fish_no_caught", "Mun_dialog"), Game.Get<FishingGUI>("/Canvas/FishingGUI").info_text.text);
+			game.Do("wait 5");
+			Assert.Equal(1, Items.getInventoryNumObject("FISH1") + Items.getInventoryNumObject("FISH2"));
 		}
 	}
 

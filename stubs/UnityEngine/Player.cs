@@ -1,9 +1,9 @@
 /*
  * Stand-in only (no Unity here): Player plays the Unity player's part for the host and the tests.
  * It keeps every GameObject, runs frames (Start, OnMouseUpAsButton, Update, coroutines, scene
- * loads, LateUpdate, OnGUI, end-of-frame coroutines, pending destroys), builds scenes from
- * builders registered by name and wires their components' empty fields with blanks, feeds input
- * (touches, a right click, keys held, an IMGUI button pressed) for the next frame, and
+ * loads, animation events, LateUpdate, OnGUI, end-of-frame coroutines, pending destroys), builds
+ * scenes from builders registered by name and wires their components' empty fields with blanks,
+ * feeds input (touches, a right click, keys held, an IMGUI button pressed) for the next frame, and
  * counts the exceptions that game code throws (they are reported and the frame goes on).
  */
 using System;
@@ -94,6 +94,7 @@ namespace UnityEngine {
 					op.isDone = true;
 				}
 			}
+			Animation.Advance();
 			Message("LateUpdate");
 			Message("OnGUI");
 			GUI.pressed = null;
@@ -215,6 +216,7 @@ namespace UnityEngine {
 			if (live && !c.live) {
 				c.live = true;
 				if (mb != null) Call(mb, "OnEnable", null);
+				else if (c is Animation) ((Animation)c).PlayAutomatically();
 			} else if (!live && c.live) {
 				c.live = false;
 				if (mb != null) Call(mb, "OnDisable", null);
