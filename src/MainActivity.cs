@@ -165,6 +165,7 @@ public class MainActivity : Activity
         if (num_inits < 5 && num_inits != -1) {
             AppPlayerPrefs.recordValue("Num_inits", (num_inits + 1).ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
         }
+        if (num_inits >= 4) Rate_GUI.show(); // from the fifth launch, until Rate or NeverRate
 
         Main_GUI.show();
         DailyReward_GUI.show();

@@ -46,6 +46,20 @@ public class SessionTests
 	}
 
 	[Fact]
+	public void TheFifthLaunchAsksForARating()
+	{
+		using (var fourth = new Game(before: () => PlayerPrefs.SetInt("Num_inits", 3)))
+		{
+			Assert.False(Game.Get<RateGUI>("/Canvas/RateGUI").is_visible);
+			using (var fifth = new Game(data: fourth.data))
+			{
+				Assert.Equal(5, PlayerPrefs.GetInt("Num_inits"));
+				Assert.True(Game.Get<RateGUI>("/Canvas/RateGUI").is_visible);
+			}
+		}
+	}
+
+	[Fact]
 	public void IntroDialogueEndsTheIntroAndShowsTheHud()
 	{
 		using (var game = new Game())
