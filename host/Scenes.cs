@@ -106,8 +106,11 @@ public static class Scenes
 		Obj("/Character", typeof(BoxCollider));
 		CombatManager combat = Add<CombatManager>("/Main");
 		Obj("/Main", typeof(BuildsManager));
-		ScenarioManager scenario = Add<ScenarioManager>("/Scenario");
+		// Starts run in the order of adding: the clock's sets b_day and MainActivity's b_intro_end
+		// (Character.Awake would make it last) before ScenarioManager's first load reads them
 		DayNightCycleManager climate = Add<DayNightCycleManager>("/Climate");
+		Unset(MainActivity.getInstance(), "tuto_arrow", "runes_location_controller");	// its Awake and a rune place set them
+		ScenarioManager scenario = Add<ScenarioManager>("/Scenario");
 		Obj("/Tuto_arrow");
 		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
 
@@ -130,6 +133,9 @@ public static class Scenes
 		// --- the world: /Scenario keeps only Dest_point (child 0) across clearScenario, so
 		// everything its fields point at lives elsewhere ---
 		scenario.dest_point_signal = Obj("/Scenario/Dest_point");
+		// the cell that the scene was saved with, cleared by the first load; before it, the pantry step
+		// that MainActivity's Start may end (Tutorial1) finds /Scenario's child 1
+		Obj("/Scenario/saved_cell");
 		scenario.enemies_parent = combat.enemies_parent = Obj("/Enemies").transform;
 		scenario.animals_parent = Obj("/Animals").transform;
 		scenario.birds = Obj("/Birds");
@@ -235,9 +241,12 @@ public static class Scenes
 		GUI<MapGUI>().map_slot_ref = map_slot.gameObject;
 		GUI<MainGUI>().element_counter = Add<ElementCounterAnim>("/Canvas/MainGUI/element_counter");
 		Obj("/Canvas/MainGUI/element_counter", typeof(CanvasGroup)).tag = "notShow_notHide";	// fades by itself, HUD shown or not
-		// the HUD's buttons that open the bag and the tool belt, which no code opens
+		// the HUD's buttons that open the bag, the map and the tool belt, which no code opens
 		GUI<MainGUI>().bag_GO = Btn("/Canvas/MainGUI/bag_GO", GUI<InventoryGUI>().show).gameObject;
+		GUI<MainGUI>().map_GO = Btn("/Canvas/MainGUI/map_GO", GUI<MainGUI>().showMap).gameObject;
 		GUI<MainGUI>().tools_group = Btn("/Canvas/MainGUI/tools_group", GUI<ToolsGUI>().show).gameObject;
+		GUI<ToolsGUI>().lantern_GO = Obj("/Canvas/ToolsGUI/lantern_GO");	// its ON/OFF label shows with it
+		GUI<ToolsGUI>().lantern_state_text = Add<Text>("/Canvas/ToolsGUI/lantern_GO/lantern_state_text");
 		GUI<MerchantGUI>().sleep_btn = Add<Button>("/Canvas/MerchantGUI/sleep_btn");
 		GUI<RunesGUI>().character_icon = Add<Image>("/Canvas/RunesGUI/character_icon");
 		Obj("/Canvas/RunesGUI/character_icon/check");	// child 0, hidden when the claim is ready
@@ -306,7 +315,7 @@ public static class Scenes
 		object[,] catalogue = (object[,])typeof(ItemsActivity).GetField("catalogue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		hud.product_icons = Sprites(Enumerable.Range(0, catalogue.GetLength(0)).Select(i => (string)catalogue[i, 0])
 			.Concat(new string[] { "TEMPLE", "SPACESHIP", "ALTAR" }).ToArray());	// and the quests' pictures of places
-		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "PROTECTION", "SHELL", "SPEED");
+		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "POISON", "PROTECTION", "SHELL", "SPEED");
 		Unset(GUI<InventoryGUI>(), "inventory_slots");
 		Unset(GUI<PantryGUI>(), "items_inventory", "items_pantry");
 		Unset(GUI<CraftGUI>(), "recipes_slots");

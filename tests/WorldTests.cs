@@ -242,6 +242,24 @@ public class WorldTests
 		}
 	}
 
+	// job 19: a game saved at night has a night temperature at its first load
+	[Fact]
+	public void ANightSaveInCell5LoadsANightTemperature()
+	{
+		string streaming = Path.Combine(AppContext.BaseDirectory, "../../../../StreamingAssets");
+		using (var game = new Game(before: StartIn(5, 36, () =>
+		{
+			PlayerPrefs.SetInt("climate_current_time", 400);
+			foreach (string cell in new string[] { "Cell55.xml", "Cell5.xml" })	// a later launch: the cells are in place
+				File.Copy(Path.Combine(streaming, cell), Path.Combine(Application.persistentDataPath, cell));
+		})))
+		{
+			Assert.Equal(5, Scenario.cell.id);
+			int rain = Climate.b_rain ? 5 : 0;
+			Assert.InRange(MainActivity.getInstance().temperature, -23 - rain, -18 - rain);
+		}
+	}
+
 	// job 20: with STAMINA 0 in the cold row, COLD falls by 5 every 25 s
 	[Fact]
 	public void ColdFallsByFiveEvery25SecondsInTheColdRow()
