@@ -399,7 +399,8 @@ public static class Scenes
 	// The map sample: its screen, the camera it refocuses, the map with its tile and path marker
 	// prefabs and a 5 x 5 grid made as the map kit's editor makes it (nodes one unit apart, then
 	// OnGridChanged(true), which makes the tiles), a door between two of its nodes. The debug
-	// scripts, with Sphere1 and the three lizards they find by name.
+	// scripts, with Sphere1 and the three lizards they find by name; the fog set at the start
+	// (AddFog) and a cross that turns (CrossRotation).
 	static void Samples()
 	{
 		made.Clear();
@@ -415,11 +416,13 @@ public static class Scenes
 		for (int i = 0; i < map.grid.Length; i++)
 			map.grid[i] = new Sample4Tile { idx = i, localPosition = new Vector3(i / 5, 0f, i % 5) };
 		map.OnGridChanged(true);
+		Obj("/SampleGUI").GetComponent<SampleGUI>().map = map;	// its radius and ring buttons redraw it
 		Sample6Door door = Add<Sample6Door>("/Door");
 		door.map = map;
 		door.node1 = new Vector2(1f, 2f);
 		door.node2 = new Vector2(2f, 2f);
-		Obj("/Samples", typeof(TestingRigidbodyCS), typeof(GUITest));
+		Obj("/Samples", typeof(TestingRigidbodyCS), typeof(GUITest), typeof(AddFog));
+		Obj("/Cross", typeof(CrossRotation));
 		Obj("/Sphere1");
 		foreach (string lizard in new string[] { "lizard_a_PF", "lizard_b_PF", "lizard_c_PF" })
 			Obj("/" + lizard, typeof(Animation));
