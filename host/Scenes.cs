@@ -10,8 +10,9 @@
  * lists) are emptied again right after the wiring (Unset), with their blanks. Besides names, only
  * the inspector values that a job cannot run without are set: the kind of a location or a tile,
  * who lives at a location, the tile it is entered from, the method a pantry slot hands its key
- * to, what a pickable gives, the fish signal's height, the effects' AutoDestruct, the monsters'
- * critical tool, and blank sprites named by the keys the HUD's icon lookups search.
+ * to, what a pickable gives, the fish signal's height, the fish clip's length and events, the
+ * effects' AutoDestruct, the monsters' critical tool, and blank sprites named by the keys the
+ * HUD's icon lookups search.
  */
 using System;
 using System.Collections;
@@ -105,8 +106,11 @@ public static class Scenes
 		Obj("/Character", typeof(BoxCollider));
 		CombatManager combat = Add<CombatManager>("/Main");
 		Obj("/Main", typeof(BuildsManager));
-		ScenarioManager scenario = Add<ScenarioManager>("/Scenario");
+		// Starts run in the order of adding: the clock's sets b_day and MainActivity's b_intro_end
+		// (Character.Awake would make it last) before ScenarioManager's first load reads them
 		DayNightCycleManager climate = Add<DayNightCycleManager>("/Climate");
+		Unset(MainActivity.getInstance(), "tuto_arrow", "runes_location_controller");	// its Awake and a rune place set them
+		ScenarioManager scenario = Add<ScenarioManager>("/Scenario");
 		Obj("/Tuto_arrow");
 		Obj("/CameraPivot/Camera", typeof(Camera), typeof(BloomOptimized));
 
@@ -129,6 +133,9 @@ public static class Scenes
 		// --- the world: /Scenario keeps only Dest_point (child 0) across clearScenario, so
 		// everything its fields point at lives elsewhere ---
 		scenario.dest_point_signal = Obj("/Scenario/Dest_point");
+		// the cell that the scene was saved with, cleared by the first load; before it, the pantry step
+		// that MainActivity's Start may end (Tutorial1) finds /Scenario's child 1
+		Obj("/Scenario/saved_cell");
 		scenario.enemies_parent = combat.enemies_parent = Obj("/Enemies").transform;
 		scenario.animals_parent = Obj("/Animals").transform;
 		scenario.birds = Obj("/Birds");
@@ -136,6 +143,9 @@ public static class Scenes
 		climate.moon_GO = Obj("/Climate/moon_GO", typeof(AudioSource)).transform;
 		Unset(scenario, "enemy_target", "animal_target", "location_target", "nodes", "markers");
 		Unset(character, "dest_point", "enemy_target", "mun_status", "energy_effect");
+		// its model's, as the wiring gave it, so that the fish's is not the scene's only Animation,
+		// which the wiring would give every Animation field
+		character.anim = Add<Animation>("/Character/anim");
 		character.lantern = Obj("/Character/lantern");	// switched on from the tool belt only
 		character.lantern.SetActive(false);
 
@@ -235,6 +245,19 @@ public static class Scenes
 		// the fish that each bait can catch: a sprite's name is the key of the fish item given
 		GUI<FishingGUI>().fishes_bait1 = new Sprite[] { new Sprite { name = "FISH1" }, new Sprite { name = "FISH2" } };
 		GUI<FishingGUI>().fishes_bait2 = new Sprite[] { new Sprite { name = "FISH3" }, new Sprite { name = "FISH4" } };
+		// the fishing scene, tapped to reel in, and its fish: fish_aprox plays when the fish appears and
+		// calls fishEnable at the bite and where the fish lets go (at any speed, 2 to 4.5 s in is the
+		// bite); the alert is the bite's to show, not the panel's
+		FishingGUI fishing = GUI<FishingGUI>();
+		fishing.fish_scene = Btn("/Canvas/FishingGUI/fish_scene", fishing.CheckCaught).gameObject;	// reel in
+		FishController fish = fishing.fish = Add<FishController>("/Canvas/FishingGUI/fish_scene/fish");
+		fish.anim = Add<Animation>("/Canvas/FishingGUI/fish_scene/fish");
+		fish.anim.clip = fish.anim["fish_aprox"].clip;
+		fish.anim["fish_aprox"].length = 10f;
+		foreach (float time in new float[] { 1f, 9f })
+			fish.anim.clip.AddEvent(new AnimationEvent { time = time, functionName = "fishEnable" });
+		fish.fish_alert = Obj("/Canvas/FishingGUI/fish_scene/fish/fish_alert");
+		fish.fish_alert.tag = "notShow_notHide";
 		// parts whose parent the code shows or hides: each sits in its own holder, not on the panel
 		GUI<QuestDetailGUI>().character_name = Add<Text>("/Canvas/QuestDetailGUI/character/character_name");
 		GUI<QuestDetailGUI>().item_quantities = new Text[3];
@@ -294,6 +317,7 @@ public static class Scenes
 		belt.tent_GO = Btn("/Canvas/ToolsGUI/tent_GO", belt.sleep).gameObject;
 		belt.wait_GO = Btn("/Canvas/ToolsGUI/wait_GO", belt.wait).gameObject;
 		belt.lantern_GO = Btn("/Canvas/ToolsGUI/lantern_GO", belt.toogleLantern).gameObject;
+		belt.lantern_state_text = Add<Text>("/Canvas/ToolsGUI/lantern_GO/lantern_state_text");	// shown with it
 		belt.transporter_GO = Btn("/Canvas/ToolsGUI/transporter_GO", belt.Teleport).gameObject;
 		belt.teleporter_GO = Btn("/Canvas/ToolsGUI/teleporter_GO", belt.TeleportMap).gameObject;
 		Btn("/Canvas/ToolsGUI/tent_GO/info", belt.ShowDescription, "TENT");
@@ -330,8 +354,6 @@ public static class Scenes
 		offer.option2_text = Add<Text>("/Canvas/ActionsGUI/option2/option2_text");
 		Btn("/Canvas/ActionsGUI/option1", offer.selectAction, 1);
 		Btn("/Canvas/ActionsGUI/option2", offer.selectAction, 2);
-		FishingGUI fishing = GUI<FishingGUI>();
-		fishing.fish_scene = Btn("/Canvas/FishingGUI/fish_scene", fishing.CheckCaught).gameObject;	// reel in
 		LevelUpGUI level_up = GUI<LevelUpGUI>();
 		level_up.feature1_text = Add<Text>("/Canvas/LevelUpGUI/feature1/feature1_text");
 		level_up.feature2_text = Add<Text>("/Canvas/LevelUpGUI/feature2/feature2_text");
@@ -392,7 +414,7 @@ public static class Scenes
 		object[,] catalogue = (object[,])typeof(ItemsActivity).GetField("catalogue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		hud.product_icons = Sprites(Enumerable.Range(0, catalogue.GetLength(0)).Select(i => (string)catalogue[i, 0])
 			.Concat(new string[] { "TEMPLE", "SPACESHIP", "ALTAR" }).ToArray());	// and the quests' pictures of places
-		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "PROTECTION", "SHELL", "SPEED");
+		hud.states_icons = Sprites("CONFUSSION", "COURAGE", "INTIMIDATION", "LEARN", "LOVE", "LUCK", "POISON", "PROTECTION", "SHELL", "SPEED");
 		Unset(GUI<InventoryGUI>(), "inventory_slots");
 		Unset(GUI<PantryGUI>(), "items_inventory", "items_pantry");
 		Unset(GUI<CraftGUI>(), "recipes_slots");
@@ -476,7 +498,8 @@ public static class Scenes
 	// The map sample: its screen, the camera it refocuses, the map with its tile and path marker
 	// prefabs and a 5 x 5 grid made as the map kit's editor makes it (nodes one unit apart, then
 	// OnGridChanged(true), which makes the tiles), a door between two of its nodes. The debug
-	// scripts, with Sphere1 and the three lizards they find by name.
+	// scripts, with Sphere1 and the three lizards they find by name; the fog set at the start
+	// (AddFog) and a cross that turns (CrossRotation).
 	static void Samples()
 	{
 		made.Clear();
@@ -492,11 +515,13 @@ public static class Scenes
 		for (int i = 0; i < map.grid.Length; i++)
 			map.grid[i] = new Sample4Tile { idx = i, localPosition = new Vector3(i / 5, 0f, i % 5) };
 		map.OnGridChanged(true);
+		Obj("/SampleGUI").GetComponent<SampleGUI>().map = map;	// its radius and ring buttons redraw it
 		Sample6Door door = Add<Sample6Door>("/Door");
 		door.map = map;
 		door.node1 = new Vector2(1f, 2f);
 		door.node2 = new Vector2(2f, 2f);
-		Obj("/Samples", typeof(TestingRigidbodyCS), typeof(GUITest));
+		Obj("/Samples", typeof(TestingRigidbodyCS), typeof(GUITest), typeof(AddFog));
+		Obj("/Cross", typeof(CrossRotation));
 		Obj("/Sphere1");
 		foreach (string lizard in new string[] { "lizard_a_PF", "lizard_b_PF", "lizard_c_PF" })
 			Obj("/" + lizard, typeof(Animation));

@@ -31,13 +31,13 @@ public class CombatTests
 	[Fact]
 	public void TappingAMonsterStartsAFightWithTheToolsDamageAndTappingATileEndsIt()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			ItemsActivity.getInstance().setStatusParam("LEVEL", 3);
 			ItemsActivity.getInstance().setStatusParam("STRENGTH", 5);
 			AppPlayerPrefs.recordValue("SPEAR_LV", "2", AppPlayerPrefs.PARAM_TYPE.INT);
-			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SPEAR);
 			MonsterController monster = EnterMonsterCell(game);
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SPEAR);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
 			Until(game, () => monster.current_hp < monster.MAX_HP);
 			Assert.True(Hero.combat_enabled);
@@ -50,7 +50,7 @@ public class CombatTests
 	[Fact]
 	public void ABareHandIsNoMonstersCriticalTool()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			MonsterController monster = EnterMonsterCell(game);
 			Assert.Equal(Params.Tool.EMPTY, MainActivity.getInstance().Main_GUI.selected_tool);
@@ -64,7 +64,7 @@ public class CombatTests
 	[Fact]
 	public void TheBowNeedsAnArrowAndGoesBackToTheEmptyHandWithTheLast()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			MainGUI gui = MainActivity.getInstance().Main_GUI;
 			string no_arrow = Language.Get("no_arrow", "Mun_dialog");
@@ -87,7 +87,7 @@ public class CombatTests
 	[Fact]
 	public void AKilledMonsterIsCountedGivesExperienceAndDropsOneOfItsItems()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			MonsterController monster = EnterMonsterCell(game);
 			int exp = ItemsActivity.getInstance().getStatusParam("EXP_POINTS");
@@ -103,7 +103,7 @@ public class CombatTests
 	[Fact]
 	public void ABossDefeatIsRecordedAndGivesACrystal()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
@@ -120,7 +120,7 @@ public class CombatTests
 	[Fact]
 	public void DyingTakesYouToTheStartHealedAndListsThreeLosses()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().scenario_manager.Teleport(57, true);
@@ -140,7 +140,7 @@ public class CombatTests
 	[Fact]
 	public void AGoldenFeatherIsSpentInsteadOfDying()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			ItemsActivity.getInstance().addInventoryNumObject("GOLDEN_FEATHER", 1);
 			Hero.hitCharacter(100000);
@@ -153,7 +153,7 @@ public class CombatTests
 	[Fact]
 	public void TheBagStopsTheFightsClockUntilItCloses()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			MonsterController monster = EnterMonsterCell(game);
 			game.Do("tap /Enemies/" + monster.name + "/collider");
@@ -174,7 +174,7 @@ public class CombatTests
 	[Fact]
 	public void AKillPastTheNextLevelsExperienceOpensLevelUpWhichRaisesAStat()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			ItemsActivity items = ItemsActivity.getInstance();
 			Func<int> stats = () => items.getStatusParam("STRENGTH") + items.getStatusParam("INTELLIGENCE") +

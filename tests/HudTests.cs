@@ -218,9 +218,9 @@ public class HudTests
 	[Fact]
 	public void AnEmptyBatterySwitchesTheLanternOff()
 	{
-		using (var game = Game.Played())
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("LANTERN_enabled", 1)))
 		{
-			game.Do("wait 8");	// dawn switches the lantern off
+			game.Do("wait 9");	// dawn switches the lantern off; the drain's 7 s tick has passed
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("tap /Canvas/MainGUI/tools_group");
 			game.Do("tap /Canvas/ToolsGUI/lantern_GO");
@@ -236,7 +236,7 @@ public class HudTests
 	[Fact]
 	public void ABatteryItemKeepsTheLanternCharged()
 	{
-		using (var game = Game.Played())
+		using (var game = Game.Played(() => PlayerPrefs.SetInt("LANTERN_enabled", 1)))
 		{
 			ItemsActivity.getInstance().addInventoryNumObject("BATTERY", 1);
 			AppPlayerPrefs.recordValue("battery_level", "1", AppPlayerPrefs.PARAM_TYPE.INT);
@@ -259,7 +259,9 @@ public class HudTests
 			MainActivity.getInstance().ShowRewardAdvice();
 			Assert.False(Hud.ad_slot.activeSelf);
 			int before = items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum();
-			game.Do("tap /Canvas/MainGUI/ad_slot");
+			Program.Do("tap /Canvas/MainGUI/ad_slot");	// hidden: no active object
+			Assert.Equal(1, Program.errors);
+			Program.errors = 0;
 			Assert.Equal(before, items.inventory_items.ConvertAll(x => items.getInventoryNumObject(x.key)).Sum());
 		}
 	}

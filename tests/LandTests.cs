@@ -35,7 +35,7 @@ public class LandTests
 	[Fact]
 	public void ShovelRaisesANeighbourForOneSoilAndSavesTheCell()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
@@ -50,7 +50,7 @@ public class LandTests
 	[Fact]
 	public void ShovelWithoutSoilRaisesNothing()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SHOVEL);
@@ -64,7 +64,7 @@ public class LandTests
 	[Fact]
 	public void HammerBuildsACampfireAndTakesItsMaterials()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			Items.addInventoryNumObject("WOOD", 2);
@@ -80,7 +80,7 @@ public class LandTests
 	[Fact]
 	public void WoodenBridgeIsOfferedOverTheWaterAndBuilt()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20", "tap /Scenario/Tile 21", "wait 5");
 			Items.addInventoryNumObject("WOOD", 5);
@@ -96,7 +96,7 @@ public class LandTests
 	[Fact]
 	public void HammerDismantlesACampfireForHalfItsMaterials()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			Items.addInventoryNumObject("WOOD", 2);
@@ -112,7 +112,7 @@ public class LandTests
 	[Fact]
 	public void HammerDoesNotOfferAChestToDismantle()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			AppPlayerPrefs.recordValue("map_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("wait 20");
@@ -131,7 +131,7 @@ public class LandTests
 	[Fact]
 	public void PickaxeBreaksARockStepForStone()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.PICKAXE);
@@ -145,7 +145,7 @@ public class LandTests
 	[Fact]
 	public void SawCutsATreeStepForWood()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.SAW);
@@ -159,7 +159,7 @@ public class LandTests
 	[Fact]
 	public void HoeTillsByTheWaterPlantsAndPicksACarrot()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			MainActivity.getInstance().updateTool(Params.Tool.HOE);
@@ -181,7 +181,7 @@ public class LandTests
 	[Fact]
 	public void WalkingOntoADropPicksItUpButAnHerbNeedsTheSickle()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			PickableData meat = Drop("MEAT", 36);
@@ -214,7 +214,7 @@ public class LandTests
 	[Fact]
 	public void WalkingOntoAChestOpensItForGood()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			AppPlayerPrefs.recordValue("map_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 			game.Do("wait 20");
@@ -230,7 +230,7 @@ public class LandTests
 	[Fact]
 	public void TappingAWellNextToYouFillsTheThirst()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			Items.addInventoryNumObject("STONE", 15);

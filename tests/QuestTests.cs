@@ -23,7 +23,7 @@ public class QuestTests
 	[Fact]
 	public void AKillQuestCountsItsEnemiesDownAndEndsWhenHandedIn()
 	{
-		using (var game = new Game())
+		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
 			QuestActivity quests = QuestActivity.getInstance();
@@ -94,7 +94,7 @@ public class QuestTests
 	[Fact]
 	public void TheQuestBookShowsOneSlotForEachAcceptedQuest()
 	{
-		using (var game = new Game(before: () => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
+		using (var game = Game.Played(() => AppPlayerPrefs.recordValue("accepted_quest", "1-2|1-3", AppPlayerPrefs.PARAM_TYPE.STRING)))
 		{
 			QuestGUI book = Game.Get<QuestGUI>("/Canvas/QuestGUI");
 			game.Do("wait 20");
@@ -107,6 +107,15 @@ public class QuestTests
 			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/quests");
 			Assert.Equal(2, book.quest_content.childCount);
 			Assert.False(book.tuto.activeSelf);
+			// a slot's DETAILS opens the quest's card, its MAP the map at the quest's destination
+			SlotQuest slot = book.quest_content.GetChild(1).GetComponent<SlotQuest>();
+			game.Do("tap /Canvas/QuestGUI/quest_content/SlotQuest(Clone)[2]/detail_btn");
+			Assert.True(Game.Get<QuestDetailGUI>("/Canvas/QuestDetailGUI").is_visible);
+			Assert.Equal(slot.id_cell_dest, Game.Get<QuestDetailGUI>("/Canvas/QuestDetailGUI").current_id_cell_dest);
+			game.Do("tap /Canvas/QuestDetailGUI/close", "tap /Canvas/QuestGUI/quest_content/SlotQuest(Clone)[2]/map_btn", "wait 1");
+			MapGUI map = Game.Get<MapGUI>("/Canvas/MapGUI");
+			Assert.True(map.is_visible);
+			Assert.Equal(MapGUI.Mode.QUEST, map.map_mode);
 		}
 	}
 

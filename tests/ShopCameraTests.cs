@@ -55,7 +55,7 @@ public class ShopCameraTests
 			try
 			{
 				// the store's answer that the stand-in never gives: paid
-				((IStoreListener)Game.Get<Purchaser>("/Canvas/InappGUI/Purchaser")).OnPurchaseCompleted("explorer_bag");
+				((IStoreListener)Shop.purchaser).OnPurchaseCompleted("explorer_bag");
 				Assert.Equal(1, PlayerPrefs.GetInt("explorer_bag_purchased"));
 				Assert.Equal(500, Params.MAX_INVENTORY_ITEMS);
 			}
