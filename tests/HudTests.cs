@@ -55,7 +55,12 @@ public class HudTests
 			ToolsGUI tools = Game.Get<ToolsGUI>("/Canvas/ToolsGUI");
 			Assert.True(tools.tool_icons[1].transform.parent.gameObject.activeSelf);
 			Assert.False(tools.tool_icons[2].transform.parent.gameObject.activeSelf);
-			game.Do("tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SHOVEL);
+			game.Do("tap /Canvas/ToolsGUI/tool1/info");	// the shovel's card, at its level
+			DescriptionGUI card = Game.Get<DescriptionGUI>("/Canvas/DescriptionGUI");
+			Assert.True(card.is_visible);
+			Assert.Equal("Shovel", card.item_name.text);
+			Assert.False(card.eat_btn.activeSelf);
+			game.Do("tap /Canvas/DescriptionGUI/close", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SHOVEL);
 			Assert.Equal("SHOVEL-2", Hud.tool_icon.sprite.name);
 			Assert.True(Hud.hability1_GO.activeSelf);
 			Assert.True(Hud.hability2_GO.activeSelf);

@@ -223,14 +223,13 @@ public class ItemTests
 	[Fact]
 	public void AnOpenPortalRefusesTheNorthPortalUntilItIsOn()
 	{
-		using (var game = Game.Played(() => { AtThePortal(); PlayerPrefs.SetInt("first_portal_enabled", 1); }))
+		using (var game = Game.Played(() => { AtThePortal(); PlayerPrefs.SetInt("first_portal_enabled", 1); PlayerPrefs.SetInt("cell_11_discovered", 1); }))
 		{
 			game.Do("wait 20", "tap /Scenario/Tile 21", "wait 1");
 			MapGUI map = MainActivity.getInstance().Map_GUI;
 			Assert.Equal(MapGUI.Mode.PORTAL, map.map_mode);
 			Assert.True(map.is_visible);
-			map.map_slots[11].SelectLocation();
-			game.Do("wait 2");
+			game.Do("tap /Canvas/MapGUI/map_parent/MapSlot(Clone)[12]/location_background", "wait 2");	// slot 11
 			Assert.False(map.is_visible);
 			Assert.Equal(Language.Get("no_portal", "Mun_dialog"), MainActivity.getInstance().Main_GUI.Dialog_text.text);
 			game.Do("tap /Canvas/MainGUI/Character_dialog", "wait 8");

@@ -55,6 +55,9 @@ public class SessionTests
 			{
 				Assert.Equal(5, PlayerPrefs.GetInt("Num_inits"));
 				Assert.True(Game.Get<RateGUI>("/Canvas/RateGUI").is_visible);
+				fifth.Do("tap /Canvas/RateGUI/yes");	// rated: the store's page, and never asked again
+				Assert.StartsWith("market://details?id=", Player.LastURL);
+				Assert.Equal(-1, PlayerPrefs.GetInt("Num_inits"));
 			}
 		}
 	}

@@ -188,9 +188,6 @@ public class TitleTests
 			Assert.Equal(pages.OrderBy(u => u), opened.OrderBy(u => u));
 			Assert.StartsWith("event Banner click", Analytics.GetInstance().Sent.Last());
 			Assert.False(Title().ps4_Banner.activeSelf);
-			Game.Get<RateGUI>("/Canvas/RateGUI").Rate();	// no code shows the rate prompt
-			Assert.StartsWith("market://details?id=", Player.LastURL);
-			Assert.Equal(-1, PlayerPrefs.GetInt("Num_inits"));
 		}
 	}
 }
