@@ -12,7 +12,8 @@
  * who lives at a location, the tile it is entered from, the method a pantry slot hands its key
  * to, what a pickable gives, the fish signal's height, the fish clip's length and events, the
  * effects' AutoDestruct, the monsters' critical tool, and blank sprites named by the keys the
- * HUD's icon lookups search.
+ * HUD's icon lookups search. The buttons a player presses are Buttons on the objects that the code
+ * shows, hides or enables for them, each with its onClick wired to its handler and argument.
  */
 using System;
 using System.Collections;
