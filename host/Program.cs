@@ -10,7 +10,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -121,11 +120,12 @@ public static class Program
 		return go;
 	}
 
-	// A Button can be pressed when it is active, enabled and interactable, under no CanvasGroup
-	// that is not interactable, and the nearest Gui on it or its parents, if any, is shown.
+	// An active Button (Find and show see only active objects) can be pressed when it is enabled and
+	// interactable, under no CanvasGroup that is not interactable, and the nearest Gui on it or its
+	// parents, if any, is shown.
 	static bool Pressable(Button b)
 	{
-		if (!b.gameObject.activeInHierarchy || !b.enabled || !b.interactable) return false;
+		if (!b.enabled || !b.interactable) return false;
 		Gui gui = null;
 		for (Transform t = b.transform; t != null; t = t.parent)
 		{
@@ -167,7 +167,7 @@ public static class Program
 		catch (Exception e)
 		{
 			thrown++;
-			Console.Error.WriteLine(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+			Console.Error.WriteLine(e);
 		}
 	}
 
