@@ -263,8 +263,7 @@ public class AnimalController : MonoBehaviour {
                 GameObject prefab = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Enemy_drop"));
                 prefab.transform.SetParent(this.transform);
                 prefab.transform.localPosition = new Vector3(0, 0.1f, 0);
-                // An all-zero quaternion is not a valid rotation.
-                prefab.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                prefab.transform.localRotation = Quaternion.identity;
                 prefab.transform.SetParent(this.transform.parent);
 
                 prefab.GetComponent<PickableData>().key = drop;

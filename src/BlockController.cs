@@ -175,7 +175,9 @@ public class BlockController : MonoBehaviour {
 		new_harvest.transform.localPosition = Vector3.zero;
 		new_harvest.name = "Harvest";
 
-		// ini_time is the seconds already grown, so a saved crop resumes where it stopped.
+		// ini_time is the seconds already grown, so a saved crop resumes where it stopped. The
+		// timer of a crop planted before on this tile stops, so only the new one counts.
+		StopAllCoroutines ();
 		StartCoroutine (HarvestWait (ini_time));
 	}
 

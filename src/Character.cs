@@ -217,10 +217,9 @@ public class Character : MonoBehaviour
 			updateThirsty (thirsty_value);
 		} else {
 			// Water that is not from a well can only raise thirst up to 50. Example: at 40, +30
-			// becomes +10. At 50 or above, the increment is 0 or negative, which lowers a higher
-			// value back to 50.
+			// becomes +10. At 50 or above, it adds nothing.
 			if ((current_THIRST + thirsty_value) > 50) {
-				updateThirsty (50 - current_THIRST);
+				updateThirsty (Mathf.Clamp (50 - current_THIRST, 0, 50));
 			} else {
 				updateThirsty (thirsty_value);
 			}

@@ -101,6 +101,7 @@ public class DataActivity : Activity
 	/// <summary>
 	/// WWW reads the source because on Android streaming assets sit inside the package, where File
 	/// cannot open them. The text is written as ASCII, so any non-ASCII character is stored as '?'.
+	/// A source that cannot be read writes nothing and leaves the file as it was.
 	/// </summary>
 	IEnumerator CopyCoroutine( string fromPath, string filename )
 	{	
@@ -108,14 +109,22 @@ public class DataActivity : Activity
 		WWW reader = new WWW(fromPath);
 		yield return reader;
 		
-		if(File.Exists(Application.persistentDataPath + "/"+filename))
+		if (string.IsNullOrEmpty(reader.error))
 		{
-			File.Delete(Application.persistentDataPath + "/"+filename);
+			if(File.Exists(Application.persistentDataPath + "/"+filename))
+			{
+				File.Delete(Application.persistentDataPath + "/"+filename);
+			}
+			
+			yield return new WaitForEndOfFrame();
+			string realContent = reader.text;
+			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Encoding.ASCII.GetBytes(realContent));
 		}
-		
-		yield return new WaitForEndOfFrame();
-		string realContent = reader.text;
-		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Encoding.ASCII.GetBytes(realContent));
+		else
+		{
+			Debug.Log("cannot copy " + fromPath + ": " + reader.error);
+		}
+		reader.Dispose();
 		// Counts down by one for each finished copy and stops at zero.
 		num_files --;
 		if ( num_files < 0 ) num_files = 0;
@@ -130,7 +139,7 @@ public class DataActivity : Activity
 	IEnumerator copyFilesCoroutine()
 	{
 		
-		for ( int i = 0; i < num_files; i++ )
+		for ( int i = file_names.Count; i < num_files; i++ )
 		{
 			file_names.Add("Cell"+i+".xml");
 		}
@@ -151,7 +160,7 @@ public class DataActivity : Activity
 	
 	public void deleteFiles()
 	{
-		for ( int i = 0; i < num_files; i++ )
+		for ( int i = file_names.Count; i < num_files; i++ )
 		{
 			file_names.Add("Cell"+i+".xml");
 		}

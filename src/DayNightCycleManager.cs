@@ -201,43 +201,47 @@ public class DayNightCycleManager : MonoBehaviour
 	{
 		while( true )
 		{
-			// Pass time
-			b_day = true;
-			MainActivity.getInstance().UpdateNightAfraid();
-			b_init_transition = false;
-			if( this.OnDayAction != null ) OnDayAction();
-
-			while( current_time < DAY_DURATION )
+			// A clock loaded in the night half goes straight on with the night, as Start set it.
+			if( current_time < DAY_DURATION )
 			{
-				current_time = Time.time - ini_time;
+				// Pass time
+				b_day = true;
+				MainActivity.getInstance().UpdateNightAfraid();
+				b_init_transition = false;
+				if( this.OnDayAction != null ) OnDayAction();
 
-				// The blend can only start on a frame below 15 seconds, which after a load or a
-				// cycle reset is the first frame.
-				if( !b_init_transition && ( current_time < transitions_duration ) )
+				while( current_time < DAY_DURATION )
 				{
-					b_init_transition = true;
-					StartCoroutine( changeToDay() );
-				}
+					current_time = Time.time - ini_time;
+
+					// The blend can only start on a frame below 15 seconds, which after a load or a
+					// cycle reset is the first frame.
+					if( !b_init_transition && ( current_time < transitions_duration ) )
+					{
+						b_init_transition = true;
+						StartCoroutine( changeToDay() );
+					}
 				
-				if( b_pass_time )
-				{
-					// The extra yield leaves the flag set for one more frame, so a running blend
-					// coroutine can see it.
-					yield return new WaitForEndOfFrame();
-					break;
-				}
+					if( b_pass_time )
+					{
+						// The extra yield leaves the flag set for one more frame, so a running blend
+						// coroutine can see it.
+						yield return new WaitForEndOfFrame();
+						break;
+					}
 
-				yield return new WaitForEndOfFrame();
-			}
+					yield return new WaitForEndOfFrame();
+				}
 			
-			// Change to night
-			b_pass_time = false;
-			// Moves the clock to exactly the end of the day by shifting ini_time by DAY_DURATION -
-			// current_time. Example: skipping at 120 backdates ini_time by 180, so current_time
-			// reads 300; arriving naturally at 300.02 shifts it by -0.02.
-			ini_time -= DAY_DURATION - current_time;
-			current_time = Time.time - ini_time;
-			setNight();
+				// Change to night
+				b_pass_time = false;
+				// Moves the clock to exactly the end of the day by shifting ini_time by DAY_DURATION -
+				// current_time. Example: skipping at 120 backdates ini_time by 180, so current_time
+				// reads 300; arriving naturally at 300.02 shifts it by -0.02.
+				ini_time -= DAY_DURATION - current_time;
+				current_time = Time.time - ini_time;
+				setNight();
+			}
 
 			b_day = false;
 			MainActivity.getInstance().UpdateNightAfraid();
@@ -623,7 +627,7 @@ public class DayNightCycleManager : MonoBehaviour
 				rain_light.SetActive( true );
 			}
 		}
-		else
+		else if( zone >= 10 )
 		{
 			ember.SetActive( true );
 		}

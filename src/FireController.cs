@@ -64,7 +64,7 @@ public class FireController : MonoBehaviour {
     {
         // Short delay before reading the rain state and updating the night fear level.
         yield return new WaitForSeconds(0.2f);
-        if (MainActivity.getInstance().climate.rain_heavy.activeSelf)
+        if (MainActivity.getInstance().climate.rain_heavy.activeSelf && Fire_light != null)
         {
             // Disables the light's parent, hiding the whole fire, not just the light.
             Fire_light.transform.parent.gameObject.SetActive(false);

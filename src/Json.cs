@@ -67,7 +67,7 @@ public class JSON : MonoBehaviour
 			
 			else if(c == "]"[0] || c == "}"[0]){
 				
-				if(last_was_str || str != null){
+				if(last_was_str || str != ""){
 					
 					if(list_mode){
 						list.Add (str);
@@ -98,7 +98,7 @@ public class JSON : MonoBehaviour
 				str="";
 				
 			} else if(c == ","[0]){
-				if(last_was_str || str != null){
+				if(last_was_str || str != ""){
 					
 					if(list_mode){
 						list.Add (str);
@@ -117,7 +117,7 @@ public class JSON : MonoBehaviour
 		
 		// Commits the last pending value, since the final closing brace was skipped; for {"a":"1"}
 		// this stores hash["a"] = "1".
-		if(last_was_str || str != null){
+		if(last_was_str || str != ""){
 			if(list_mode){
 				list.Add (str);
 			} else {

@@ -480,10 +480,9 @@ public class MainActivity : Activity
                 // New music starts only when both channels are silent, so a theme already playing
                 // is never cut off.
                 if (!SoundManagerActivity.getInstance().channelMusic1.isPlaying && !SoundManagerActivity.getInstance().channelMusic2.isPlaying) {
-                    // Until the intro is over, the music loop stops for good once no channel is
-                    // playing. Later day and night music then never starts from this coroutine.
+                    // Until the intro is over, no day music starts; the loop checks again each second.
                     if (!b_intro_end) {
-                        break;
+                        continue;
                     }
                         if (climate.b_rain) {
                             SoundManagerActivity.getInstance().PlayMusic(SoundManagerActivity.Rainy_day_theme, 0f, false, 0.5f);

@@ -323,6 +323,8 @@ public class MainGUI : Gui
                 {
 					MainActivity.getInstance().TypeTextMessage(Language.Get("no_arrow", "Mun_dialog"), 6, 0);
 					tool = Params.Tool.EMPTY;
+					tool_icon.sprite = getToolIcon(tool.ToString());
+					tool_icon.rectTransform.anchoredPosition = new Vector2(0f, -3.85f);
 				}
 				break;
 
@@ -725,13 +727,14 @@ public class MainGUI : Gui
 	public void showLockOptions()
 	{
 		tools_group.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
-		map_GO.SetActive(true);
-		shop_GO.SetActive(true);
-		// The quest button only comes back once the quest tutorial is done, matching what show()
-		// does.
+		// The map, shop, bag and quest buttons only come back once their tutorial is done,
+		// matching what show() does.
+		bool b_map_tuto = AppPlayerPrefs.getValue("map_tuto", AppPlayerPrefs.PARAM_TYPE.INT) == "1";
+		map_GO.SetActive(b_map_tuto);
+		shop_GO.SetActive(b_map_tuto);
 		if (AppPlayerPrefs.getValue("quest_tuto", AppPlayerPrefs.PARAM_TYPE.INT) == "1")
 			quest_GO.SetActive(true);
-		bag_GO.SetActive(true);
+		bag_GO.SetActive(b_map_tuto);
 		action_time_GO.SetActive(false);
 	}
 

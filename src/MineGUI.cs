@@ -162,11 +162,14 @@ public class MineGUI : Gui
                 if (i < 5 || board.Contains(i)) //TOP ROW
                 {
                     mine_slots[i].hide.SetActive(false);
+                    mine_slots[i].content_icon.gameObject.SetActive(true);
                     mine_slots[i].content_icon.sprite = MainActivity.getInstance().Main_GUI.getItemIcon(material_keys[current_materials[i]]);
 
                     if (current_materials[i] <= 3) {
                         // The quantity grows with the row: row 0 gives 1 and row 3 gives 4.
                         mine_slots[i].count.text = (1 + ( i / 5)).ToString();
+                    } else {
+                        mine_slots[i].count.text = string.Empty;
                     }
                 }
                 else {

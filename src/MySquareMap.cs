@@ -120,11 +120,13 @@ public class MySquareMap : MapNavSquare {
 					// invalidate node?
 					if (SampleGUI.Instance.markInvalids) {
 						// In block mode a click toggles the tile between blocked (black) and free
-						// (white).
+						// (white). A blocked tile is no longer the start or the end.
 						if (invalidNodes.Contains(grid[_nodeIdx])) {
 							invalidNodes.Remove(grid[_nodeIdx]);
 							_tileObj.GetComponent<Renderer>().material.color = Color.white;
 						} else {
+							if (grid[_nodeIdx] == selectedNode) selectedNode = null;
+							if (grid[_nodeIdx] == altSelectedNode) altSelectedNode = null;
 							invalidNodes.Add(grid[_nodeIdx]);
 							_tileObj.GetComponent<Renderer>().material.color = Color.black;
 						}

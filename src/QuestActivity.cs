@@ -1823,9 +1823,8 @@ public class QuestActivity : Activity
                         AppPlayerPrefs.recordValue("current_quest_" + accepted_quests[i].id_cell_orig + "_phase", "2", AppPlayerPrefs.PARAM_TYPE.INT);
                         counter = 0;
 
-                        // The test uses ||, so any kill quest with id_quest 2 also changes the
-                        // music. Cell 71 quest 2 is the case named in the comment.
-                        if (accepted_quests[i].id_cell_dest == 71 || accepted_quests[i].id_quest == 2) //Wild adventure
+                        // Only cell 71's quest 2 changes the music.
+                        if (accepted_quests[i].id_cell_dest == 71 && accepted_quests[i].id_quest == 2) //Wild adventure
                         {
                             SoundManagerActivity.getInstance().PlayMusic(SoundManagerActivity.Rainy_day_theme, 0f, false, 0.5f);
                         }

@@ -28,6 +28,6 @@ public class ScreenshotHelpGUI : Gui
 	
 	void Start () 
 	{
-		hide();
+		base.hide();
 	}
 }

@@ -271,7 +271,7 @@ public class SoundManagerActivity : Activity {
 		yield return new WaitForSeconds(delay);
 		//play the music with a fade out on the older and fade in on the newer
 		// if we are in the middle of fading, stop everything
-		if (this.fading_channel1 || this.fading_channel2) { this.StopAllCoroutines (); }
+		if (this.fading_channel1 || this.fading_channel2) { this.StopAllCoroutines (); this.fading_channel1 = this.fading_channel2 = false; }
 		// The new clip goes to channel 1 if it is idle, otherwise to channel 2, and the other
 		// channel fades out. If both are playing, channel 2's clip is replaced at once and only
 		// channel 1 fades.
@@ -366,12 +366,12 @@ public class SoundManagerActivity : Activity {
 		}
 		// If several channels play this clip, the loop keeps the last match, so only that one
 		// fades.
-		if (chan != null) { this.StartCoroutine (fadeOutSound (chan)); }
+		if (chan != null) { this.StartCoroutine (fadeOutSound (chan, chan.volume)); }
 	}
 	
 	/// <summary>
 	/// The default start of 1.0 sets the channel to full volume before the fade begins, whatever it
-	/// was playing at. Music callers pass the channel's current volume to avoid this jump.
+	/// was playing at. Callers pass the channel's current volume to avoid this jump.
 	/// </summary>
 	public IEnumerator fadeOutSound (AudioSource channel, float startVolume = 1.0f) {
 		// These flags tell PlayMusicCoroutine that a crossfade is in progress. They are cleared

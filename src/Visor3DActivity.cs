@@ -212,8 +212,8 @@ public class Visor3DActivity : Activity
     }
 
     /// <summary>
-    /// Does nothing when zoom and rotation are both already off, so it cannot turn on interactions
-    /// that some other code switched off.
+    /// Does nothing when zoom and rotation are both already off, and afterwards gives each back
+    /// the state it had, so it cannot turn on interactions that some other code switched off.
     /// </summary>
     public void blockInteractions(float _time)
     {
@@ -225,9 +225,11 @@ public class Visor3DActivity : Activity
 
     IEnumerator blockInteractionsWait(float _time)
     {
+        bool zoom = b_active_zoom, rot = b_active_rot;
         disableAllInteractions();
         yield return new WaitForSeconds(_time);
-        enableAllInteractions();
+        enableZoom(zoom);
+        enableRot(rot);
     }
 
     void LateUpdate()

@@ -43,6 +43,9 @@ public class XMLNode : Hashtable {
           l = (XMLNodeList)c;
           wait_for_list_index = true;
         }
+        else if(c is XMLNode) {
+          n = c;
+        }
         else {
           if(i != parts.Length-1) {
             string trunc = "";

@@ -129,6 +129,8 @@ public class CraftTests
 			Assert.Equal(0, Items.getInventoryNumObject("RADISH"));
 			Assert.Equal(AnimalController.action.FOLLOW, pig.animal_action);
 			Assert.Equal("MEAT", Game.Get<PickableData>("/Animals/Enemy_drop(Clone)").key);
+			Quaternion fell = Game.Find("/Animals/Enemy_drop(Clone)").transform.rotation;
+			Assert.Equal(1f, fell.x * fell.x + fell.y * fell.y + fell.z * fell.z + fell.w * fell.w, 3);	// a real rotation
 		}
 	}
 }

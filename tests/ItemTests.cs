@@ -103,6 +103,11 @@ public class ItemTests
 			game.Do("tap " + Slot + "[1]", "tap /Canvas/DescriptionGUI/eat_btn");
 			Assert.Equal(50, Items.getStatusParam("THIRST"));
 			Assert.Equal(0, Items.getInventoryNumObject("WATER_BOTTLE"));
+			Items.addInventoryNumObject("WATER_BOTTLE", 1);	// above half it adds nothing
+			Mun.current_THIRST = 80;
+			OpenBag(game);
+			game.Do("tap " + Slot + "[1]", "tap /Canvas/DescriptionGUI/eat_btn");
+			Assert.Equal(80, Items.getStatusParam("THIRST"));
 		}
 	}
 

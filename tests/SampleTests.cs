@@ -33,6 +33,9 @@ public class SampleTests
 			game.Do("gui Block tiles", "tap /MySquareMap/Tile 2");
 			Assert.Equal(Color.black, Tile(2));
 			Assert.Equal(6, Game.Find("/PathMarkers").transform.childCount);
+			game.Do("tap /MySquareMap/Tile 4");	// the end blocked is no longer the end
+			Assert.Equal(Color.black, Tile(4));
+			Assert.Equal("0", SampleGUI.Instance.distance);
 		}
 	}
 

@@ -72,6 +72,9 @@ public class WorldTests
 			Assert.Equal(200, cell.id);
 			game.Do("wait 1");
 			Assert.True(File.Exists(Path.Combine(game.data, "Cell200.xml")));
+			DataActivity.getInstance().copyOneCell(200);	// no shipped file: the saved one stays
+			game.Do("wait 1");
+			Assert.Equal(200, DataActivity.getInstance().LoadCell(200).id);
 		}
 	}
 
@@ -225,6 +228,17 @@ public class WorldTests
 		}
 	}
 
+	// job 17: a clock saved in the night half goes on from there, still at night
+	[Fact]
+	public void ANightClockGoesOnFromWhereItWasSaved()
+	{
+		using (var game = new Game(before: () => PlayerPrefs.SetInt("climate_current_time", 315)))
+		{
+			Assert.False(Climate.b_day);
+			Assert.InRange(Climate.current_time, 315, 325);
+		}
+	}
+
 	// job 18: the dark cells get the dark sky, the fog and the fight theme; others lose them
 	[Fact]
 	public void DarkCellsGetTheDarkSkyAndFog()
@@ -256,6 +270,7 @@ public class WorldTests
 			game.Do("wait 20");
 			Assert.Equal(5, Scenario.cell.id);
 			Assert.False(Climate.b_rain);
+			Assert.False(Climate.ember.activeSelf);	// embers are the desert's alone
 			Assert.InRange(MainActivity.getInstance().temperature, -13, -8);
 			Climate.b_day = false;
 			MainActivity.getInstance().getTemperature();
@@ -331,6 +346,34 @@ public class WorldTests
 			Assert.Equal(0.5f, Sound.channelMusic2.volume);
 			Assert.False(Sound.channelMusic1.isPlaying);
 			Assert.False(Sound.IsPlayingMusic(SoundManagerActivity.Main_theme));
+		}
+	}
+
+	// job 21: a music request that cuts a fade short leaves later sounds alone, and a muted sound
+	// fades out from silence
+	[Fact]
+	public void ACutFadeStopsNoLaterSoundAndAMutedSoundFadesSilently()
+	{
+		using (var game = new Game(title: true))
+		{
+			Sound.PlayMusic(SoundManagerActivity.Main_theme, 0f, true);
+			game.Do("wait 1");
+			Sound.PlayMusic(SoundManagerActivity.Fight_theme, 0f, true);
+			game.Do("wait 0.1");
+			Sound.StopAllMusic();
+			Sound.PlayMusic(SoundManagerActivity.Main_theme, 0f, true);
+			game.Do("wait 1");
+			Sound.PlaySound(SoundManagerActivity.click, 0.5f);
+			Sound.PlayMusic(SoundManagerActivity.Fight_theme, 0f, true);
+			game.Do("wait 1");
+			Assert.True(Sound.IsPlayingSound(SoundManagerActivity.click));
+
+			Sound.MuteSounds(true);
+			Sound.PlaySound(SoundManagerActivity.eat, 0f, true);
+			game.Do("wait 0.1");
+			Sound.StartSoundFadeOut(SoundManagerActivity.eat);
+			game.Do("wait 0.1");
+			Assert.Equal(0f, Array.Find(Sound.channels, c => c.clip == SoundManagerActivity.eat).volume);
 		}
 	}
 

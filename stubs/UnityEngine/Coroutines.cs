@@ -55,18 +55,24 @@ namespace UnityEngine {
 		public float progress { get; internal set; }
 	}
 
-	public class WWW {
+	public class WWW : IDisposable {
 
-		// only local files ("file://" or a plain path); anything else reads as ""
+		// only local files ("file://" or a plain path); anything else reads as "" with an error
 		public WWW(string url) {
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
 			try {
 				text = File.ReadAllText(path);
-			} catch (Exception) {
+			} catch (Exception e) {
 				text = "";
+				error = e.Message;
 			}
 		}
 
 		public string text { get; private set; }
+
+		// null when the file was read
+		public string error { get; private set; }
+
+		public void Dispose() { }
 	}
 }
