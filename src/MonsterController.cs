@@ -115,8 +115,7 @@ public class MonsterController : MonoBehaviour {
 
         is_flying = MonsterActivity.getInstance().isFlying(monster_type);
         ChangeActionTo(action.WAITING);
-        // Adds to available_skills and never clears it, so a second call lists each skill twice. A
-        // monster type with no skills makes the SKILL branch index an empty list.
+        // Adds to available_skills and never clears it, so a second call lists each skill twice.
         defineEnemySkills();
 
         MAX_HP = MonsterActivity.getInstance().getMonster(monster_type).HP + level * MonsterActivity.getInstance().getMonster(monster_type).i_HP;
@@ -269,15 +268,16 @@ public class MonsterController : MonoBehaviour {
                     if (Vector3.Distance(transform.position, scenario_manager.character.transform.position) < attack_min_distance)
                     {
                         // Random.Range with ints excludes 11, so the values run from 0 to 10. 0 to
-                        // 6 attacks (7/11), 7 to 9 uses a skill (3/11), and 10 does nothing. On 10
-                        // the wait has already passed, so the roll repeats next frame.
+                        // 6 attacks (7/11), 7 to 9 uses a skill (3/11), and 10 does nothing, as 7 to
+                        // 9 does for a monster without skills. Then the wait has already passed, so
+                        // the roll repeats next frame.
                         int action_id = Random.Range(0, 11);
 
                         if(action_id < 7)
                         {
                             ChangeActionTo(action.ATTACK);
                         }
-                        else if(action_id < 10)
+                        else if(action_id < 10 && available_skills.Count > 0)
                         {
                             ChangeActionTo(action.SKILL);
                         }     
@@ -396,6 +396,7 @@ public class MonsterController : MonoBehaviour {
                 if(Physics.Raycast(raygun, out hit, 1.5f) && hit.collider.transform.parent != null && hit.collider.transform.parent.gameObject.GetComponent<MonsterController>())
                 {
                     ChangeActionTo(action.WAITING);
+                    return;
                 }
 
 
@@ -556,8 +557,6 @@ public class MonsterController : MonoBehaviour {
                 }
 
                 // Picks a random skill. Without enough energy it falls back to a plain attack.
-                // Because b_action_waiting is still true, that attack's coroutine exits at once
-                // and only the state and idle timer change.
                 int skill_id = available_skills[Random.Range(0, available_skills.Count)];
 
                 if (current_ep >= SkillActivity.getInstance().skills[skill_id].energy_pt)
@@ -573,10 +572,23 @@ public class MonsterController : MonoBehaviour {
                 }
                 else
                 {
-                    ChangeActionTo(action.ATTACK);
+                    monster_action = action.ATTACK;
+                    anim.CrossFade("Attack");
+
+                    if (monster_type == Monster.type.BLACK_SOUL || monster_type == Monster.type.WOOD_SOUL || monster_type == Monster.type.BONE_SOUL)
+                    {
+                        StartCoroutine(EndAttack());
+                    }
+
+                    StartCoroutine(HitCoroutine());
                 }
             }
 
+        }
+        else
+        {
+            // A monster that died while waiting never took the lock, so it leaves it alone.
+            yield break;
         }
 
         yield return new WaitForSeconds(1f);
@@ -703,6 +715,7 @@ public class MonsterController : MonoBehaviour {
     {
         // The effect lands halfway through the skill animation.
         yield return new WaitForSeconds(anim["Hability"].length / 2f);
+        if (monster_action == action.DEATH) yield break;
 
         string key;
         key = SkillActivity.getInstance().skills[skill_id].key;
@@ -885,6 +898,7 @@ public class MonsterController : MonoBehaviour {
     IEnumerator HitCoroutine()
     {
         yield return new WaitForSeconds(anim["Attack"].length / 2f);
+        if (monster_action == action.DEATH) yield break;
 
         if (b_courage)
         {
@@ -925,8 +939,9 @@ public class MonsterController : MonoBehaviour {
     IEnumerator EndAttack()
     {
         // This runs only for the soul types and forces them back to idle just before 2 attack-clip
-        // lengths.
+        // lengths, unless they died meanwhile.
         yield return new WaitForSeconds(anim["Attack"].length * 2f - 0.1f);
+        if (monster_action == action.DEATH) yield break;
         anim.Stop();
         anim.CrossFade("Idle");
         ChangeActionTo(action.WAITING);

@@ -101,6 +101,42 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AMonsterReachingItsTileAsAnotherStandsAheadStopsOnTheMap()
+	{
+		using (var game = Game.Played())
+		{
+			MonsterController monster = EnterMonsterCell(game);
+			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
+			scenario.combat_manager.SpawnEnemy(Monster.type.BUN, scenario.grid[20].position, 20);
+			Predicate<GameObject> under = n => n != scenario.nodes[monster.current_block_id] &&
+				Vector3.Scale(n.transform.position - monster.transform.position, new Vector3(1f, 0f, 1f)) == Vector3.zero;
+			// frame by frame until it walks onto a new tile, which the next frame counts as reached
+			for (int i = 0; i < 900 && !(monster.monster_action == MonsterController.action.MOVE && Array.Exists(scenario.nodes, under)); i++)
+				game.Do("wait 0.0333");
+			game.Do("tap /Enemies/BUN(Clone)/collider", "wait 1");	// in that frame the ray ahead hits the other monster
+			Assert.NotEqual(-1, monster.current_block_id);
+		}
+	}
+
+	[Fact]
+	public void ASoulKilledBeforeItsAttackEndsIsRemovedWhenItsDieClipEnds()
+	{
+		using (var game = Game.Played())
+		{
+			game.Do("wait 20");
+			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
+			scenario.combat_manager.SpawnEnemy(Monster.type.WOOD_SOUL, scenario.grid[20].position, 20);
+			Transform enemies = scenario.combat_manager.enemies_parent;
+			MonsterController soul = enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>();
+			soul.ChangeActionTo(MonsterController.action.ATTACK);
+			game.Do("wait 1");
+			soul.hitMonster(1000000);
+			game.Do("wait 1.4");	// the end of its attack, 1.9 s in, leaves the die clip playing
+			Assert.True(soul == null);
+		}
+	}
+
+	[Fact]
 	public void ABossDefeatIsRecordedAndGivesACrystal()
 	{
 		using (var game = Game.Played())
