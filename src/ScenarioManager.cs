@@ -1328,11 +1328,17 @@ public class ScenarioManager : MapNavSquare
             if (last_block == -1)
             {
                 MapNavNode node = getValidNode();
-                // An animal with no saved tile gets a random free one, with up to 11 attempts. The
-                // tile is written back into the Animal so it keeps the same place next time.
+                // An animal with no saved tile gets a random free one, with up to 11 attempts, and
+                // is left out if all fail. The tile is written back into the Animal so it keeps the
+                // same place next time.
                 for (int j = 0; node == null && j < 10; j++)
                 {
                     node = getValidNode();
+                }
+                if (node == null)
+                {
+                    Destroy(animal);
+                    continue;
                 }
                 last_block = node.idx;
             }
@@ -1356,7 +1362,7 @@ public class ScenarioManager : MapNavSquare
                 {
                     // Waterfalls show on an edge where the neighbour is a void or lower water. The
                     // modulo checks stop the left and right tests from wrapping to the next row.
-                    if (i-1 > 0 && cell.h[i - 1] == -1 || cell.isWaterBlock(i - 1) && cell.isWaterBlock(i) && cell.water_level[i - 1]<cell.water_level[i])
+                    if (i-1 >= 0 && cell.h[i - 1] == -1 || cell.isWaterBlock(i - 1) && cell.isWaterBlock(i) && cell.water_level[i - 1]<cell.water_level[i])
                     {
                         nodes[i].GetComponent<BlockController>().waterfall1.SetActive(true);
                     }
@@ -1377,7 +1383,7 @@ public class ScenarioManager : MapNavSquare
                 //set waterfall 4 up
                 if ((i / Params.CELL_SIZE) != 0)
                 {
-                    if (i- Params.CELL_SIZE > 0 && cell.h[i - Params.CELL_SIZE] == -1 || cell.isWaterBlock(i - Params.CELL_SIZE) && cell.isWaterBlock(i) && cell.water_level[i - Params.CELL_SIZE] < cell.water_level[i])
+                    if (i- Params.CELL_SIZE >= 0 && cell.h[i - Params.CELL_SIZE] == -1 || cell.isWaterBlock(i - Params.CELL_SIZE) && cell.isWaterBlock(i) && cell.water_level[i - Params.CELL_SIZE] < cell.water_level[i])
                     {
                         nodes[i].GetComponent<BlockController>().waterfall4.SetActive(true);
                     }
@@ -1952,7 +1958,7 @@ public class ScenarioManager : MapNavSquare
             }
         }
 
-        if ((id_node + Params.CELL_SIZE) < Params.CELL_SIZE * Params.CELL_SIZE && (id_node + Params.CELL_SIZE) % Params.CELL_SIZE != 0 && cell.h[id_node]==0 && cell.h[id_node + Params.CELL_SIZE]==-1)
+        if ((id_node + Params.CELL_SIZE) < Params.CELL_SIZE * Params.CELL_SIZE && cell.h[id_node]==0 && cell.h[id_node + Params.CELL_SIZE]==-1)
         {
             return true;
         }
@@ -1965,7 +1971,7 @@ public class ScenarioManager : MapNavSquare
             }
         }
 
-        if ((id_node - Params.CELL_SIZE) >= 0 && (id_node) % Params.CELL_SIZE != 0 && cell.h[id_node]==0 && cell.h[id_node - Params.CELL_SIZE]==-1)
+        if ((id_node - Params.CELL_SIZE) >= 0 && cell.h[id_node]==0 && cell.h[id_node - Params.CELL_SIZE]==-1)
         {
             return true;
         }
@@ -2356,7 +2362,7 @@ public class ScenarioManager : MapNavSquare
         // The bridge needs two tiles in a straight line: the gap (the void, or water no higher
         // than here) and a landing tile at the same height. 64 is the tile count for an 8 by 8
         // cell.
-        if ((selectedNode.idx + 2) < 64 && !cell.isWaterBlock(selectedNode.idx + 2) && (selectedNode.idx + 2) % Params.CELL_SIZE != 0 && cell.structure[selectedNode.idx + 1] == -1)
+        if ((selectedNode.idx + 2) < 64 && !cell.isWaterBlock(selectedNode.idx + 2) && selectedNode.idx % Params.CELL_SIZE < Params.CELL_SIZE - 2 && cell.structure[selectedNode.idx + 1] == -1)
         {
             if (cell.h[selectedNode.idx + 1] == -1 || (cell.isWaterBlock(selectedNode.idx + 1) && cell.h[selectedNode.idx + 1] <= cell.h[selectedNode.idx]))
             {
@@ -2379,7 +2385,7 @@ public class ScenarioManager : MapNavSquare
             }
         }
 
-        if (selectedNode.idx - 2 >= 0 && !cell.isWaterBlock(selectedNode.idx - 2) && (selectedNode.idx - 1) % Params.CELL_SIZE != 0 && cell.structure[selectedNode.idx - 1] == -1)
+        if (selectedNode.idx - 2 >= 0 && !cell.isWaterBlock(selectedNode.idx - 2) && selectedNode.idx % Params.CELL_SIZE >= 2 && cell.structure[selectedNode.idx - 1] == -1)
         {
             if (cell.h[selectedNode.idx - 1] == -1 || (cell.isWaterBlock(selectedNode.idx - 1) && cell.h[selectedNode.idx - 1] <= cell.h[selectedNode.idx]))
             {
@@ -2548,7 +2554,7 @@ public class ScenarioManager : MapNavSquare
                     grid[i].UpdateOrCreateLinkData(i + 1, 1, this);
                 }
             }
-            if (i - 1 > 0 && Mathf.Abs(cell.h[i - 1] - my_h) > 0)
+            if (i - 1 >= 0 && Mathf.Abs(cell.h[i - 1] - my_h) > 0)
             {
                 if ((cell.structure[i] == 2 || cell.structure[i] == 6) && cell.h[i - 1] - my_h == 1)
                 {
@@ -2586,7 +2592,7 @@ public class ScenarioManager : MapNavSquare
                     grid[i].UpdateOrCreateLinkData(i + Params.CELL_SIZE, 1, this);
                 }
             }
-            if (i - Params.CELL_SIZE > 0 && Mathf.Abs(cell.h[i - Params.CELL_SIZE] - my_h) > 0)
+            if (i - Params.CELL_SIZE >= 0 && Mathf.Abs(cell.h[i - Params.CELL_SIZE] - my_h) > 0)
             {
                 if ((cell.structure[i] == 3 || cell.structure[i] == 7) && cell.h[i - Params.CELL_SIZE] - my_h == 1)
                 {
@@ -2619,7 +2625,7 @@ public class ScenarioManager : MapNavSquare
 
                 grid[i].UpdateOrCreateLinkData(i - 7, 1, this);
             }
-            if (i - 9 > 0 && Mathf.Abs(cell.h[i - 9] - my_h) > 0)
+            if (i - 9 >= 0 && Mathf.Abs(cell.h[i - 9] - my_h) > 0)
             {
 
                 grid[i].UpdateOrCreateLinkData(i - 9, 1, this);
@@ -2749,7 +2755,7 @@ public class ScenarioManager : MapNavSquare
 
         if (Input.GetMouseButtonDown(0))
         {
-            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
                 ini_time = Time.time;
             }
@@ -3184,9 +3190,10 @@ public class ScenarioManager : MapNavSquare
         }
         // Works the same way as rocks: subtracting 4 steps the vegetation prefab down by one and
         // keeps the rotation. When the value falls below 0 it is clamped to -1, the tree is gone,
-        // and SetVegetation draws nothing.
-        cell.vegetation[idx] = Mathf.Clamp(cell.vegetation[idx] - 4, -1, 100);
-        Destroy(Extensions.FindChildByName(nodes[idx].transform, "Vegetation").gameObject);
+        // and SetVegetation draws nothing. A flower (code 12 and up) is cut away whole.
+        bool b_flower = cell.vegetation[idx] >= 12;
+        cell.vegetation[idx] = b_flower ? -1 : Mathf.Clamp(cell.vegetation[idx] - 4, -1, 100);
+        Destroy(Extensions.FindChildByName(nodes[idx].transform, b_flower ? "Flower" : "Vegetation").gameObject);
         SetVegetation(nodes[idx].transform, idx, true);
         GameObject leaves_hit = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("LeavesHit"));
         leaves_hit.transform.SetParent(nodes[idx].transform);

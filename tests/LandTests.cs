@@ -4,7 +4,9 @@
  * the well's interaction. Start cell 56: tile i at column i/8, row i%8; the character starts on
  * node 35; trees at 46 (code 5) and 53, rocks at 47 and 48 (code 6), water at 13, 14 and 22.
  */
+using System.IO;
 using UnityEngine;
+using XMLSafeSave;
 using Xunit;
 
 public class LandTests
@@ -153,6 +155,29 @@ public class LandTests
 			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SAW, "tap /Scenario/Tile 46/EditTile", "wait 7");
 			Assert.Equal(1, Scenario.cell.vegetation[46]);
 			Assert.Equal(2, Items.getInventoryNumObject("WOOD"));
+		}
+	}
+
+	// a saved cell 56 with a flower (vegetation code 12) on tile 36, next to the start node
+	[Fact]
+	public void SawCutsAFlowerAwayWhole()
+	{
+		using (var game = Game.Played(() =>
+		{
+			string streaming = Path.Combine(System.AppContext.BaseDirectory, "../../../../StreamingAssets");
+			File.Copy(Path.Combine(streaming, "Cell55.xml"), Path.Combine(Application.persistentDataPath, "Cell55.xml"));	// a later launch
+			XmlDataStorage<Cell> storage = new XmlDataStorage<Cell>();
+			Cell cell = storage.Load(Path.Combine(streaming, "Cell56.xml"), false);
+			cell.vegetation[36] = 12;
+			storage.Save(cell, Path.Combine(Application.persistentDataPath, "Cell56.xml"), false);
+		}))
+		{
+			game.Do("wait 20");
+			Assert.NotNull(GameObject.Find("/Scenario/Tile 36/Flower"));
+			MainActivity.getInstance().updateTool(Params.Tool.SAW);
+			game.Do("tap /Canvas/MainGUI/tools_group", "tap /Canvas/ToolsGUI/tool" + (int)Params.Tool.SAW, "tap /Scenario/Tile 36/EditTile", "wait 7");
+			Assert.Equal(-1, Scenario.cell.vegetation[36]);
+			Assert.Null(GameObject.Find("/Scenario/Tile 36/Flower"));
 		}
 	}
 
