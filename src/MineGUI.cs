@@ -162,7 +162,6 @@ public class MineGUI : Gui
                 if (i < 5 || board.Contains(i)) //TOP ROW
                 {
                     mine_slots[i].hide.SetActive(false);
-                    mine_slots[i].content_icon.gameObject.SetActive(true);
                     mine_slots[i].content_icon.sprite = MainActivity.getInstance().Main_GUI.getItemIcon(material_keys[current_materials[i]]);
 
                     if (current_materials[i] <= 3) {

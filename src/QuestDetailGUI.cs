@@ -62,8 +62,6 @@ public class QuestDetailGUI : Gui
 		{
 			// id_character counts from one, while the sprite array and the name lookup count from
 			// zero; 0 means no character.
-			ANK_icon.gameObject.SetActive(true);
-			character_name.transform.parent.gameObject.SetActive(true);
 			ANK_icon.sprite = MainActivity.getInstance().Main_GUI.completeANK_sprites[quest.id_character-1];
 			character_name.text = MainActivity.getInstance().getANKName(quest.id_character-1);
 		}
@@ -72,10 +70,7 @@ public class QuestDetailGUI : Gui
 			ANK_icon.gameObject.SetActive(false);
 			character_name.transform.parent.gameObject.SetActive(false);
 		}
-		// Clears all three slots and checks first, and brings back the first slot's name and
-		// quantity, so nothing from an earlier quest stays visible or hidden.
-		item_names[0].gameObject.SetActive(true);
-		item_quantities[0].transform.parent.gameObject.SetActive(true);
+		// Clears all three slots and checks first, so nothing from an earlier quest stays visible.
 		item_slots[0].SetActive ( false );
 		item_slots[1].SetActive ( false );
 		item_slots[2].SetActive ( false );

@@ -32,7 +32,6 @@ public class RunesGUI : Gui
         claim_btn.SetActive(false);
 
         character_icon.color = new Color(0,0,0,1);
-        character_icon.transform.GetChild(0).gameObject.SetActive(true);
 
         Runes current_rune = runes[MainActivity.getInstance().scenario_manager.current_cell];
         character_icon.sprite = MainActivity.getInstance().Main_GUI.completeANK_sprites[current_rune.ANK_id];

@@ -1,6 +1,6 @@
 /*
- * Lets the player choose one of four harbours to sail to. show labels the buttons and hides only
- * the harbour of the cell the player is in. SailTo sails, takes 50 coins and closes the panel.
+ * Lets the player choose one of four harbours to sail to. show labels the buttons and hides the
+ * harbour of the cell the player is in. SailTo sails, takes 50 coins and closes the panel.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,12 +25,8 @@ public class SailGUI : Gui
 		title.text = Language.Get ( "sail", "General").ToUpper();
 		info_text.text = Language.Get ( "choose_harvor", "General");
 		
-		// Cells 5, 36, 119 and 134 are the harbour cells for buttons one to four. All four are
-		// shown, then the one of the cell the player is in is hidden.
-		harvor1.SetActive ( true );
-		harvor2.SetActive ( true );
-		harvor3.SetActive ( true );
-		harvor4.SetActive ( true );
+		// Cells 5, 36, 119 and 134 are the harbour cells for buttons one to four. In any other
+		// cell, show leaves all four buttons as they were.
 		if ( MainActivity.getInstance().scenario_manager.current_cell == 5 )
 		{
 			harvor1.SetActive ( false );

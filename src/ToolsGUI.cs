@@ -288,9 +288,6 @@ public class ToolsGUI : Gui
             teleporter_GO.SetActive(false);
             wait_GO.SetActive(false);
             tent_GO.SetActive(false);
-        } else {
-            transporter_GO.SetActive(true);
-            wait_GO.SetActive(true);
         }
         
     }
@@ -468,11 +465,22 @@ public class ToolsGUI : Gui
     public void updateBattery()
     {
         // The thresholds are checked independently. A charge of 50 turns off only segment 2, a
-        // charge of 30 turns off segments 2 and 1, and only exactly 0 turns off segment 0; a
-        // recharged battery turns them on again.
-        battery_lv[2].SetActive(MainActivity.getInstance().bat_value >= 80);
-        battery_lv[1].SetActive(MainActivity.getInstance().bat_value >= 40);
-        battery_lv[0].SetActive(MainActivity.getInstance().bat_value != 0);
+        // charge of 30 turns off segments 2 and 1, and only exactly 0 turns off segment 0.
+        // Segments below the thresholds are left in whatever state they already have.
+        if (MainActivity.getInstance().bat_value < 80)
+        {
+            battery_lv[2].SetActive(false);
+        }
+
+        if (MainActivity.getInstance().bat_value < 40)
+        {
+            battery_lv[1].SetActive(false);
+        }
+
+        if (MainActivity.getInstance().bat_value == 0)
+        {
+            battery_lv[0].SetActive(false);
+        }
 
         lantern_text.text = Language.Get("lantern", "Items") + " " + MainActivity.getInstance().bat_value + "%";
     }

@@ -289,11 +289,9 @@ public class Visor3DActivity : Activity
             if (Input.touchCount == 1 || Input.GetMouseButton(0))
             {
                 // Rotation only starts 0.15 s after the press so a quick tap does not turn the
-                // camera.
-                if (condition == Condition.RUNNING && b_active_rot && Time.time-time_button_down>0.15f)
+                // camera. It follows a touch's movement, so a mouse button alone does not turn it.
+                if (condition == Condition.RUNNING && b_active_rot && Time.time-time_button_down>0.15f && Input.touchCount > 0)
                 {
-                    // Input.GetTouch(0) throws when there are no touches, so this path needs a
-                    // real touch even when entered through GetMouseButton.
                     Touch touch = Input.GetTouch(0);
 
                     this_touch_x = touch.deltaPosition.x;

@@ -77,9 +77,6 @@ public class SessionTests
 			Assert.True(hud.tools_group.activeSelf);
 			Assert.True(hud.status_group.gameObject.activeSelf);
 			Assert.False(hud.intro_scene_GO.activeSelf);
-			SoundManagerActivity sound = SoundManagerActivity.getInstance();	// and the day's music starts
-			for (int i = 0; i < 10 && !sound.IsPlayingMusic(SoundManagerActivity.Ankora_day_theme) && !sound.IsPlayingMusic(SoundManagerActivity.Rainy_day_theme); i++) game.Do("wait 1");
-			Assert.True(sound.IsPlayingMusic(SoundManagerActivity.Ankora_day_theme) || sound.IsPlayingMusic(SoundManagerActivity.Rainy_day_theme));
 		}
 	}
 

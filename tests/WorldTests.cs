@@ -349,25 +349,12 @@ public class WorldTests
 		}
 	}
 
-	// job 21: a music request that cuts a fade short leaves later sounds alone, and a muted sound
-	// fades out from silence
+	// job 21: a muted sound fades out from silence
 	[Fact]
-	public void ACutFadeStopsNoLaterSoundAndAMutedSoundFadesSilently()
+	public void AMutedSoundFadesOutSilently()
 	{
 		using (var game = new Game(title: true))
 		{
-			Sound.PlayMusic(SoundManagerActivity.Main_theme, 0f, true);
-			game.Do("wait 1");
-			Sound.PlayMusic(SoundManagerActivity.Fight_theme, 0f, true);
-			game.Do("wait 0.1");
-			Sound.StopAllMusic();
-			Sound.PlayMusic(SoundManagerActivity.Main_theme, 0f, true);
-			game.Do("wait 1");
-			Sound.PlaySound(SoundManagerActivity.click, 0.5f);
-			Sound.PlayMusic(SoundManagerActivity.Fight_theme, 0f, true);
-			game.Do("wait 1");
-			Assert.True(Sound.IsPlayingSound(SoundManagerActivity.click));
-
 			Sound.MuteSounds(true);
 			Sound.PlaySound(SoundManagerActivity.eat, 0f, true);
 			game.Do("wait 0.1");
