@@ -22,6 +22,15 @@ public class CombatTests
 		return Game.Find("/Enemies").transform.GetChild(0).GetComponent<MonsterController>();
 	}
 
+	// a monster of that type on tile 20
+	static MonsterController Spawn(Monster.type type)
+	{
+		ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
+		scenario.combat_manager.SpawnEnemy(type, scenario.grid[20].position, 20);
+		Transform enemies = scenario.combat_manager.enemies_parent;
+		return enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>();
+	}
+
 	static void Until(Game game, Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++) game.Do("wait 0.1");
@@ -107,7 +116,7 @@ public class CombatTests
 		{
 			MonsterController monster = EnterMonsterCell(game);
 			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
-			scenario.combat_manager.SpawnEnemy(Monster.type.BUN, scenario.grid[20].position, 20);
+			Spawn(Monster.type.BUN);
 			Predicate<GameObject> under = n => n != scenario.nodes[monster.current_block_id] &&
 				Vector3.Scale(n.transform.position - monster.transform.position, new Vector3(1f, 0f, 1f)) == Vector3.zero;
 			// frame by frame until it walks onto a new tile, which the next frame counts as reached
@@ -124,10 +133,7 @@ public class CombatTests
 		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
-			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
-			scenario.combat_manager.SpawnEnemy(Monster.type.WOOD_SOUL, scenario.grid[20].position, 20);
-			Transform enemies = scenario.combat_manager.enemies_parent;
-			MonsterController soul = enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>();
+			MonsterController soul = Spawn(Monster.type.WOOD_SOUL);
 			soul.ChangeActionTo(MonsterController.action.ATTACK);
 			game.Do("wait 1");
 			soul.hitMonster(1000000);
@@ -142,10 +148,7 @@ public class CombatTests
 		using (var game = Game.Played())
 		{
 			game.Do("wait 20");
-			ScenarioManager scenario = MainActivity.getInstance().scenario_manager;
-			scenario.combat_manager.SpawnEnemy(Monster.type.BOSS2, scenario.grid[20].position, 20);
-			Transform enemies = scenario.combat_manager.enemies_parent;
-			enemies.GetChild(enemies.childCount - 1).GetComponent<MonsterController>().hitMonster(1000000);
+			Spawn(Monster.type.BOSS2).hitMonster(1000000);
 			game.Do("wait 2");
 			Assert.Equal("1", AppPlayerPrefs.getValue("boss2_defeat", AppPlayerPrefs.PARAM_TYPE.INT));
 			Assert.Equal(1, Bag("CRYSTAL"));
