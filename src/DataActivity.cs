@@ -120,10 +120,6 @@ public class DataActivity : Activity
 			string realContent = reader.text;
 			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Encoding.ASCII.GetBytes(realContent));
 		}
-		else
-		{
-			Debug.Log("cannot copy " + fromPath + ": " + reader.error);
-		}
 		reader.Dispose();
 		// Counts down by one for each finished copy and stops at zero.
 		num_files --;
