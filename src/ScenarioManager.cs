@@ -491,7 +491,7 @@ public class ScenarioManager : MapNavSquare
 
         // Seconds since the cell was last saved. Both sides are Unix epoch seconds, so a save 3600
         // s ago gives 3600. Plant timers are pushed forward by this amount further down.
-        time_passed = (int)((long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds - (long)cell.last_time_visited);
+        time_passed = (int)((long)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds - cell.last_time_visited);
         Debug.Log("ID_cell" + id_cell + "  Time from last " + Params.getTime(time_passed));
 
         // Region is the map row, since the cell id divided by the row width gives the row. For
@@ -794,38 +794,38 @@ public class ScenarioManager : MapNavSquare
         else if (cell.id == 5)
         {
 
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers"));
-            temple.transform.SetParent(transform);
+            GameObject fishers = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers"));
+            fishers.transform.SetParent(transform);
         }
         else if (cell.id == 119)
         {
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers2"));
-            temple.transform.SetParent(transform);
+            GameObject fishers = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers2"));
+            fishers.transform.SetParent(transform);
         }
         else if (cell.id == 36)
         {
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers3"));
-            temple.transform.SetParent(transform);
+            GameObject fishers = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers3"));
+            fishers.transform.SetParent(transform);
         }
         else if (cell.id == 134)
         {
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers4"));
-            temple.transform.SetParent(transform);
+            GameObject fishers = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers4"));
+            fishers.transform.SetParent(transform);
         }
         else if (cell.id == 127)
         {
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Volcano"));
-            temple.transform.SetParent(transform);
+            GameObject volcano = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Volcano"));
+            volcano.transform.SetParent(transform);
         }
         else if (cell.id == 33 || cell.id == 97)
         {
-            GameObject temple = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Altar"));
-            temple.transform.SetParent(transform);
+            GameObject altar = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Altar"));
+            altar.transform.SetParent(transform);
 
             if (cell.id == 97)
             {
-                temple.transform.localPosition = new Vector3(-4.98f, 11.5f, -4.31f);
-                temple.GetComponent<LocationController>().enter_block_id = 29;
+                altar.transform.localPosition = new Vector3(-4.98f, 11.5f, -4.31f);
+                altar.GetComponent<LocationController>().enter_block_id = 29;
             }
         }
         else if (cell.id == 1 || cell.id == 19 || cell.id == 105 || cell.id == 42 || cell.id == 84 || cell.id == 121 || cell.id == 64)
@@ -901,7 +901,7 @@ public class ScenarioManager : MapNavSquare
                         // Tile i sits at column i / SIZE on x and row i % SIZE on z, spaced 2
                         // units apart and centred on the origin. For example, with SIZE 8, tile 10
                         // lands at x = 1*2-8 = -6 and z = 2*2-8 = -4.
-                        node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, (float)(cell.h[i]), (float)(i % cell.SIZE) * 2 - cell.SIZE);
+                        node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, cell.h[i], (float)(i % cell.SIZE) * 2 - cell.SIZE);
                         node.GetComponent<BlockController>().id = i;
                         node.GetComponent<BlockController>().setHeightTile();
                     }
@@ -909,7 +909,7 @@ public class ScenarioManager : MapNavSquare
                     {
                         node = UnityEngine.Object.Instantiate<GameObject>(empty_block_prefab);
                         node.transform.SetParent(transform);
-                        node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, (float)(cell.h[i]), (float)(i % cell.SIZE) * 2 - cell.SIZE);
+                        node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, cell.h[i], (float)(i % cell.SIZE) * 2 - cell.SIZE);
                         node.GetComponent<BlockController>().id = i;
 
                     }
@@ -928,7 +928,7 @@ public class ScenarioManager : MapNavSquare
             {
                 node = UnityEngine.Object.Instantiate<GameObject>(empty_block_prefab);
                 node.transform.SetParent(transform);
-                node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, (float)(cell.h[i]), (float)(i % cell.SIZE) * 2 - cell.SIZE);
+                node.transform.position = new Vector3((float)(i / cell.SIZE) * 2 - cell.SIZE, cell.h[i], (float)(i % cell.SIZE) * 2 - cell.SIZE);
                 node.GetComponent<BlockController>().id = i;
             }
 
@@ -1075,7 +1075,7 @@ public class ScenarioManager : MapNavSquare
 
                 // Water tiles are drawn at water level, but their navigation node is moved to the
                 // terrain height h. That way, bridges and pathing use the same height as the land.
-                grid[i].localPosition = new Vector3(grid[i].localPosition.x, (int)cell.h[i], grid[i].localPosition.z);
+                grid[i].localPosition = new Vector3(grid[i].localPosition.x, cell.h[i], grid[i].localPosition.z);
             }
         }
 
@@ -1108,11 +1108,11 @@ public class ScenarioManager : MapNavSquare
                 MapNavNode node = getValidNode();
                 if (node != null)
                 {
-                    GameObject mush = UnityEngine.Object.Instantiate<GameObject>(herb_plant);
-                    mush.transform.SetParent(nodes[node.idx].transform);
-                    mush.transform.localPosition = Vector3.zero;
-                    mush.transform.Rotate(new Vector3(0, UnityEngine.Random.Range(0, 4) * 90, 0));
-                    mush.name = "Herb";
+                    GameObject herb = UnityEngine.Object.Instantiate<GameObject>(herb_plant);
+                    herb.transform.SetParent(nodes[node.idx].transform);
+                    herb.transform.localPosition = Vector3.zero;
+                    herb.transform.Rotate(new Vector3(0, UnityEngine.Random.Range(0, 4) * 90, 0));
+                    herb.name = "Herb";
                 }
             }
             else if ((UnityEngine.Random.Range(0,5)==0))
@@ -1134,10 +1134,10 @@ public class ScenarioManager : MapNavSquare
                     MapNavNode node = getValidNode();
                     if (node != null)
                     {
-                        GameObject mush = UnityEngine.Object.Instantiate<GameObject>(frog);
-                        mush.transform.SetParent(nodes[node.idx].transform);
-                        mush.transform.localPosition = Vector3.zero;
-                        mush.name = "Frog";
+                        GameObject frog_obj = UnityEngine.Object.Instantiate<GameObject>(frog);
+                        frog_obj.transform.SetParent(nodes[node.idx].transform);
+                        frog_obj.transform.localPosition = Vector3.zero;
+                        frog_obj.name = "Frog";
                     }
 
                 }
@@ -1305,11 +1305,11 @@ public class ScenarioManager : MapNavSquare
                 MapNavNode nodes_aux2 = getValidNode();
                 if (nodes_aux2 != null)
                 {
-                    GameObject mush = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Feather"));
-                    mush.transform.SetParent(nodes[nodes_aux2.idx].transform);
-                    mush.transform.localPosition = new Vector3(0, .65f, 0);
-                    mush.transform.Rotate(new Vector3(0, 0, 0));
-                    mush.name = "Feather";
+                    GameObject feather = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Feather"));
+                    feather.transform.SetParent(nodes[nodes_aux2.idx].transform);
+                    feather.transform.localPosition = new Vector3(0, .65f, 0);
+                    feather.transform.Rotate(new Vector3(0, 0, 0));
+                    feather.name = "Feather";
                 }
             }
         }else{
@@ -3099,14 +3099,14 @@ public class ScenarioManager : MapNavSquare
                     int idx = -1;
                     idx = int.Parse(markText2);
                     markText2 = obj.transform.name.Replace("EditSide", string.Empty);
-                    int wer = -1;
-                    wer = int.Parse(markText2);
+                    int id_side = -1;
+                    id_side = int.Parse(markText2);
                     if (Main_GUI.selected_tool == Params.Tool.HAMMER)
                     {
                         character.transform.LookAt(obj.transform);
                         character.transform.localEulerAngles = new Vector3(0, character.transform.localEulerAngles.y, 0);
                         character.ChangeActionTo(Character.action.BUILD);
-                        StartCoroutine(WaitEndBuild(idx, wer));
+                        StartCoroutine(WaitEndBuild(idx, id_side));
                     }
                 }
             }
@@ -3367,9 +3367,9 @@ public class ScenarioManager : MapNavSquare
         nodes[idx].GetComponent<BlockController>().harvest_alert.SetActive(false);
         Destroy(nodes[idx].GetComponent<BlockController>().new_harvest);
 
-        GameObject leaves_hit = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
-        leaves_hit.transform.SetParent(nodes[idx].transform);
-        leaves_hit.transform.localPosition = new Vector3(0f, 0.1f, 0f);
+        GameObject explosion = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+        explosion.transform.SetParent(nodes[idx].transform);
+        explosion.transform.localPosition = new Vector3(0f, 0.1f, 0f);
 
         SaveCellData();
         Params.increaseExp(2 * ItemsActivity.getInstance().getStatusParam("LEVEL"));
@@ -3404,7 +3404,7 @@ public class ScenarioManager : MapNavSquare
         // This is the index offset from the built tile back to the player. For example, +1 means
         // the player stands at idx+1 and -CELL_SIZE means one row up. That offset is mapped to the
         // direction digits 1 to 4 that the structure code stores.
-        int h_diff = selectedNode.idx - idx;
+        int idx_offset = selectedNode.idx - idx;
         int direction = 1;
         if (Main_GUI.selected_hability == "destroy")
         {
@@ -3441,9 +3441,9 @@ public class ScenarioManager : MapNavSquare
             cell.structure[idx] = -1;
             showStructureNodes();
             SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.structure_break, 0f, false, 0.4f);
-            GameObject leaves_hit = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
-            leaves_hit.transform.SetParent(nodes[idx].transform);
-            leaves_hit.transform.localPosition = new Vector3(0f, 0.1f, 0f);
+            GameObject explosion = UnityEngine.Object.Instantiate<GameObject>(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+            explosion.transform.SetParent(nodes[idx].transform);
+            explosion.transform.localPosition = new Vector3(0f, 0.1f, 0f);
         }
         else
         {
@@ -3497,19 +3497,19 @@ public class ScenarioManager : MapNavSquare
             }
             else if (structure_type == "bridge")
             {
-                if (h_diff == 1)
+                if (idx_offset == 1)
                 {
                     direction = 2;
                 }
-                else if (h_diff == -1)
+                else if (idx_offset == -1)
                 {
                     direction = 1;
                 }
-                else if (h_diff == Params.CELL_SIZE)
+                else if (idx_offset == Params.CELL_SIZE)
                 {
                     direction = 3;
                 }
-                else if (h_diff == -Params.CELL_SIZE)
+                else if (idx_offset == -Params.CELL_SIZE)
                 {
                     direction = 4;
                 }
@@ -3543,19 +3543,19 @@ public class ScenarioManager : MapNavSquare
                 // goes on the target tile with the direction reversed.
                 if (grid[idx].h > grid[selectedNode.idx].h)
                 {
-                    if (h_diff == 1)
+                    if (idx_offset == 1)
                     {
                         direction = 2;
                     }
-                    else if (h_diff == -1)
+                    else if (idx_offset == -1)
                     {
                         direction = 1;
                     }
-                    else if (h_diff == Params.CELL_SIZE)
+                    else if (idx_offset == Params.CELL_SIZE)
                     {
                         direction = 3;
                     }
-                    else if (h_diff == -Params.CELL_SIZE)
+                    else if (idx_offset == -Params.CELL_SIZE)
                     {
                         direction = 4;
                     }
@@ -3568,19 +3568,19 @@ public class ScenarioManager : MapNavSquare
                 }
                 else
                 {
-                    if (h_diff == 1)
+                    if (idx_offset == 1)
                     {
                         direction = 1;
                     }
-                    else if (h_diff == -1)
+                    else if (idx_offset == -1)
                     {
                         direction = 2;
                     }
-                    else if (h_diff == Params.CELL_SIZE)
+                    else if (idx_offset == Params.CELL_SIZE)
                     {
                         direction = 4;
                     }
-                    else if (h_diff == -Params.CELL_SIZE)
+                    else if (idx_offset == -Params.CELL_SIZE)
                     {
                         direction = 3;
                     }
