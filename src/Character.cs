@@ -482,18 +482,18 @@ public class Character : MonoBehaviour
 				}
 			}
 		}else if(character_action == action.WAIT_ATTACK){
-			bool ready = false;
+			bool b_wait_until = false;
 			if(b_speed_up){
 				// Speed up halves the wait between attacks.
 				if(Time.time - ini_action_time < attack_wait_time/2){
-					ready = true;
+					b_wait_until = true;
 				}
 			}else{
 				if(Time.time - ini_action_time < attack_wait_time){
-					ready = true;
+					b_wait_until = true;
 				}
 			}
-			if(ready){
+			if(b_wait_until){
 				return;
 			}else{
 				ChangeActionTo(action.ATTACK);
@@ -880,11 +880,11 @@ public class Character : MonoBehaviour
 			if(b_status){
 				if(damage != 0){
 					showMunStatus();
-					mun_status.GetComponent<EnemyStatusController>().Damage((int)damage,true);
+					mun_status.GetComponent<EnemyStatusController>().Damage(damage,true);
 				}
 			}else{
 				showMunStatus();
-				mun_status.GetComponent<EnemyStatusController>().Damage((int)damage,true);
+				mun_status.GetComponent<EnemyStatusController>().Damage(damage,true);
 			}
 		}
 		if(damage != 0){
