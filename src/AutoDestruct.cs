@@ -14,7 +14,7 @@ public class AutoDestruct : MonoBehaviour
 		// The coroutine is started before the collider size is read, but its first yield waits
 		// until after Start returns, so the size is already stored before it is used.
 		StartCoroutine(AutoDestruction());
-		if ((bool)GetComponent<BoxCollider>())
+		if (GetComponent<BoxCollider>())
 		{
 			box_collider_scale = GetComponent<BoxCollider>().size;
 		}
@@ -25,7 +25,7 @@ public class AutoDestruct : MonoBehaviour
 		if (destroy_time > 5f)
 		{
 			yield return new WaitForSeconds(3f);
-			if ((bool)GetComponent<BoxCollider>())
+			if (GetComponent<BoxCollider>())
 			{
 				GetComponent<BoxCollider>().size = 2f * box_collider_scale;
 			}
@@ -38,11 +38,11 @@ public class AutoDestruct : MonoBehaviour
 		// earlier without one.
 		if (b_explosion)
 		{
-			GameObject gameObject = Object.Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
-			gameObject.transform.position = base.transform.position;
+			GameObject explosion = Object.Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+			explosion.transform.position = base.transform.position;
 			// Points the effect's up axis away from the world origin.
-			gameObject.transform.up = base.transform.position.normalized;
-			gameObject.transform.SetParent(base.transform.parent);
+			explosion.transform.up = base.transform.position.normalized;
+			explosion.transform.SetParent(base.transform.parent);
 		}
 		Object.Destroy(base.gameObject);
 	}

@@ -15,9 +15,9 @@ public class Sample6Door : MonoBehaviour {
 		gameObject.SetActive(false);
 			
 		// Coordinates are truncated by the cast, so (2.7, 3) reads node (2, 3).
-		MapNavNode _novemberNode = map.NodeAt<MapNavNode>((int)node1.x, (int)node1.y);
-		MapNavNode _oscarNode = map.NodeAt<MapNavNode>((int)node2.x, (int)node2.y);
+		MapNavNode _fromNode = map.NodeAt<MapNavNode>((int)node1.x, (int)node1.y);
+		MapNavNode _toNode = map.NodeAt<MapNavNode>((int)node2.x, (int)node2.y);
 	
-		_novemberNode.UpdateOrCreateLinkData(_oscarNode.idx, 0, map);
+		_fromNode.UpdateOrCreateLinkData(_toNode.idx, 0, map);
 	}
 }

@@ -22,14 +22,14 @@ public class TransporterController : MonoBehaviour
         {
             // At entry point 36 the glow first fades from full over 2 seconds; the loop is delayed
             // 2 seconds to start after it.
-            LeanTween.value(base.gameObject, new System.Action<float>(this.alphaGlow), 1f, this.val1, 2f);
+            LeanTween.value(base.gameObject, this.alphaGlow, 1f, this.val1, 2f);
             // Only the looping tween's id is kept, so cancelling leaves the fade tween to finish
             // alone.
-            this.id_tween =  LeanTween.value(base.gameObject, new System.Action<float>(this.alphaGlow), this.val1, this.val2, 1f).setLoopPingPong().setDelay(2f).uniqueId;
+            this.id_tween =  LeanTween.value(base.gameObject, this.alphaGlow, this.val1, this.val2, 1f).setLoopPingPong().setDelay(2f).uniqueId;
         }
         else
         {
-            this.id_tween =  LeanTween.value(base.gameObject, new System.Action<float>(this.alphaGlow), this.val1, this.val2, 1f).setLoopPingPong().uniqueId;
+            this.id_tween =  LeanTween.value(base.gameObject, this.alphaGlow, this.val1, this.val2, 1f).setLoopPingPong().uniqueId;
         }
     }
 
