@@ -25,7 +25,7 @@ public struct Item
 
 	public int hungry_value;
 
-	public Item(string _key, Type _type, int val1 = 0, int val2 = 0)
+	public Item(string _key, Type _type, int _health_value = 0, int _hungry_value = 0)
 	{
 		key = _key;
 
@@ -37,8 +37,8 @@ public struct Item
 		// passed.
 		if(_type == Type.CONSUMIBLE)
 		{
-			health_value = val1;
-			hungry_value = val2;
+			health_value = _health_value;
+			hungry_value = _hungry_value;
 		}
 		else
 		{
