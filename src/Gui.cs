@@ -70,7 +70,7 @@ public abstract class Gui : MonoBehaviour {
 		try{
 			return getChild(name).GetComponent<T>();
 		}catch(Exception){
-			return (T)null;
+			return null;
 		}
 	}
 
