@@ -25,8 +25,8 @@ public class DataActivity : Activity
 	
 	public static DataActivity getInstance() {
 		if( _instance == null ) {
-			GameObject main_activity = new GameObject("DataActivity");
-			_instance = main_activity.AddComponent<DataActivity>();
+			GameObject data_activity = new GameObject("DataActivity");
+			_instance = data_activity.AddComponent<DataActivity>();
 			
 			ActivityManager.getInstance().register( _instance );
 			

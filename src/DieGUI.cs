@@ -38,11 +38,11 @@ public class DieGUI : Gui{
 			} else {
 				// Integer division comes before the clamp: 3 gives 0 then 1, 10 gives 2, and 500
 				// gives 125 then 100.
-				int num = Mathf.Clamp(ItemsActivity.getInstance().getInventoryNumObject(item.key)/4, 1, 100);
-				ItemsActivity.getInstance().removeInventoryNumObject(item.key, num, true);
+				int quantity = Mathf.Clamp(ItemsActivity.getInstance().getInventoryNumObject(item.key)/4, 1, 100);
+				ItemsActivity.getInstance().removeInventoryNumObject(item.key, quantity, true);
 				items_icon[a].sprite = MainActivity.getInstance().Main_GUI.getItemIcon(item.key);
 				items_name[a].text = Language.Get(item.key.ToLower(), "Items");
-				items_quantity[a].text = num.ToString();
+				items_quantity[a].text = quantity.ToString();
 			}
 
 

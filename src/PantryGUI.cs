@@ -199,19 +199,19 @@ public class PantryGUI : Gui
 
     public void AddItemtoInventory(string key)
     {
-        bool exists_pantry = false;
+        bool exists_inventory = false;
         for (int i = 0; i < items_inventory.Count; i++)
         {
             if (items_inventory[i].key == key)
             {
                 items_inventory[i].item_count.text = (int.Parse(items_inventory[i].item_count.text) + 1).ToString();
                 items_inventory[i].gameObject.SetActive(true);
-                exists_pantry = true;
+                exists_inventory = true;
                 i = items_inventory.Count;
             }
         }
 
-        if (!exists_pantry)
+        if (!exists_inventory)
         {
             GameObject new_inventory_slot = GameObject.Instantiate(inventory_slot_ref) as GameObject;
             new_inventory_slot.transform.SetParent(inventory_content);

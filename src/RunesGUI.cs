@@ -178,8 +178,8 @@ public class RunesGUI : Gui
 
     public void ClaimAction ()
     {
-        int num = int.Parse(AppPlayerPrefs.getValue("n_claimed_runes", AppPlayerPrefs.PARAM_TYPE.INT));
-        AppPlayerPrefs.recordValue("n_claimed_runes", (num + 1).ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
+        int n_claimed_runes = int.Parse(AppPlayerPrefs.getValue("n_claimed_runes", AppPlayerPrefs.PARAM_TYPE.INT));
+        AppPlayerPrefs.recordValue("n_claimed_runes", (n_claimed_runes + 1).ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
 
         AppPlayerPrefs.recordValue( "runes_"+ MainActivity.getInstance().scenario_manager.current_cell + "_type", "1", AppPlayerPrefs.PARAM_TYPE.INT);
         MainActivity.getInstance().ClaimRunes();
