@@ -342,10 +342,9 @@ public static class Scenes
 		inapp.inapp_slots = new GameObject[10];
 		for (int i = 0; i < 10; i++)	// a slot's number names its product
 			inapp.inapp_slots[i] = Btn("/Canvas/InappGUI/slot" + i, inapp.purchaseItem, i.ToString()).gameObject;
-		StructuresGUI build = GUI<StructuresGUI>();
-		build.struct_buttons = new Button[8];
+		structures_gui.struct_buttons = new Button[8];
 		for (int i = 0; i < 8; i++)	// Params.Structure i
-			build.struct_buttons[i] = Btn("/Canvas/StructuresGUI/struct_buttons_" + i, build.selectStructure, i);
+			structures_gui.struct_buttons[i] = Btn("/Canvas/StructuresGUI/struct_buttons_" + i, structures_gui.selectStructure, i);
 		PlantGUI plant = GUI<PlantGUI>();
 		plant.plant_slots = new GameObject[10];
 		for (int i = 0; i < 10; i++)	// Params.Harvest i + 1, CARROT first

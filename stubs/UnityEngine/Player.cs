@@ -309,9 +309,9 @@ namespace UnityEngine {
 			if ((object)src == null && original is Component) src = ((Component)original).go;
 			if ((object)src == null) return original.CopyAsset();
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			List<Component> pairs = new List<Component>();
-			GameObject copy = CopyTree(src, null, map, pairs);
-			foreach (Component c in pairs) CopyFields(c, (Component)map[c], map);
+			List<Component> originals = new List<Component>();
+			GameObject copy = CopyTree(src, null, map, originals);
+			foreach (Component c in originals) CopyFields(c, (Component)map[c], map);
 			copy.name = src.name + "(Clone)";
 			copy.tr.lp = position ?? src.tr.position;
 			copy.tr.lr = rotation ?? src.tr.rotation;
@@ -319,7 +319,7 @@ namespace UnityEngine {
 			return (Object)map[original];
 		}
 
-		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<object, object> map, List<Component> pairs) {
+		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<object, object> map, List<Component> originals) {
 			GameObject d = new GameObject(s.name);
 			d.tag = s.tag;
 			d.layer = s.layer;
@@ -337,9 +337,9 @@ namespace UnityEngine {
 				Attach(d, k);
 				if (c is Behaviour) ((Behaviour)k).isEnabled = ((Behaviour)c).isEnabled;
 				map[c] = k;
-				pairs.Add(c);
+				originals.Add(c);
 			}
-			foreach (Transform t in s.tr.kids) CopyTree(t.go, d.tr, map, pairs);
+			foreach (Transform t in s.tr.kids) CopyTree(t.go, d.tr, map, originals);
 			return d;
 		}
 
