@@ -118,7 +118,7 @@ public class MapGUI : Gui
         // Splits the centre cell into column and row. With WORLD_SIZE 12, cell 56 gives column 8
         // and row 4.
         int ini_cell_x = ini_cell % Params.WORLD_SIZE;
-        int ini_cell_y = (int)ini_cell / Params.WORLD_SIZE;
+        int ini_cell_y = ini_cell / Params.WORLD_SIZE;
 
         // Offset from the grid centre in cells, and the +0.5 aims at the middle of the cell.
         // Column 8 gives 8 - 6 + 0.5 = 2.5.
@@ -241,20 +241,19 @@ public class MapGUI : Gui
 
             map_slots[i] = map_slot_controller;
 
-            // Here pos_x is the row and pos_y the column. The row picks the biome band: rows 0-1
-            // snow, rows 2-9 forest, rows 10-11 desert.
-            int pos_x = (int)(i / Params.WORLD_SIZE);
-            int pos_y = i % Params.WORLD_SIZE;
+            // The row picks the biome band: rows 0-1 snow, rows 2-9 forest, rows 10-11 desert.
+            int row = i / Params.WORLD_SIZE;
+            int column = i % Params.WORLD_SIZE;
 
             // Within each band, the first and last columns use the B edge sprite. The last column
             // mirrors it with a negative x scale, so one sprite serves both edges.
-            if (pos_x == 0)
+            if (row == 0)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = snow1_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -265,15 +264,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = snow1_A_sprite;
                 }
 
-                map_slot_controller.setDeco(snow1_A_deco, snow1_B_deco, snow1_A_deco, snow1_A_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(snow1_A_deco, snow1_B_deco, snow1_A_deco, snow1_A_deco, row, column);
             }
-            else if (pos_x == 1)
+            else if (row == 1)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = snow2_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -283,15 +282,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = snow2_A_sprite;
                 }
 
-                map_slot_controller.setDeco(snow2_A_deco, snow2_B_deco, snow2_A_deco, snow2_A_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(snow2_A_deco, snow2_B_deco, snow2_A_deco, snow2_A_deco, row, column);
             }
-            else if (pos_x == 2 || pos_x == 3)
+            else if (row == 2 || row == 3)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = forest1_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -301,15 +300,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = forest1_A_sprite;
                 }
 
-                map_slot_controller.setDeco(forest1_A_deco, forest1_B_deco, forest1_A_deco, forest1_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(forest1_A_deco, forest1_B_deco, forest1_A_deco, forest1_B_deco, row, column);
             }
-            else if (pos_x == 4 || pos_x == 5)
+            else if (row == 4 || row == 5)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = forest2_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -319,15 +318,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = forest2_A_sprite;
                 }
 
-                map_slot_controller.setDeco(forest2_A_deco, forest2_B_deco, forest2_A_deco, forest2_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(forest2_A_deco, forest2_B_deco, forest2_A_deco, forest2_B_deco, row, column);
             }
-            else if (pos_x == 6 || pos_x == 7)
+            else if (row == 6 || row == 7)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = forest3_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -337,15 +336,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = forest3_A_sprite;
                 }
 
-                map_slot_controller.setDeco(forest3_A_deco, forest3_B_deco, forest3_A_deco, forest3_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(forest3_A_deco, forest3_B_deco, forest3_A_deco, forest3_B_deco, row, column);
             }
-            else if (pos_x == 8 || pos_x == 9)
+            else if (row == 8 || row == 9)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = forest4_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -355,15 +354,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = forest4_A_sprite;
                 }
 
-                map_slot_controller.setDeco(forest4_A_deco, forest4_B_deco, forest4_A_deco, forest4_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(forest4_A_deco, forest4_B_deco, forest4_A_deco, forest4_B_deco, row, column);
             }
-            else if (pos_x == 10)
+            else if (row == 10)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = desert1_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -373,15 +372,15 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = desert1_A_sprite;
                 }
 
-                map_slot_controller.setDeco(desert1_A_deco, desert1_B_deco, desert1_A_deco, desert1_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(desert1_A_deco, desert1_B_deco, desert1_A_deco, desert1_B_deco, row, column);
             }
-            else if (pos_x == 11)
+            else if (row == 11)
             {
-                if ((pos_y == 0) || (pos_y == Params.WORLD_SIZE - 1))
+                if ((column == 0) || (column == Params.WORLD_SIZE - 1))
                 {
                     map_slot_controller.background_icon.sprite = desert2_B_sprite;
 
-                    if (pos_y == Params.WORLD_SIZE - 1)
+                    if (column == Params.WORLD_SIZE - 1)
                     {
                         map_slot_controller.background_icon.gameObject.transform.localScale = new Vector3(-1, 1, 1);
                     }
@@ -391,7 +390,7 @@ public class MapGUI : Gui
                     map_slot_controller.background_icon.sprite = desert2_A_sprite;
                 }
 
-                map_slot_controller.setDeco(desert2_A_deco, desert2_B_deco, desert2_A_deco, desert2_B_deco, pos_x, pos_y);
+                map_slot_controller.setDeco(desert2_A_deco, desert2_B_deco, desert2_A_deco, desert2_B_deco, row, column);
             }
         }
 
