@@ -276,18 +276,18 @@ public class MainActivity : Activity
     public void getTemperature () {
         // Integer division turns the cell index into a row band. Each band of WORLD_SIZE cells
         // shares one base temperature, from -10 in band 0 up to 40 in band 11.
-        int cell = getInstance().scenario_manager.current_cell / Params.WORLD_SIZE;
+        int row = getInstance().scenario_manager.current_cell / Params.WORLD_SIZE;
 
-        if (cell == 0) {temperature = -10;}
-        else if (cell == 1) {temperature = 0;}
-        else if (cell == 2) {temperature = 5;}
-        else if (cell == 3) {temperature = 10;}
-        else if (cell == 4) {temperature = 12;}
-        else if (cell == 5 || cell == 6) {temperature = 15;}
-        else if (cell == 7 || cell == 8) {temperature = 20;}
-        else if (cell == 9) {temperature = 25;}
-        else if (cell == 10) {temperature = 35;}
-        else if (cell == 11) {temperature = 40;}
+        if (row == 0) {temperature = -10;}
+        else if (row == 1) {temperature = 0;}
+        else if (row == 2) {temperature = 5;}
+        else if (row == 3) {temperature = 10;}
+        else if (row == 4) {temperature = 12;}
+        else if (row == 5 || row == 6) {temperature = 15;}
+        else if (row == 7 || row == 8) {temperature = 20;}
+        else if (row == 9) {temperature = 25;}
+        else if (row == 10) {temperature = 35;}
+        else if (row == 11) {temperature = 40;}
 
         if (!climate.b_day) {
             temperature -= 10;

@@ -667,13 +667,13 @@ public class MainGUI : Gui
 	/// needs 200, and EXP_POINTS is 150, progress is 0.5 and the fill is 0.5.
 	/// </summary>
 	public void updateExp() {
-		int p1 = Params.calculateExp(ItemsActivity.getInstance().getStatusParam("LEVEL"));
-		int p_to_2 = ItemsActivity.getInstance().getStatusParam("EXP_POINTS") - p1;
-		int p2 = Params.calculateExp(ItemsActivity.getInstance().getStatusParam("LEVEL")+1) - p1;
+		int level_start_exp = Params.calculateExp(ItemsActivity.getInstance().getStatusParam("LEVEL"));
+		int exp_in_level = ItemsActivity.getInstance().getStatusParam("EXP_POINTS") - level_start_exp;
+		int level_span_exp = Params.calculateExp(ItemsActivity.getInstance().getStatusParam("LEVEL")+1) - level_start_exp;
 
-		// If both levels need the same experience, p2 is 0 and the float division gives infinity
-		// or NaN rather than an exception.
-		float percentage = (float)p_to_2 / (float)p2;
+		// If both levels need the same experience, level_span_exp is 0 and the float division gives
+		// infinity or NaN rather than an exception.
+		float percentage = (float)exp_in_level / (float)level_span_exp;
 		experience_wheel.GetComponent<Image>().fillAmount = 0.05f +( percentage*0.9f);
 
 		level_count.text = ItemsActivity.getInstance().getStatusParam("LEVEL").ToString();

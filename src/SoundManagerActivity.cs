@@ -109,8 +109,8 @@ public class SoundManagerActivity : Activity {
 	/// </summary>
 	public static SoundManagerActivity getInstance() {
 		if (_instance == null) {
-			GameObject gameObject = new GameObject("SoundManagerActivity");
-			_instance = gameObject.AddComponent<SoundManagerActivity>();
+			GameObject sound_manager_activity = new GameObject("SoundManagerActivity");
+			_instance = sound_manager_activity.AddComponent<SoundManagerActivity>();
 			ActivityManager.getInstance().register(_instance);
 			Activity.moveToActivitiesGroup(_instance);
 			ActivityManager.getInstance().addActivityToExceptionList(_instance);
